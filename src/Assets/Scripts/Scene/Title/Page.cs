@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Scene.Title
+{
+    public class Page : MonoBehaviour
+    {
+        public PageSwitcher page_switcher;
+    }
+}
