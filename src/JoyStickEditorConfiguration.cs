@@ -15,7 +15,7 @@ public class JoystickButton
 
     // メンバー.
     public Mode mode_;
-    public JoyStickKeyCode key_code_;
+    public KeyCode key_code_;
     public string button_neme_ = string.Empty;
     public string axis_name_ = string.Empty;
     public bool axis_sign_;
@@ -26,7 +26,7 @@ public class JoystickButton
     }
 
     // KeyCode からの生成.
-    public JoystickButton(JoyStickKeyCode key_code)
+    public JoystickButton(KeyCode key_code)
     {
         mode_ = Mode.KeyCode;
         key_code_ = key_code;
@@ -82,8 +82,8 @@ public class JoystickAxis
 	
     // メンバー.
     public Mode mode_;
-    public JoyStickKeyCode key_code_positive_;
-    public JoyStickKeyCode key_code_negative_;
+    public KeyCode key_code_positive_;
+    public KeyCode key_code_negative_;
     public string button_name_positive_ = string.Empty;
     public string button_name_negative_ = string.Empty;
     public string axis_name_ = string.Empty;
@@ -95,7 +95,7 @@ public class JoystickAxis
     }
 	
 	// KeyCode からの生成.
-	public JoystickAxis(JoyStickKeyCode key_code_positive, JoyStickKeyCode key_code_negative)
+	public JoystickAxis(KeyCode key_code_positive, KeyCode key_code_negative)
 	{
         mode_ = Mode.KeyCode;
         key_code_positive_ = key_code_positive;

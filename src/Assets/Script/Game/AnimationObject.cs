@@ -32,7 +32,7 @@ namespace Adventure
 				Transform effect_transform = prefab_.transform;
 				effect_transform.parent = transform;
 				effect_transform.localPosition = UnityEngine.Vector3.zero;
-				effect_transform.localRotation = Quaternion.identity;
+				effect_transform.localRotation = UnityEngine.Quaternion.identity;
 				animator_ = prefab_.GetComponent<Animator>();
 			}
 			else

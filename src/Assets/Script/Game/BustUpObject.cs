@@ -46,7 +46,7 @@ namespace Adventure
 				bustup_ = Object.Instantiate(bustup_object) as GameObject;
 				bustup_.transform.parent = transform;
 				bustup_.transform.localPosition = UnityEngine.Vector3.zero;
-				bustup_.transform.localRotation = Quaternion.identity;
+				bustup_.transform.localRotation = UnityEngine.Quaternion.identity;
 				bustup_visible_ = true;
 				bustup_color_ = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 

@@ -75,7 +75,7 @@ namespace Adventure
 					effect_ = Object.Instantiate(effect) as GameObject;
 					effect_.transform.parent = transform;
 					effect_.transform.localPosition = UnityEngine.Vector3.zero;
-					effect_.transform.localRotation = Quaternion.identity;
+					effect_.transform.localRotation = UnityEngine.Quaternion.identity;
 					
 					animation_ = effect_.GetComponentInChildren<Animation>();
 					plarticle_system_ = effect_.GetComponentsInChildren<ParticleSystem>();
@@ -109,7 +109,7 @@ namespace Adventure
 			enabled_rotate_ = flag;
 			if(!flag)
 			{
-				transform.localRotation = Quaternion.identity;
+				transform.localRotation = UnityEngine.Quaternion.identity;
 			}
 		}
 		public void SetBillBoard(bool flag)
@@ -117,7 +117,7 @@ namespace Adventure
 			billboard_ = flag;
 			if(!flag)
 			{
-				transform.localRotation = Quaternion.identity;
+				transform.localRotation = UnityEngine.Quaternion.identity;
 			}
 		}
 		public void Play()

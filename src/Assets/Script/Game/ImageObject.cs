@@ -27,7 +27,7 @@ namespace Adventure
 					GameObject sprite_object = new GameObject("Sprite");
 					sprite_object.transform.parent = transform;
 					sprite_object.transform.localPosition = UnityEngine.Vector3.zero;
-					sprite_object.transform.localRotation = Quaternion.identity;
+					sprite_object.transform.localRotation = UnityEngine.Quaternion.identity;
 					sprite_object.layer = LayerMask.NameToLayer("UI");
 					sprite_ = tk2dSprite.AddComponent(sprite_object, sprite_collection_data, 0);
 				}
@@ -46,12 +46,12 @@ namespace Adventure
 				Texture texture = Resources.Load<Texture>(name);
 				if(texture!=null)
 				{
-					tk2dSpriteCollectionData sprite_collection_data = tk2dRuntime.SpriteCollectionGenerator.CreateFromTexture(texture, tk2dSpriteCollectionSize.PixelsPerMeter(1.0f), new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(texture.width/2.0f, texture.height/2.0f));
+					tk2dSpriteCollectionData sprite_collection_data = tk2dRuntime.SpriteCollectionGenerator.CreateFromTexture(texture, tk2dSpriteCollectionSize.PixelsPerMeter(1.0f), new Rect(0.0f, 0.0f, texture.width, texture.height), new UnityEngine.Vector2(texture.width/2.0f, texture.height/2.0f));
 					GameObject sprite_object = sprite_collection_data.gameObject;
 					sprite_object.name = "Sprite";
 					sprite_object.transform.parent = transform;
 					sprite_object.transform.localPosition = UnityEngine.Vector3.zero;
-					sprite_object.transform.localRotation = Quaternion.identity;
+					sprite_object.transform.localRotation = UnityEngine.Quaternion.identity;
 					sprite_object.layer = LayerMask.NameToLayer("UI");
 					sprite_ = tk2dSprite.AddComponent(sprite_object, sprite_collection_data, 0);
 				}

@@ -161,7 +161,7 @@ namespace Scene.OptionMenu
 					this.volume_confirm_d_.transform.position = new Vector3 (this.transform.parent.position.x, 
 				                                                         this.transform.parent.position.y + 90, 
 				                                                         this.transform.parent.position.z - 30);
-					this.CurrentScreen = Option.ConfirmDialog;
+					this.CurrentScreen = Option.VolumeConfirmDialog;
 					this.GetComponent<GuideButton> ().enabled = false;
 					VolumeSettingConfirmDialog confirm_message_dialog = this.volume_confirm_d_.GetComponent<VolumeSettingConfirmDialog> ();
 					if (confirm_message_dialog != null) {
@@ -185,7 +185,7 @@ namespace Scene.OptionMenu
 				this.volume_reset_d_.transform.position = new Vector3 (this.transform.parent.position.x, 
 				                                                       this.transform.parent.position.y + 90, 
 				                                                       this.transform.parent.position.z - 30);
-				this.CurrentScreen = Option.BackDialog;
+				this.CurrentScreen = Option.VolumeResetDialog;
 				VolumeResetDialog confirm_message_dialog = this.volume_reset_d_.GetComponent<VolumeResetDialog> ();
 				if (confirm_message_dialog != null) {
 					confirm_message_dialog.volume_setting_menu_ = this;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Mkg;
 using Scene.Map;
 using Adventure;
 

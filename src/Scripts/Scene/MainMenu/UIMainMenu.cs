@@ -8,6 +8,7 @@ using System.Collections;
 using System.Linq;
 using UI.List;
 using UnityEngine;
+using Color = UnityEngine.Color;
 
 namespace Scene.MainMenu {
 	public class UIMainMenu : MonoBehaviour {

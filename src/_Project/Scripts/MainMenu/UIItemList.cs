@@ -8,6 +8,7 @@ using Haunted;
 using Haunted.Database;
 using ForUniLua;
 using CharacterData = Scene.MainMenu.CharacterData;
+using Color = UnityEngine.Color;
 
 public class UIItemList : MonoBehaviour
 {

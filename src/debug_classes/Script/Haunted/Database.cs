@@ -428,7 +428,7 @@ namespace Haunted.Database
 				1,
 				new object[]{ id, target }
 			);
-			if (function_call_result == MkLua.LuaFuncCallResult.Success) {
+			if (function_call_result == MkLua.LuaFuncCallResult.OK) {
 				result = (bool)returns [0];
 			}
 			else {
@@ -456,7 +456,7 @@ namespace Haunted.Database
 				1,
 				new object[]{ id, target }
 			);
-			if (function_call_result == MkLua.LuaFuncCallResult.Success) {
+			if (function_call_result == MkLua.LuaFuncCallResult.OK) {
 				result = (bool)returns [0];
 			}
 			else {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Adventure;
+using Vector3 = UnityEngine.Vector3;
 
 namespace Scene.Map
 {

@@ -162,9 +162,9 @@ namespace Adventure
             {
                 player.stamina = player.max_stamina;
                 player.forced_move = false;
-                player.forced_move_to = Vector3.zero;
+                player.forced_move_to = UnityEngine.Vector3.zero;
                 player.forced_move_to_power = 0.0f;
-                player.forced_move_vector = Vector3.zero;
+                player.forced_move_vector = UnityEngine.Vector3.zero;
             }
 
             // マップ上の追跡モードの敵キャラを消す。

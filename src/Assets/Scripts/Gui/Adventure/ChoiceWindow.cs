@@ -63,7 +63,7 @@ namespace Adventure
                 args_count = items_count;
             }
 
-            Vector3 offset_pos = Vector3.zero;
+            UnityEngine.Vector3 offset_pos = UnityEngine.Vector3.zero;
             offset_pos.y = (item_offset_ * (args_count - 1)) / 2.0f;
             for (int i = 0; i < args_count; i++)
             {

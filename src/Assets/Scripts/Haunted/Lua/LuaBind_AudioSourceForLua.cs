@@ -2,7 +2,6 @@ using System;
 
 using UniLua;
 
-using TalnobexProject;
 using Haunted;
 
 public class LuaBind_AudioSourceForLua : TaldaDor.MkGo.Lua.MkLuaLibInterface

@@ -2,7 +2,6 @@ using System;
 
 using UniLua;
 
-using TalnobexProject;
 using Haunted;
 
 public class LuaBind_AudioSystemForLua : TaldaDor.MkGo.Lua.MkLuaLibInterface

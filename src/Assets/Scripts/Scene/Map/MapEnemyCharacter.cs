@@ -4,6 +4,7 @@ using System.Collections;
 using TaldaDor.MkGo.Lua;
 using Adventure;
 using Vector3 = UnityEngine.Vector3;
+using Quaternion = UnityEngine.Quaternion;
 
 namespace Scene.Map
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using TaldaDor.MkGo.Lua;
 using Adventure;
 using Vector3 = UnityEngine.Vector3;
+using Quaternion = UnityEngine.Quaternion;
 
 namespace Scene.Map
 {
@@ -191,7 +192,7 @@ namespace Scene.Map
             common_ = Common.Instance();
             adventrue_system_ = Adventure.AdventureSystem.Instance();
             map_system_ = MapSystem.Instance();
-            save_load_controller_ = Adventure.SaveLoadController.Instance();
+            save_load_controller_ = SaveLoadController.Instance();
             if (database_ == null)
             {
                 database_ = Haunted.Database.Enemy.ReadDatabase();

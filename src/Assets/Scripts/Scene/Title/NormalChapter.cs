@@ -14,7 +14,7 @@ namespace Scene.Title
 
         private AudioSystem audio_system;
 
-        private AudioClipFinder audio_finder = new AudioClipFinder();
+        private Scene.OptionMenu.AudiosController audio_finder = new Scene.OptionMenu.AudiosController();
 
         private void Awake()
         {

@@ -11,7 +11,7 @@ namespace Scene.Title
 
         private AudioSystem audio_system;
 
-        private AudioClipFinder audio_finder = new AudioClipFinder();
+        private Scene.OptionMenu.AudiosController audio_finder = new Scene.OptionMenu.AudiosController();
 
         private bool available_to_press;
 

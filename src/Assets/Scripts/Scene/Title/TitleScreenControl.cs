@@ -13,7 +13,7 @@ namespace Scene.Title
 		
 		private bool accessed;
 
-        private AudioClipFinder audio_finder = new AudioClipFinder();
+        private Scene.OptionMenu.AudiosController audio_finder = new Scene.OptionMenu.AudiosController();
 
         private bool IsInterrupting
         {

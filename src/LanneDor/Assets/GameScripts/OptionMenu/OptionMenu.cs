@@ -2,7 +2,7 @@ using System;
 using Adventure;
 using ForUniLua;
 using UnityEngine;
-using VitaSystem;
+using Vector3 = UnityEngine.Vector3;
 
 namespace Scene.OptionMenu {
     public class OptionMenu : MonoBehaviour {

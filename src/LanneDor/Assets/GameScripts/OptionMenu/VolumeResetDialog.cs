@@ -1,6 +1,5 @@
 using ForUniLua;
 using UnityEngine;
-using VitaSystem;
 
 namespace Scene.OptionMenu {
     public class VolumeResetDialog : MonoBehaviour {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Adventure;
 using ForUniLua;
 using UnityEngine;
-using VitaSystem;
 
 namespace Scene.OptionMenu {
     public class VolumeSettingConfirmDialog : MonoBehaviour {

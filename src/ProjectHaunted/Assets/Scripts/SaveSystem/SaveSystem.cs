@@ -1,4 +1,3 @@
-using Scene.Credits;
 using System.Xml.Serialization;
 using UnityEngine;
 

@@ -41,6 +41,7 @@ public class HauntedLua{
 		{
 			lua_.Require<LuaBind_SystemForLua>();
 			lua_.Require<LuaBind_VitaButtonInputForLua>();
+			lua_.Require<LuaBind_MkLuaInput>();
 			lua_.Require<LuaBind_AudioSystemForLua>();
 			lua_.Require<LuaBind_AudioSourceForLua>();
 			lua_.Require<LuaBind_SystemData>();

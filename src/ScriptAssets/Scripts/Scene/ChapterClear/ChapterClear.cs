@@ -102,7 +102,7 @@ public class ChapterClear : MonoBehaviour
 
             if (this.choice_windows)
             {
-                this.choice_windows.OnConfirmation = (UIChoiceWindows windows, int index) =>
+                this.choice_windows.OnConfirmationCompleted = (UIChoiceWindows windows, int index) =>
                     {
                         if (index == 0)
                         {

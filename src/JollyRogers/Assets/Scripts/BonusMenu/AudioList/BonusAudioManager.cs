@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SyveTix;
 using UnityEngine;
 
 namespace Scene.BonusMenu

@@ -50,7 +50,7 @@ namespace Scene.Map
                 observers_ = new CharacterModelActiveObserver[joint_paths_.Length];
                 for (int i=0; i<joint_paths_.Length; ++i)
                 {
-                    Transform t = Scene.Map.ScriptHelper.GetChildTransform(model_.transform, joint_paths_[i]);
+                    Transform t = ScriptHelper.GetChildTransform(model_.transform, joint_paths_[i]);
                     if (t != null)
                     {
                         Joint joint = t.GetComponent<Joint>();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniLua;
-using AssetBundles;
 using Haunted.Database;
 
 namespace Scene.Map

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniLua;
-using AssetBundles;
 using TaldaDor.MkGo.Lua;
 using Haunted.Database;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniLua;
-using AssetBundles;
 
 namespace Scene.Map
 {

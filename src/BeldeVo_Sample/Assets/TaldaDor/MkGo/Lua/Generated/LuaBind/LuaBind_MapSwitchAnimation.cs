@@ -1,7 +1,4 @@
 using System;
-using Prirarel.Core.Types;
-using Scene.Enemy;
-using Scene.Message;
 using Scene.Map;
 using UnityEngine;
 using Haunted;
