@@ -97,7 +97,7 @@ namespace FSM {
                         state_ = null;
                     }
                 }
-            } while (continuation != Continuation.kContinue);
+            } while (continuation != Continuation.kContinue && !IsEnd());
         }
 
         // プライベート.

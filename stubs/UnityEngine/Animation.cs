@@ -22,7 +22,6 @@ namespace UnityEngine
     public struct AnimationInfo
     {
         public AnimationClip clip;
-        public float weight;
     }
 
     public class Animator : Behaviour
@@ -62,7 +61,7 @@ namespace UnityEngine
         public AnimationInfo[] GetCurrentAnimationClipState(int layer)
         {
             AnimationClip c = StateClip();
-            return c == null ? new AnimationInfo[0] : new[] { new AnimationInfo { clip = c, weight = 1 } };
+            return c == null ? new AnimationInfo[0] : new[] { new AnimationInfo { clip = c } };
         }
 
         void Update()

@@ -67,7 +67,7 @@ namespace UnityEngine
         double start_, end_ = double.MaxValue;
 
         public bool isPlaying { get { return playing_; } }
-        public float time { get { return time_; } set { time_ = value; } }
+        public float time { get { return time_; } }
         public int timeSamples
         {
             get { return clip == null ? 0 : (int)(time_ * clip.frequency); }

@@ -94,6 +94,7 @@ namespace UnityEngine
         internal Component Attach(Type type)
         {
             var c = (Component)New(type);
+            FillSerialized(c, 0);
             c.gameObject_ = this;
             components_.Add(c);
             return c;

@@ -34,7 +34,7 @@ namespace UnityEngine
             else Input.pressed_.Remove(id);
         }
 
-        // One frame in Unity's order: Start, Update, coroutines, OnAnimatorMove, LateUpdate, destroys, OnGUI, level load.
+        // One frame in Unity's order: Start, Update, coroutines, OnAnimatorMove, LateUpdate, destroys, OnPostRender (cameras), OnGUI, level load.
         public static void Frame(float deltaTime)
         {
             in_frame_ = true;
@@ -49,6 +49,7 @@ namespace UnityEngine
                 Pass(all, "OnAnimatorMove", c => (c.GetComponent(typeof(Animator)) as Behaviour)?.enabled == true);
                 Pass(all, "LateUpdate");
                 Object.DestroyDoomed();
+                Pass(all, "OnPostRender", c => (c.GetComponent(typeof(Camera)) as Behaviour)?.enabled == true);
                 Pass(all, "OnGUI");
                 Application.LoadPending();
                 Input.EndFrame();

@@ -13,15 +13,12 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
     }
 
     public struct LayerMask
     {
         static readonly string[] names_ = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
         public int value;
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         public static int NameToLayer(string layerName) { return System.Array.IndexOf(names_, layerName); }
     }
 

@@ -79,6 +79,21 @@ namespace UnityEngine
                 || t.IsDefined(typeof(SerializableAttribute), false) && t.IsClass && !t.IsAbstract && t != typeof(object) && !typeof(Delegate).IsAssignableFrom(t);
         }
 
+        // Unity's serializer leaves no serialized string, array, list or serializable-class field of a script null.
+        internal static void FillSerialized(object o, int depth)
+        {
+            for (Type t = o.GetType(); t != typeof(object) && !core_.Contains(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(All))
+                {
+                    Type ft = f.FieldType;
+                    if (depth > 6 || f.GetValue(o) != null || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))
+                        || !Serializable(ft) || typeof(Object).IsAssignableFrom(ft)) continue;
+                    object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : New(ft);
+                    if (!ft.IsArray && !ft.IsGenericType && ft != typeof(string)) FillSerialized(v, depth + 1);
+                    f.SetValue(o, v);
+                }
+        }
+
         static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             Object o;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering types (UnityEngine.Camera, Renderer, MeshRenderer, MeshFilter, Mesh, Material,
 // Shader, Texture, Texture2D, RenderTexture, Light): state holders, nothing is drawn.
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -43,7 +44,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material sharedMaterial;
-        bool own_material_;
+        [NonSerialized] bool own_material_;
 
         // As in Unity, reading material gives this renderer its own copy of the shared material.
         public Material material

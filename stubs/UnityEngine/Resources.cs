@@ -61,7 +61,8 @@ namespace UnityEngine
         }
 
         // <GameObject name=".." active="false" tag=".." layer=".." position="x,y,z" rotation="x,y,z" scale="x,y,z">
-        // holds child GameObjects and components (any other element, its type by name); attributes set fields.
+        // holds child GameObjects and components (any other element, its type by name); attributes set fields,
+        // child elements of a component set fields of serializable classes (see Nested).
         static GameObject ReadPrefab(string file)
         {
             var links = new List<Action<GameObject>>();
@@ -109,21 +110,35 @@ namespace UnityEngine
         static void Assign(object target, XElement e, GameObject root)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            foreach (XAttribute a in e.Attributes())
+            var values = e.Attributes().Select(a => Tuple.Create(a.Name.LocalName, (Func<Type, object>)(ft => Parse(ft, a.Value, root))))
+                .Concat(e.Elements().Select(c => Tuple.Create(c.Name.LocalName, (Func<Type, object>)(ft => Nested(ft, c, root)))));
+            foreach (var v in values)
             {
-                string name = a.Name.LocalName;
+                string name = v.Item1;
                 Type t = target.GetType();
                 for (; t != null; t = t.BaseType)
                 {
                     FieldInfo f = t.GetField(name, flags);
                     PropertyInfo p = f == null ? t.GetProperty(name, flags) : null;
-                    if (f != null) f.SetValue(target, Parse(f.FieldType, a.Value, root));
-                    else if (p != null && p.CanWrite) p.SetValue(target, Parse(p.PropertyType, a.Value, root));
+                    if (f != null) f.SetValue(target, v.Item2(f.FieldType));
+                    else if (p != null && p.CanWrite) p.SetValue(target, v.Item2(p.PropertyType));
                     else continue;
                     break;
                 }
                 if (t == null) throw new InvalidDataException(e.Name + " has no field " + name);
             }
+        }
+
+        // A child element of a component sets a field of a serializable class: its attributes and children are the
+        // object's fields; for an array or a list each child element is one item.
+        static object Nested(Type t, XElement e, GameObject root)
+        {
+            Type item = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
+            if (item == null) { object o = Object.New(t); Assign(o, e, root); return o; }
+            Array a = Array.CreateInstance(item, e.Elements().Count());
+            int i = 0;
+            foreach (XElement c in e.Elements()) a.SetValue(Nested(item, c, root), i++);
+            return t.IsArray ? a : Activator.CreateInstance(t, a);
         }
 
         static object Parse(Type t, string s, GameObject root)

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW : IDisposable, IDone
     {
         static readonly HttpClient client_ = new HttpClient();
         readonly CancellationTokenSource cancel_ = new CancellationTokenSource();

@@ -138,7 +138,7 @@ public class DeviceInputController : MonoBehaviour
 	
 	private void CheckReleasedButtonAction(VitaButtonInput.ButtonFlag buttonFlag, Action action)
 	{
-		if(vitaButtonInput.IsButtonDown(buttonFlag) && action != null)
+		if(vitaButtonInput.IsButtonUp(buttonFlag) && action != null)
 		{
 			action();
 		}

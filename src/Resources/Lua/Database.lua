@@ -114,6 +114,11 @@ Database.AlbumList = {
 	{id = 0, file_name = "event_001", group = "chapter01", thumbnail = "album_thumbnail_001", movie = false},
 	{id = 1, file_name = "event_002", group = "chapter01", thumbnail = "album_thumbnail_002", movie = false},
 	{id = 2, file_name = "OP_MOVIE", group = "movie", thumbnail = "album_thumbnail_op", movie = true},
+	{id = 3, file_name = "event_003", group = "chapter02", thumbnail = "album_thumbnail_003", movie = false},
+	{id = 4, file_name = "event_004", group = "chapter03", thumbnail = "album_thumbnail_004", movie = false},
+	{id = 5, file_name = "event_005", group = "chapter04", thumbnail = "album_thumbnail_005", movie = false},
+	{id = 6, file_name = "event_006", group = "chapter05", thumbnail = "album_thumbnail_006", movie = false},
+	{id = 7, file_name = "event_007", group = "chapter06", thumbnail = "album_thumbnail_007", movie = false},
 }
 
 -- BGM (id は bgm_flags の番号).

@@ -84,6 +84,7 @@ namespace Scene.OptionMenu
 		void OnEnable ()
 		{
 			VitaDeviceInputController.OnkCrossButtonEDown += this.HandleOnkCrossButtonEDown;
+			VitaDeviceInputController.OnkStartButtonEDown += this.HandleOnkStartButtonEDown;
 			
 			VitaDeviceInputController.OnkLeftButtonEDown += this.UpdateVolumeSetting;
 			VitaDeviceInputController.OnkLeftButtonERepeat += this.OnButtonLeftRightLongPress;
@@ -209,6 +210,7 @@ namespace Scene.OptionMenu
 		private void DisableButton ()
 		{
 			VitaDeviceInputController.OnkCrossButtonEDown -= this.HandleOnkCrossButtonEDown;
+			VitaDeviceInputController.OnkStartButtonEDown -= this.HandleOnkStartButtonEDown;
 			
 			VitaDeviceInputController.OnkLeftButtonEDown -= this.UpdateVolumeSetting;
 			VitaDeviceInputController.OnkLeftButtonERepeat -= this.OnButtonLeftRightLongPress;

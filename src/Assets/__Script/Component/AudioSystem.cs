@@ -121,7 +121,7 @@ public class AudioGroup
   {
     for (LinkedListNode<AudioSourceWrapper> node = source_list_.First;
          node != null; node = node.Next) {
-      node.Value.Play(fade_time, volume);
+      node.Value.Play(volume, fade_time);
     }
   }
 
@@ -373,7 +373,7 @@ public class AudioSourceWrapper
   public void Resume(float fade_time, float volume)
   {
     if (CanResume()) {
-      Play(fade_time, volume);
+      Play(volume, fade_time);
     }
   }
 

@@ -516,6 +516,8 @@ namespace Scene.OptionMenu
 			VitaDeviceInputController.OnkLeftButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkDownButton(RepeatMoveNextScreenCursorSlection);
 	
 			VitaDeviceInputController.OnkRightButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkLeftShoulderButtonEDown += OnPresskLeftShoulderButtonDown;
+			VitaDeviceInputController.OnkRightShoulderButtonEDown += OnPresskRightShoulderButtonDown;
 			
 			
 			
@@ -653,6 +655,8 @@ namespace Scene.OptionMenu
 	
 
 			VitaDeviceInputController.OnkRightButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkLeftShoulderButtonEDown -= OnPresskLeftShoulderButtonDown;
+			VitaDeviceInputController.OnkRightShoulderButtonEDown -= OnPresskRightShoulderButtonDown;
 			
 			if(screen_menu_slider_)
 			{

@@ -92,6 +92,7 @@ namespace TaldaDor.MkGo.Web {
 			command.Listener = listener;
 
 			command_queue_.Enqueue(command);
+			enabled = true;
 
 			return true;
 		}

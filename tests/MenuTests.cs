@@ -1,0 +1,186 @@
+// J15-J19: the in-game menu, the item lists, chapter clear and movies, their scenes built as the game's scenes hold them.
+using System;
+using System.IO;
+using System.Reflection;
+using Haunted;
+using Scene.MainMenu;
+using UI.List;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class MenuTests
+{
+	static tk2dSpriteCollectionData sprites_;
+
+	static MenuTests()
+	{
+		Host.RegisterScene("Menu", MenuScene);
+		Host.RegisterScene("ItemList", () => { Input(); ItemScreen<UIItemList>("ItemList").gameObject.SetActive(true); });
+		Host.RegisterScene("ChapterClear", () => { Input(); Add<Scene.ChapterClear.ChapterClear>(new GameObject("ChapterClear")); });
+		Host.RegisterScene("PlayMovie", () => {
+			GameObject root = Root("PlayMovie");
+			GameObject camera = Obj("MovieCamera", root.transform);
+			Add<Camera>(camera);
+			Add<PlayMovieMain>(root, "ctrl", Add<MovieController>(camera));
+			root.SetActive(true);
+		});
+	}
+
+	// Objects are built inactive under an inactive root, so that Awake sees the inspector's fields, as in a loaded scene.
+	static GameObject Obj(string name, Transform parent)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.transform.parent = parent;
+		go.SetActive(parent != null);
+		return go;
+	}
+
+	static GameObject Root(string name)
+	{
+		GameObject root = Obj(name, null);
+		sprites_ = Add<tk2dSpriteCollectionData>(Obj("Sprites", root.transform));
+		sprites_.spriteNames = new[] { "menu_off", "menu_on", "menu_icon_ayumi", "menu_icon_naomi", "item_icon_01", "item_icon_02", "item_icon_06", "item_icon_10" };
+		return root;
+	}
+
+	static T Add<T>(GameObject go, params object[] fields) where T : Component
+	{
+		T c = go.AddComponent<T>();
+		for (int i = 0; i < fields.Length; i += 2) Play.Set(c, (string)fields[i], fields[i + 1]);
+		return c;
+	}
+
+	static tk2dTextMesh Text(string name, Transform parent) { return Add<tk2dTextMesh>(Obj(name, parent)); }
+	static tk2dSprite Sprite(string name, Transform parent) { return Add<tk2dSprite>(Obj(name, parent), "collection", sprites_); }
+	static void Input() { new GameObject("Input").AddComponent<DeviceInputController>(); }
+
+	// A vertical list of rows copied from an inactive template (the prefab).
+	static UIScrollList List(GameObject go, UIListItemBase template, int rows)
+	{
+		UIScrollList list = Add<UIScrollList>(go, "prefabeItem", template, "capacityPerLine", 1, "heightSpacing", 40f);
+		list.container = go.transform;
+		FieldInfo view = typeof(UIScrollList).GetField("maxRowColumnInView", BindingFlags.Instance | BindingFlags.NonPublic);
+		view.SetValue(list, Activator.CreateInstance(view.FieldType, 1, rows));
+		return list;
+	}
+
+	static CharacterStatus StatusTemplate()
+	{
+		Transform t = Obj("CharacterStatus", null).transform;
+		return Add<CharacterStatus>(t.gameObject, "selectionLine", Obj("Selection", t).transform, "characterName", Text("Name", t), "icon", Sprite("Icon", t),
+			"hpGauge", Add<tk2dUIProgressBar>(Obj("HP", t)), "blackGauge", Add<tk2dUIProgressBar>(Obj("Black", t)));
+	}
+
+	static void MenuScene()
+	{
+		Input();
+		GameObject root = Root("MainMenu");
+		Add<MenuTransition>(root);
+		var items = new MenuParam[4];
+		for (int i = 0; i < items.Length; i++)
+			items[i] = Play.Set(Play.Set(Play.Set(new MenuParam(), "icon", Sprite("Menu" + i, root.transform)), "icon_on", "menu_on"), "icon_off", "menu_off");
+		Add<UIMainMenu>(root, "characterStatus", List(Obj("CharacterList", root.transform), StatusTemplate(), 3),
+			"selection_menu", Add<SelectionMenu>(Obj("SelectionMenu", root.transform), "menu_params", items),
+			"playTime", Text("PlayTime", root.transform), "menuItemMessage", Text("MsgText", root.transform));
+		root.SetActive(true);
+	}
+
+	static T ItemScreen<T>(string name) where T : UIItemList
+	{
+		GameObject root = Root(name);
+		Add<MenuTransition>(root);
+		Transform rows = Obj("Row", null).transform;
+		GameObject characters = Obj("CharacterList", root.transform);
+		Sprite("CircleButton", characters.transform);
+		Transform desc = Obj("Description", root.transform).transform;
+		return Add<T>(root, "itemList", List(Obj("ItemList", root.transform), Add<UIListItem>(rows.gameObject, "selectionLine", Obj("Selection", rows).transform, "text", Text("Name", rows)), 6),
+			"characterStatusList", List(characters, StatusTemplate(), 3),
+			"itemDescription", Add<UIItemDescription>(desc.gameObject, "image", Sprite("Image", desc), "nameText", Text("Name", desc),
+				"descriptionText", Text("Desc", desc), "circleButton", Sprite("CircleButton", desc)));
+	}
+
+	static void Wait(string scene)
+	{
+		Assert.True(Play.Until(() => Application.loadedLevelName == scene && !Common.Instance().is_level_load_fading), "loading " + scene);
+	}
+
+	static void Open(string scene)
+	{
+		Common.Instance().LoadLevel(scene);
+		Wait(scene);
+	}
+
+	static string TextOf(string path) { return GameObject.Find(path).GetComponent<tk2dTextMesh>().text; }
+
+	// The party (characters at full health) and the items, in this order.
+	static GameData Data(string[] party, params string[] items)
+	{
+		GameData data = Common.Instance().game_data;
+		while (data.character_count > 0) data.RemoveCharacter(data.characters[0].id);
+		while (data.item_count > 0) data.RemoveItem(data.items[0]);
+		foreach (string id in party) data.AddCharacter(id);
+		foreach (string id in items) data.AddItem(id);
+		data.current_character_index = 0;
+		data.chapter_name = "00";
+		data.map_scene_name = "school_entrance";
+		return data;
+	}
+
+	[Fact]
+	public void J15_InGameMenu()
+	{
+		Play.Boot();
+		Common common = Common.Instance();
+		GameData data = Data(new[] { "ayumi", "naomi" });
+		SaveLoadController.Instance().CallSaveForGameData();
+		Open("Menu");
+		UIMainMenu menu = Object.FindObjectOfType<UIMainMenu>();
+		Assert.True(Play.Until(() => !menu.IsInterrupting));
+		int time = common.system_data.play_time;
+		Assert.Equal(string.Format("PLAY TIME {0:000}:{1:00}:{2:00}", time / 3600, time % 3600 / 60, time % 60), TextOf("MainMenu/PlayTime"));
+		Assert.Equal("直美", TextOf("MainMenu/CharacterList/viewer_1_0/Name"));
+		Assert.False(GameObject.Find("MainMenu/CharacterList/viewer_2_0").activeSelf);
+		Assert.Equal("持っているアイテムを確認します。", TextOf("MainMenu/MsgText"));
+
+		Play.Press("Circle");	// items, and × back from the item list
+		Wait("ItemList");
+		Play.Frames(40);
+		Play.Press("Cross");
+		Wait("Menu");
+
+		menu = Object.FindObjectOfType<UIMainMenu>();
+		Assert.True(Play.Until(() => !menu.IsInterrupting));
+		Play.Press("Ddown");
+		Assert.Equal("音量などの設定を変更します。", TextOf("MainMenu/MsgText"));
+		Play.Press("Circle");
+		Wait("OptionMenu");
+		Assert.Equal("Menu", Scene.OptionMenu.OptionMenu.open_option_by_);
+
+		Open("Menu");	// continue: the saved game (the map school_entrance) is loaded and resumed on its map
+		menu = Object.FindObjectOfType<UIMainMenu>();
+		Assert.True(Play.Until(() => !menu.IsInterrupting));
+		Play.Press("Ddown");
+		data.map_scene_name = "infirmary";
+		Play.Press("Circle");
+		Wait("school_entrance");
+
+		Open("Menu");	// return to title: the choice window, yes, then chapter clear
+		menu = Object.FindObjectOfType<UIMainMenu>();
+		Assert.True(Play.Until(() => !menu.IsInterrupting));
+		for (int i = 0; i < 3; i++) Play.Press("Ddown");
+		Play.Press("Circle");
+		UIChoiceWindows window = Object.FindObjectOfType<UIChoiceWindows>();
+		Assert.True(Play.Until(() => window.IsStandBy));
+		Assert.Equal("タイトル画面へ戻りますか？\nセーブしていない進行は失われます。", TextOf("MainMenu/MsgText"));
+		Play.Press("Circle");
+		Wait("ChapterClear");
+
+		Open("Menu");	// × back to the map
+		menu = Object.FindObjectOfType<UIMainMenu>();
+		Assert.True(Play.Until(() => !menu.IsInterrupting));
+		Play.Press("Cross");
+		Wait("school_entrance");
+	}
+}
