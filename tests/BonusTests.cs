@@ -10,7 +10,7 @@ using Kind = Scene.BonusMenu.MoveUI.UI.ObjectType;
 using Object = UnityEngine.Object;
 using Slide = Scene.BonusMenu.MoveUI.UI.SlideOption.SlideType;
 
-public class BonusTests
+public class BonusTests : IDisposable
 {
 	static Transform prefabs_;	// the prefabs: an inactive holder kept over level loads
 	static tk2dSpriteCollectionData sprites_;
@@ -23,7 +23,6 @@ public class BonusTests
 		Assert.True(Play.Until(() => !Common.Instance().is_level_load_fading));
 		Host.RegisterScene("Bonus", () => new GameObject("Bonus Sound").AddComponent<BonusAudioManager>());
 		Application.LoadLevel("Bonus");
-		if (prefabs_) Object.DestroyImmediate(prefabs_.gameObject);
 		prefabs_ = new GameObject("Prefabs").transform;
 		prefabs_.gameObject.SetActive(false);
 		Object.DontDestroyOnLoad(prefabs_);
@@ -33,6 +32,8 @@ public class BonusTests
 			.Concat("bgm_1play bgm_allplay bgm_randomplay bgm_off bgm_on album_thumbnail_op albumlist_thumbnail_none castmessage_ayumi castmessage_naomi castmessage_unknown".Split(' ')).ToArray();
 		bonus_menu_ = Obj("Bonus Menu", prefabs_);
 	}
+
+	public void Dispose() { Object.DestroyImmediate(prefabs_.gameObject); }
 
 	static GameObject Obj(string name, Transform parent)
 	{
@@ -237,14 +238,234 @@ public class BonusTests
 		Assert.True(Play.Until(() => Shown(album, album.mainMenuInDisplayImage) == "event_002"));
 		Play.Press("Right Shoulder");
 		Assert.True(Play.Until(() => Shown(album, album.mainMenuInDisplayImage) == "event_003"));
+		Play.Press("Left Shoulder");
+		Assert.True(Play.Until(() => Shown(album, album.mainMenuInDisplayImage) == "event_001"));
 		Play.Press("Cross");
 		Assert.True(Play.Until(() => !album.albumMenuWhenDisplayImage.activeSelf && album.enabled));
 
-		Play.Press("Dleft");
+		Play.Press("Dright");
 		Play.Press("Circle");
 		Assert.True(Play.Until(() => Object.FindObjectOfType<MovieController>()?.MovieName == "OP_MOVIE.mp4"));
 		Assert.True(Play.Until(() => Application.loadedLevelName == "Album" && album.gameObject.activeSelf && !Common.Instance().is_level_load_fading));
 		Leave(album);
 		Assert.Equal(new[] { "event_001", "event_002", "event_003" }, Album.FileNameImages);
+	}
+
+	[Fact]
+	public void J11_BGMList()
+	{
+		LoadBonus();
+		Unlock(Data.bgm_flags, 0, 1);
+		Album.FileNameImages.Clear();
+		Album.FileNameImages.AddRange(new[] { "event_001", "event_002" });
+		var prefab = Prefab<BGMList>();
+		Transform root = prefab.transform, main = root.Find("Main - Menu"), buttons = root.Find("Button - Menu");
+		prefab.songItemPrefab = Row();
+		prefab.songParent = Obj("Songs", main).transform;
+		prefab.scroll = Obj("Scroll", main).transform;
+		prefab.programSongParent = Obj("Program", main).transform;
+		prefab.programScroll = Obj("ProgramScroll", main).transform;
+		prefab.songTitle = Text("Title", main);
+		prefab.cdIcon = Obj("CD", main).AddComponent<tk2dSpriteAnimator>();
+		prefab.cdIcon.defaultClipName = "CDPlaying";
+		prefab.playBackForm = Sprite("PlayMode", main, "bgm_1play");
+		prefab.onOff = Sprite("Slideshow", main, "bgm_off");
+		prefab.kCircle = Sprite("kCircle", buttons);
+		prefab.kSelect = Sprite("kSelect", buttons, "common_icon_select");
+		prefab.kStart = Sprite("kStart", buttons, "common_icon_start");
+		prefab.messageWindows = Window("MessageWindows", root).gameObject;
+		Transform message = prefab.messageWindows.transform;
+		prefab.messageText = Text("Message", message);
+		prefab.yesText = Text("Yes", message);
+		prefab.noText = Text("No", message);
+		prefab.kCircleInMessageWindows = Sprite("kCircle", message, "common_icon_circle");
+		prefab.kCrossInMessageWindows = Sprite("kCross", message, "common_icon_cross");
+		prefab.imageOfAudioPlayback = Window("ImageAudio", root).gameObject;
+		Transform slideshow = prefab.imageOfAudioPlayback.transform;
+		prefab.mainMenuInImageAudio = Obj("Image", slideshow).transform;
+		prefab.imageOfAudioPlaybackButton = Obj("Buttons", slideshow);
+		prefab.imageSongTitle = Text("Title", Obj("TitleWindow", slideshow).transform);
+		prefab.kCircleInImageAudio = Sprite("kCircle", prefab.imageOfAudioPlaybackButton.transform, "common_icon_stop");
+		prefab.kSelectInImageAudio = Sprite("kSelect", prefab.imageOfAudioPlaybackButton.transform, "common_icon_select");
+		prefab.kLeftInImageAudio = Sprite("kL", prefab.imageOfAudioPlaybackButton.transform);
+		prefab.kRightInImageAudio = Sprite("kR", prefab.imageOfAudioPlaybackButton.transform);
+		Guide(prefab, ("Main", prefab.kStart, Flag.kStart), ("Main", prefab.kSelect, Flag.kSelect), ("MessageWindows", prefab.kCircleInMessageWindows, Flag.kCircle),
+			("MessageWindows", prefab.kCrossInMessageWindows, Flag.kCross), ("ImageAudio", prefab.kSelectInImageAudio, Flag.kSelect));
+
+		BGMList bgm = Open(prefab);
+		BonusAudioManager sound = BonusAudioManager.Instance;
+		Assert.Equal(new[] { "天神小学校", "追跡者", "？？？" }, Texts(bgm.songParent));
+		Assert.Equal("天神小学校", bgm.songTitle.text);
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => sound.IsPlayingBGM && Name(bgm.kCircle) == "common_icon_stop"));
+		Play.Frames(45);	// a one-second song played again in one-song mode
+		Assert.True(sound.IsPlayingBGM);
+		Assert.Equal("天神小学校", sound.GetPlayingAudioTitle);
+		Play.Press("Triangle");
+		Assert.True(Play.Until(() => bgm.songTitle.text == "追跡者"));
+		Play.Press("Triangle");
+		Assert.Equal("bgm_randomplay", Name(bgm.playBackForm));
+		Assert.True(Play.Until(() => bgm.songTitle.text == "天神小学校"));
+		Play.Press("Triangle");
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => !sound.IsPlayingBGM && Name(bgm.kCircle) == "common_icon_play"));
+
+		Play.Press("Square");
+		Assert.Equal(new[] { "天神小学校" }, Texts(bgm.programSongParent));
+		Play.Press("Cross");
+		Assert.Empty(Texts(bgm.programSongParent));
+		Play.Press("Square");
+		Play.Press("Square");
+		Play.Press("Ddown");
+		Play.Press("Square");
+		Assert.Equal(new[] { "追跡者", "天神小学校" }, Texts(bgm.programSongParent));
+		Play.Press("Ddown");
+		Play.Press("Square");
+		Assert.Equal(new[] { "天神小学校", "追跡者" }, Texts(bgm.programSongParent));
+		Play.Press("Start");
+		Assert.True(Play.Until(() => bgm.messageWindows.activeSelf));
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => !bgm.messageWindows.activeSelf));
+		Assert.Empty(Texts(bgm.programSongParent));
+
+		Play.Press("Select");
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => bgm.imageOfAudioPlayback.activeSelf && Shown(bgm, bgm.mainMenuInImageAudio) == "event_001"));
+		Assert.Equal(sound.GetPlayingAudioTitle, bgm.imageSongTitle.text);
+		Assert.True(Play.Until(() => Shown(bgm, bgm.mainMenuInImageAudio) == "event_002"));
+		Play.Press("Cross");
+		Assert.True(Play.Until(() => !bgm.imageOfAudioPlayback.activeSelf && bgm.enabled && !sound.IsPlayingBGM));
+		Leave(bgm);
+	}
+
+	[Fact]
+	public void J12_CastMessage()
+	{
+		LoadBonus();
+		Unlock(Data.cast_message_flags, 0);
+		var prefab = Prefab<CastMessage>();
+		Transform root = prefab.transform, main = root.Find("Main - Menu");
+		prefab.itemParent = main;
+		prefab.item = Obj("Page", prefabs_).transform;
+		for (int i = 0; i < 8; i++) Sprite("Image" + i, prefab.item).transform.localPosition = new Vector3(i / 4 * 200, i % 4 * -60, 0);
+		prefab.cursor = Sprite("Cursor", root).transform;
+		prefab.leftIcon = Obj("L", root);
+		prefab.rightIcon = Obj("R", root);
+		prefab.numberOfThumbnail = Text("Page", root);
+		prefab.kCircle = Sprite("kCircle", root.Find("Button - Menu"));
+		Text("Text", Sprite("Message Window", root, "common_icon_circle").transform);
+		Guide(prefab);
+
+		CastMessage cast = Open(prefab);
+		BonusAudioManager sound = BonusAudioManager.Instance;
+		tk2dTextMesh subtitle = cast.transform.Find("Message Window/Text").GetComponent<tk2dTextMesh>();
+		Transform page = cast.itemParent.GetChild(0);
+		Assert.Equal("1/1", cast.numberOfThumbnail.text);
+		Assert.Equal(new[] { "castmessage_ayumi", "castmessage_unknown" }, new[] { Name(page.GetChild(0).GetComponent<tk2dSprite>()), Name(page.GetChild(1).GetComponent<tk2dSprite>()) });
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => sound.IsPlayingVoice && subtitle.text == "あゆみ役の声です。"));
+		Assert.True(Play.Until(() => subtitle.text == "最後まで遊んでくれて、\nありがとう。" && sound.VoiceTime >= 1f));
+		Assert.True(Play.Until(() => !sound.IsPlayingVoice && Name(cast.kCircle) == "common_icon_play" && subtitle.text == ""));
+		Play.Press("Ddown");
+		Play.Press("Circle");
+		Play.Frames(10);
+		Assert.False(sound.IsPlayingVoice);
+		Assert.Equal("common_icon_play", Name(cast.kCircle));
+		Leave(cast);
+	}
+
+	[Fact]
+	public void J13_BinauralVoice()
+	{
+		LoadBonus();
+		Unlock(Data.binaural_voice_flags, 0, 1);
+		var prefab = Prefab<BinauralVoice>();
+		Transform root = prefab.transform, main = root.Find("Main - Menu"), buttons = root.Find("Button - Menu");
+		prefab.voiceItem = Row();
+		prefab.voices = Obj("Voices", main).transform;
+		prefab.voiceScroll = Obj("Scroll", main).transform;
+		prefab.voicesInProgram = Obj("Program", main).transform;
+		prefab.voiceScrollInProgram = Obj("ProgramScroll", main).transform;
+		prefab.characterName = Text("Character", main);
+		prefab.subTitle = Text("Subtitle", main);
+		prefab.playbackForm = Sprite("PlayMode", main, "bgm_1play");
+		prefab.kCircle = Sprite("kCircle", buttons);
+		prefab.kStart = Sprite("kStart", buttons, "common_icon_start");
+		prefab.messageWindows = Window("MessageWindows", root).gameObject;
+		Transform message = prefab.messageWindows.transform;
+		prefab.messageText = Text("Message", message);
+		prefab.yesText = Text("Yes", message);
+		prefab.noText = Text("No", message);
+		prefab.kCircleInMessageWindows = Sprite("kCircle", message, "common_icon_circle");
+		prefab.kCrossInMessageWindows = Sprite("kCross", message, "common_icon_cross");
+		Guide(prefab, ("Main", prefab.kStart, Flag.kStart), ("MessageWindows", prefab.kCircleInMessageWindows, Flag.kCircle), ("MessageWindows", prefab.kCrossInMessageWindows, Flag.kCross));
+
+		BinauralVoice voice = Open(prefab);
+		BonusAudioManager sound = BonusAudioManager.Instance;
+		Assert.Equal("All", voice.characterName.text);
+		Assert.Equal(new[] { "おやすみなさい", "後ろにいるよ", "？？？" }, Texts(voice.voices));
+		Play.Press("Right Shoulder");
+		Assert.Equal("あゆみ", voice.characterName.text);
+		Assert.Equal(new[] { "おやすみなさい", "後ろにいるよ" }, Texts(voice.voices));
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => sound.IsPlayingVoice && voice.subTitle.text == "……ねえ、眠れないの？ 朝まで一緒にいてあげる。"));
+		Play.Press("Triangle");
+		Assert.True(Play.Until(() => sound.IsPlayingVoice && voice.subTitle.text == "振り向いちゃ駄目。……まだ、そこにいるから。"));
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => !sound.IsPlayingVoice && voice.subTitle.text == ""));
+
+		Play.Press("Square");
+		Play.Press("Square");
+		Assert.Equal(new[] { "おやすみなさい" }, Texts(voice.voicesInProgram));
+		Play.Press("Start");
+		Assert.True(Play.Until(() => voice.messageWindows.activeSelf));
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => !voice.messageWindows.activeSelf));
+		Assert.Empty(Texts(voice.voicesInProgram));
+		Leave(voice);
+	}
+
+	[Fact]
+	public void J14_BasicKnowledge()
+	{
+		LoadBonus();
+		Unlock(Data.basic_knowledge_flags, 0, 2);
+		var prefab = Prefab<BasicKnowledge>();
+		Transform root = prefab.transform, main = root.Find("Main - Menu");
+		prefab.termItem = Row();
+		prefab.terms = Obj("Terms", main).transform;
+		prefab.termScroll = Obj("Scroll", main).transform;
+		prefab.categoryName = Text("Category", main);
+		prefab.image = Sprite("Image", main);
+		prefab.messageWindows = Window("MessageWindows", root).gameObject;
+		Transform message = prefab.messageWindows.transform;
+		prefab.termTextInMessageWindows = Text("Term", message);
+		prefab.messageText = Text("Text", message);
+		prefab.scrollInMessageWindows = Obj("Scroll", message).transform;
+		Guide(prefab);
+
+		BasicKnowledge knowledge = Open(prefab);
+		Assert.Equal("All", knowledge.categoryName.text);
+		Assert.Equal(new[] { "天神小学校", "？？？", "しあわせの紙人形" }, Texts(knowledge.terms));
+		Play.Press("Ddown");
+		Play.Press("Circle");
+		Play.Frames(30);
+		Assert.False(knowledge.messageWindows.activeSelf);
+		Play.Press("Ddown");
+		Assert.Equal("紙人形を全員で引っ張り、", knowledge.messageText.text);
+		Play.Press("Right Shoulder");
+		Assert.Equal("場所", knowledge.categoryName.text);
+		Assert.Equal(new[] { "天神小学校", "？？？" }, Texts(knowledge.terms));
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => knowledge.messageWindows.activeSelf && knowledge.enabled));
+		Assert.Equal("天神小学校", knowledge.termTextInMessageWindows.text);
+		Play.Press("Ddown");
+		Play.Press("Ddown");
+		Assert.Equal("出口は見つかっていない。", knowledge.messageText.text);
+		Play.Press("Dup");
+		Assert.Equal("ある“おまじない”をした者が迷い込むという。", knowledge.messageText.text);
+		Play.Press("Cross");
+		Assert.True(Play.Until(() => !knowledge.messageWindows.activeSelf && knowledge.enabled));
+		Leave(knowledge);
 	}
 }

@@ -769,9 +769,9 @@ namespace Scene.Map
                 return lua.L_Error("GetPosition is function not static.");
             }
             lua.GetField(1, "this");
-            MapCharacterForLua for_lua = lua.ToObject(-1) as MapCharacterForLua;
+            MapEnemyCharacterForLua for_lua = lua.ToObject(-1) as MapEnemyCharacterForLua;
             lua.SetTop(0);
-            Adventure.Vector3.Push(lua, for_lua.transform.position);
+            Adventure.Vector3.Push(lua, for_lua.enemy_.transform.position);
             return 1;
         }
 

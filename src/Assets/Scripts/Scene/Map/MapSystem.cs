@@ -219,7 +219,7 @@ public class MapSystem : MonoBehaviour
 		adventrue_system.script_end_event += OnScriptEnd;
 		adventrue_system_ = adventrue_system;
 		save_load_controller_ = SaveLoadController.Instance();
-		map_camera_default_setting_ = Resources.Load("ScriptableObject/MapCameraDefaultSetting", typeof(CharacterModelResource)) as MapCameraDefaultSetting;
+		map_camera_default_setting_ = Resources.Load("ScriptableObject/MapCameraDefaultSetting", typeof(MapCameraDefaultSetting)) as MapCameraDefaultSetting;
 		map_name_window_.Initialize();
 		CreatePlayerCharacterObject();
 		CreateEnemyCharactersObjectRoot();
