@@ -33,7 +33,7 @@ public class BonusTests : IDisposable
 		bonus_menu_ = Obj("Bonus Menu", prefabs_);
 	}
 
-	public void Dispose() { Object.DestroyImmediate(prefabs_.gameObject); }
+	public void Dispose() { if (prefabs_) Object.DestroyImmediate(prefabs_.gameObject); }
 
 	static GameObject Obj(string name, Transform parent)
 	{
@@ -64,11 +64,11 @@ public class BonusTests : IDisposable
 		return new MoveUI.UI { menuId = id, menuObject = go, objectType = kind, slideOption = new MoveUI.UI.SlideOption { slideIn = slideIn, slideOut = slideOut } };
 	}
 
-	static MoveUI Window(string name, Transform parent, bool active = false)
+	static MoveUI Window(string name, Transform parent)
 	{
 		var move = Obj(name, parent).AddComponent<MoveUI>();
 		move.menuUI = new MoveUI.UI[0];
-		move.gameObject.SetActive(active);
+		move.gameObject.SetActive(false);
 		return move;
 	}
 

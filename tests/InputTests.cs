@@ -14,6 +14,7 @@ public class InputTests
 	public void J27_VitaInput()
 	{
 		Play.Boot();
+		Application.LoadLevel("Void");	// no other scene's input controllers count their events too
 		VitaButtonInput input = VitaButtonInput.Instance();
 		var log = new List<string>();
 		GameObject controllers = new GameObject("Controllers");

@@ -19,7 +19,7 @@ public class MenuTests
 		Host.RegisterScene("ItemList", () => { Input(); ItemScreen<UIItemList>("ItemList").gameObject.SetActive(true); });
 		Host.RegisterScene("ChapterClear", () => { Input(); Add<Scene.ChapterClear.ChapterClear>(new GameObject("ChapterClear")); });
 		Host.RegisterScene("PlayMovie", () => {
-			GameObject root = Root("PlayMovie");
+			GameObject root = Obj("PlayMovie", null);
 			GameObject camera = Obj("MovieCamera", root.transform);
 			Add<Camera>(camera);
 			Add<PlayMovieMain>(root, "ctrl", Add<MovieController>(camera));
@@ -108,11 +108,12 @@ public class MenuTests
 
 	static void Open(string scene)
 	{
+		Assert.True(Play.Until(() => !Common.Instance().is_level_load_fading));
 		Common.Instance().LoadLevel(scene);
 		Wait(scene);
 	}
 
-	static string TextOf(string path) { return GameObject.Find(path).GetComponent<tk2dTextMesh>().text; }
+	static string TextOf(Component root, string path) { return root.transform.Find(path).GetComponent<tk2dTextMesh>().text; }
 
 	// The party (characters at full health) and the items, in this order.
 	static GameData Data(string[] party, params string[] items)
@@ -139,10 +140,10 @@ public class MenuTests
 		UIMainMenu menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		int time = common.system_data.play_time;
-		Assert.Equal(string.Format("PLAY TIME {0:000}:{1:00}:{2:00}", time / 3600, time % 3600 / 60, time % 60), TextOf("MainMenu/PlayTime"));
-		Assert.Equal("直美", TextOf("MainMenu/CharacterList/viewer_1_0/Name"));
-		Assert.False(GameObject.Find("MainMenu/CharacterList/viewer_2_0").activeSelf);
-		Assert.Equal("持っているアイテムを確認します。", TextOf("MainMenu/MsgText"));
+		Assert.Equal(string.Format("PLAY TIME {0:000}:{1:00}:{2:00}", time / 3600, time % 3600 / 60, time % 60), TextOf(menu, "PlayTime"));
+		Assert.Equal("直美", TextOf(menu, "CharacterList/viewer_1_0/Name"));
+		Assert.False(menu.transform.Find("CharacterList/viewer_2_0").gameObject.activeSelf);
+		Assert.Equal("持っているアイテムを確認します。", TextOf(menu, "MsgText"));
 
 		Play.Press("Circle");	// items, and × back from the item list
 		Wait("ItemList");
@@ -153,7 +154,7 @@ public class MenuTests
 		menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		Play.Press("Ddown");
-		Assert.Equal("音量などの設定を変更します。", TextOf("MainMenu/MsgText"));
+		Assert.Equal("音量などの設定を変更します。", TextOf(menu, "MsgText"));
 		Play.Press("Circle");
 		Wait("OptionMenu");
 		Assert.Equal("Menu", Scene.OptionMenu.OptionMenu.open_option_by_);
@@ -173,7 +174,7 @@ public class MenuTests
 		Play.Press("Circle");
 		UIChoiceWindows window = Object.FindObjectOfType<UIChoiceWindows>();
 		Assert.True(Play.Until(() => window.IsStandBy));
-		Assert.Equal("タイトル画面へ戻りますか？\nセーブしていない進行は失われます。", TextOf("MainMenu/MsgText"));
+		Assert.Equal("タイトル画面へ戻りますか？\nセーブしていない進行は失われます。", TextOf(menu, "MsgText"));
 		Play.Press("Circle");
 		Wait("ChapterClear");
 
@@ -181,6 +182,115 @@ public class MenuTests
 		menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		Play.Press("Cross");
+		Wait("school_entrance");
+	}
+
+	[Fact]
+	public void J16_ItemList()
+	{
+		Play.Boot();
+		GameData data = Data(new[] { "ayumi" }, "item01", "item02", "item06", "item10");
+		Character ayumi = data.characters[0];
+		ayumi.hp = 40;
+		UIItemList.isFromMainMenu = true;
+		Open("ItemList");
+		UIItemList screen = Object.FindObjectOfType<UIItemList>();
+		Transform desc = screen.transform.Find("Description"), circle = desc.Find("CircleButton");
+		Play.Frames(40);
+		Assert.Equal("救急箱", TextOf(desc, "Name"));
+		Assert.Equal("お札", TextOf(screen, "ItemList/viewer_1_0/Name"));
+		Assert.True(circle.gameObject.activeSelf);
+
+		Play.Press("Circle");	// the first aid kit on ayumi: +50 HP, and it is gone
+		Play.Frames(20);
+		Play.Press("Circle");
+		Assert.Equal(90, ayumi.hp);
+		Assert.Equal(-1, data.SearchItem("item01"));
+		Play.Press("Cross");
+		Play.Frames(20);
+		Assert.Equal("お札", TextOf(desc, "Name"));
+
+		Play.Press("Circle");	// the charm: ayumi has no black to lower, so ○ is greyed and does nothing
+		Play.Frames(20);
+		Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), screen.transform.Find("CharacterList/CircleButton").GetComponent<tk2dSprite>().color);
+		Play.Press("Circle");
+		Assert.Equal(0, data.SearchItem("item02"));
+		Play.Press("Cross");
+		Play.Frames(20);
+		Play.Press("Ddown");	// the battery: the flashlight is full, so greyed
+		Assert.Equal(new Color(0.5f, 0.5f, 0.5f, 1f), circle.GetComponent<tk2dSprite>().color);
+		Play.Press("Ddown");	// the key is only used in events
+		Assert.Equal("保健室の鍵", TextOf(desc, "Name"));
+		Assert.False(circle.gameObject.activeSelf);
+		Play.Press("Cross");
+		Wait("Menu");
+	}
+
+	[Fact]
+	public void J17_EventItemPicker()
+	{
+		Play.Boot();
+		GameData data = Data(new[] { "ayumi" }, "item01", "item10");
+		Open("Void");
+		LuaItemList picker = ItemScreen<LuaItemList>("LuaItemList");
+		GameObject caller = Root("LuaItemListCaller");
+		Add<LuaItemListCaller>(caller, "nowLoading", Obj("NowLoading", caller.transform), "itemList", picker);
+		caller.SetActive(true);
+		picker.gameObject.SetActive(true);
+		Play.Frames(1);
+
+		HauntedLua.Instance().lua.CallLuaFunction("LoadAdventureScript", "Chapter_00/infirmary_door");
+		Assert.True(Play.Until(() => picker.gameObject.activeSelf));
+		Play.Frames(40);
+		Assert.False(picker.transform.Find("Description/CircleButton").gameObject.activeSelf);	// the first aid kit is not an event item
+		Play.Press("Ddown");
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => !Adventure.AdventureSystem.Instance().is_running));
+		Assert.False(picker.gameObject.activeSelf);
+		Assert.Equal(-1, data.SearchItem("item10"));
+	}
+
+	[Fact]
+	public void J18_ChapterClear()
+	{
+		Play.Boot();
+		string save = Path.Combine(Host.SaveDataFolder, "SAVEDATA00");	// the system data's slot
+		foreach (string button in new[] { "Circle", "Cross" })
+		{
+			File.Delete(save);
+			Open("ChapterClear");
+			UIChoiceWindows window = Object.FindObjectOfType<UIChoiceWindows>();
+			Assert.True(Play.Until(() => window.IsStandBy));
+			Play.Press(button);
+			Wait("title");
+			Assert.Equal(button == "Circle", File.Exists(save));
+		}
+	}
+
+	[Fact]
+	public void J19_Movie()
+	{
+		Play.Boot();
+		PlayMovieMain.Setup("OP_MOVIE", "title", true, true);
+		Open("PlayMovie");
+		MovieController movie = Object.FindObjectOfType<MovieController>();
+		Assert.True(Play.Until(() => movie.IsPlaying));
+		Assert.Equal("OP_MOVIE.mp4", movie.MovieName);
+		Play.Press("Select");	// pause: the movie stands still
+		ulong time = movie.GetCurrentTime();
+		Play.Frames(10);
+		Assert.True(movie.IsPausing);
+		Assert.Equal(time, movie.GetCurrentTime());
+		Play.Press("Select");
+		Play.Frames(10);
+		Assert.True(movie.GetCurrentTime() > time);
+		Play.Press("Start");	// skip
+		Assert.True(movie.IsFinish);
+		Wait("title");
+
+		Data(new[] { "ayumi" });	// a movie from the map plays to its end, then the saved map loads
+		PlayMovieMain.SetupToMapForLua("OP_MOVIE", false, false);
+		Open("PlayMovie");
 		Wait("school_entrance");
 	}
 }

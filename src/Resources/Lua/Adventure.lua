@@ -36,6 +36,13 @@ local function NotifyRunning()
 end
 
 function InitializeAdventure()
+	-- ライブラリは継承したメンバーを持たないので, 基底のライブラリから引けるようにする.
+	for _, name in ipairs({"AdventureTextObject", "AdventureImageObject", "AdventureEffectObject", "AdventureBustUpObject",
+			"AdventurePrefabObject", "AdventureAnimationObject", "AdventureCameraObject"}) do
+		setmetatable(_G[name], {__index = AdventureTransformObject})
+	end
+	setmetatable(MapPlayerCharacterObject, {__index = MapCharacterObject})
+	setmetatable(MapNpc, {__index = MapCharacterObject})
 	Adventure.system_ = AdventureSystem.Instance()
 	NotifyRunning()
 end

@@ -218,7 +218,7 @@ namespace Scene.Map
 
         public void Destroy(bool remove)
         {
-            Destroy(gameObject);
+            Object.Destroy(gameObject);
             if (remove) { map_system_.all_enemies_list.Remove(this); }
         }
 

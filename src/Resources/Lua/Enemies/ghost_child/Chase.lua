@@ -1,0 +1,1 @@
+return dofile("Lua/Enemies/Ai.lua").Chase
