@@ -126,6 +126,8 @@ public class MenuTests
 		data.current_character_index = 0;
 		data.chapter_name = "00";
 		data.map_scene_name = "school_entrance";
+		data.flashlight_battery = data.max_flashlight_battery;
+		HauntedLua.Instance().lua.CallLuaFunction("BindDataInstance");	// as StartChapter does after other tests' ResetGameData
 		return data;
 	}
 

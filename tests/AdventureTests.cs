@@ -1,0 +1,77 @@
+// J23: an adventure script driving every adventure lib, started by ○ at a map object (the classroom's desk, Lua/Chapter_00/classroom).
+using System;
+using System.Linq;
+using Haunted;
+using Scene.Map;
+using UnityEngine;
+using Xunit;
+using AdventureSystem = Adventure.AdventureSystem;
+using Object = UnityEngine.Object;
+
+public class AdventureTests
+{
+	static AdventureTests()
+	{
+		Host.RegisterScene("classroom", () => {
+			MapTests.Map();
+			MapTests.Obj("door_classroom", Vector3.zero, MapTests.Obj("map_door", Vector3.zero).transform).AddComponent<Animator>();
+			MapTests.Obj("mirror", new Vector3(-3, 1, 2)).AddComponent<MirrorReflection>();
+			MapTests.Obj("locker", new Vector3(-1, 0, 2));
+			MapTests.Obj("lamp", new Vector3(0, 3, 0), MapTests.Obj("lamps", Vector3.zero).transform);
+			MapTests.Obj("desk", new Vector3(0, 0, 1)).AddComponent<MapObjectTargetLineSegment>();
+			MapTests.Script<MapObjectTargetLineSegment, MapObjectScript>("desk", "Chapter_00/classroom");
+		});
+	}
+
+	static T Find<T>(string path) where T : Component { GameObject go = GameObject.Find(path); return go == null ? null : go.GetComponent<T>(); }
+
+	[Fact]
+	public void J23_AdventureScripts()
+	{
+		GameData data = MapTests.Enter("classroom");
+		AdventureSystem adventure = AdventureSystem.Instance();
+		int started = 0, ended = 0;
+		Action start = () => started++, end = () => ended++;
+		adventure.script_start_event += start;
+		adventure.script_end_event += end;
+		Camera camera = Camera.main;
+		Transform lamp = GameObject.Find("lamps/lamp").transform;
+
+		// ○ at the desk runs the script up to its choice window.
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => Find<Adventure.ChoiceWindow>("PrefabObject/ChoiceWindow") != null));
+		Play.Frames(2);
+		Assert.True(adventure.is_running && started == 1 && ended == 0);
+		Assert.Equal("やめておく", Find<tk2dTextMesh>("PrefabObject/ChoiceWindow/Item1/Text").text);
+		Assert.NotNull(GameObject.Find("Npc_yoshiki/yoshiki"));
+		Assert.False(lamp.gameObject.activeSelf);
+		Assert.Equal(30, camera.fieldOfView, 3);
+		Assert.False(camera.GetComponent<MapCameraDefaultBehaviour>().enabled);
+		Assert.NotNull(GameObject.Find("AnimationObject/ghost_child"));
+		Assert.True(GameObject.Find("Effect").GetComponentInChildren<ParticleSystem>().isPlaying);
+		Assert.Equal(1, Vector3.Distance(GameObject.Find("Effect").transform.position, new Vector3(-1, 0, 2)), 3);
+		Assert.Equal(new[] { 0.5f, 2, 90 }, new[] { camera.GetComponent<GD_IE_RadialBlurFilter>().SampleDist, camera.GetComponent<GD_IE_RadialBlurFilter>().SampleStrength, camera.GetComponent<TwirlEffect>().angle });
+		int layers = Find<MirrorReflection>("mirror").m_ReflectLayers.value;
+		Assert.Equal(1, (layers >> LayerMask.NameToLayer("Default") & 1) + (layers >> LayerMask.NameToLayer("UI") & 1));
+		Transform body = GameObject.Find("BustUp").transform.GetChild(0).Find("Body_normal");
+		Assert.True(body.Find("Face_02").gameObject.activeSelf && body.Find("Accessory").gameObject.activeSelf && !body.Find("Face_01").gameObject.activeSelf);
+		Assert.Contains(Object.FindObjectsOfType<tk2dTextMesh>(), t => t.text == "……今、何か動いた？");
+		Assert.NotNull(GameObject.Find("Image/Sprite"));
+		Assert.NotNull(GameObject.Find("Blind/Quad"));
+
+		// ↓ and ○ choose to leave it: the door shuts, everything is put away, the camera comes back and follows again.
+		Play.Press("Ddown");
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => !adventure.is_running));
+		adventure.script_start_event -= start;
+		adventure.script_end_event -= end;
+		Assert.Equal(1, ended);
+		Assert.Equal("やめておく", data.message_log_messages[data.message_log_count - 1]);
+		Assert.False(MapSystemForLua.GetDoor("door_classroom").GetOpenFlag());
+		Assert.Null(GameObject.Find("PrefabObject") ?? GameObject.Find("BustUp") ?? GameObject.Find("AnimationObject") ?? GameObject.Find("Effect"));
+		Assert.Equal(0.8f, Find<NavMeshObstacle>("locker").radius);
+		Assert.Equal(40, camera.fieldOfView, 3);
+		Assert.False(camera.GetComponent<GD_IE_RadialBlurFilter>().enabled || camera.GetComponent<TwirlEffect>().enabled);
+		Assert.True(camera.GetComponent<MapCameraDefaultBehaviour>().enabled);
+	}
+}
