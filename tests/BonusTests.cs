@@ -20,7 +20,7 @@ public class BonusTests : IDisposable
 	static void LoadBonus()
 	{
 		Play.Boot();
-		Assert.True(Play.Until(() => !Common.Instance().is_level_load_fading));
+		Play.Settle();
 		Host.RegisterScene("Bonus", () => new GameObject("Bonus Sound").AddComponent<BonusAudioManager>());
 		Application.LoadLevel("Bonus");
 		prefabs_ = new GameObject("Prefabs").transform;
@@ -96,20 +96,13 @@ public class BonusTests : IDisposable
 			var own = buttons.Where(b => b.group == names[i]).ToArray();
 			Array props = Array.CreateInstance(nested("ButtonProperty"), own.Length);
 			for (int k = 0; k < own.Length; k++)
-				props.SetValue(New(nested("ButtonProperty"), "button", own[k].sprite, "vitaButtonFlag", own[k].flag, "allowAutoSetSpriteName", true), k);
-			groups.SetValue(New(nested("ButtonGroup"), "groupName", names[i], "isRunning", i == 0, "buttonProperty", props), i);
+				props.SetValue(Play.New(nested("ButtonProperty"), "button", own[k].sprite, "vitaButtonFlag", own[k].flag, "allowAutoSetSpriteName", true), k);
+			groups.SetValue(Play.New(nested("ButtonGroup"), "groupName", names[i], "isRunning", i == 0, "buttonProperty", props), i);
 		}
 		var guide = screen.gameObject.AddComponent<GuideButton>();
 		Play.Set(guide, "buttonGroup", groups);
 		Play.Set(guide, "guide_param_", Array.CreateInstance(nested("GuideParam"), 0));
 		Play.Set(guide, "isUseSystemAction", true);
-	}
-
-	static object New(Type type, params object[] fields)
-	{
-		object o = Activator.CreateInstance(type, true);
-		for (int i = 0; i < fields.Length; i += 2) Play.Set(o, (string)fields[i], fields[i + 1]);
-		return o;
 	}
 
 	// Puts a copy of the prefab in the scene, as the menu does, and waits for its slide-in.
@@ -177,7 +170,7 @@ public class BonusTests : IDisposable
 		menu = Open(prefab);
 		Assert.Equal("bonus_menu_4_on", Name(menu.menus[4]));
 		Play.Press("Cross");
-		Assert.True(Play.Until(() => Application.loadedLevelName == "title" && !Common.Instance().is_level_load_fading));
+		Play.Wait("title");
 	}
 
 	[Fact]
@@ -246,7 +239,7 @@ public class BonusTests : IDisposable
 		Play.Press("Dright");
 		Play.Press("Circle");
 		Assert.True(Play.Until(() => Object.FindObjectOfType<MovieController>()?.MovieName == "OP_MOVIE.mp4"));
-		Assert.True(Play.Until(() => Application.loadedLevelName == "Album" && album.gameObject.activeSelf && !Common.Instance().is_level_load_fading));
+		Play.Wait("Album", () => album.gameObject.activeSelf);
 		Leave(album);
 		Assert.Equal(new[] { "event_001", "event_002", "event_003" }, Album.FileNameImages);
 	}

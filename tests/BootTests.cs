@@ -16,7 +16,7 @@ public class BootTests
 		// Booting again with a system data of other volumes in the save folder: it is loaded and the volumes applied.
 		Haunted.SystemData saved = new Haunted.SystemData { system_volume = 40, bgm_volume = 20, se_volume = 60, voice_volume = 80 };
 		File.WriteAllBytes(Path.Combine(Host.SaveDataFolder, "SAVEDATA00"), saved.ToBytes());
-		Assert.True(Play.Until(() => !Common.Instance().is_level_load_fading));
+		Play.Settle();
 		Application.LoadLevel("Void");
 		Play.Frames(1);
 		Assert.True(Program.Boot());

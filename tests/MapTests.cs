@@ -66,25 +66,17 @@ public class MapTests
 		Play.Set(Play.Set(Play.Set(warp, "scene_name_", scene), "position_", to), "rotation_y_", rotation_y);
 	}
 
-	static void Wait(string scene)
-	{
-		Assert.True(Play.Until(() => Application.loadedLevelName == scene && !Common.Instance().is_level_load_fading && !AdventureSystem.Instance().is_running), "loading " + scene);
-	}
-
-	static void Load(string scene)
-	{
-		Common.Instance().LoadLevel(scene);
-		Wait(scene);
-	}
+	// Map loads wait also until no adventure script runs (the chapter's start, a warp's).
+	static bool Idle() { return !AdventureSystem.Instance().is_running; }
 
 	// Starts chapter 00 as the chapter select does and goes to the map.
 	internal static GameData Enter(string scene)
 	{
 		Play.Boot();
-		Assert.True(Play.Until(() => !Common.Instance().is_level_load_fading));
-		if (MapSystem.Instance().player_character_first_position_setted) Load(scene); // a resumed map that another screen left unloaded
+		Play.Settle();
+		if (MapSystem.Instance().player_character_first_position_setted) Play.Load(scene, Idle); // a resumed map that another screen left unloaded
 		AdventureSystem.Instance().StartChapter("00");
-		Load(scene);
+		Play.Load(scene, Idle);
 		Play.Frames(20); // ○ rests for a while after a script (the chapter's start)
 		return Common.Instance().game_data;
 	}
@@ -155,10 +147,10 @@ public class MapTests
 		AdventureSystem.Instance().message_log.SetActive(false);
 		p = player.transform.position;
 		Play.Press("Triangle");
-		Wait("Menu");
+		Play.Wait("Menu", Idle);
 		Assert.Equal("school_entrance", data.map_scene_name);
 		map.LoadMapLevel();
-		Wait("school_entrance");
+		Play.Wait("school_entrance", Idle);
 		Assert.Equal(p, player.transform.position);
 	}
 
@@ -184,7 +176,7 @@ public class MapTests
 
 		// The warp point leads to the corridor, where the enemy caller brings out its enemy, which gives chase.
 		Walk("Dup", () => Common.Instance().is_level_loading);
-		Wait("school_corridor_1f");
+		Play.Wait("school_corridor_1f", Idle);
 		MapEnemyCharacter enemy = null;
 		Assert.True(Play.Until(() => (enemy = MapEnemyCharacter.GetEnemy("enemy_caller_corridor_called_enemy")) != null && enemy.transform.position.z < 5));
 		Assert.True(enemy.chasing_flag && data.adventure_flags[2]);
@@ -197,7 +189,7 @@ public class MapTests
 
 		// Back at the entrance, the shelf stays fallen (its flag) and the door is as the scene holds it.
 		Walk("Ddown", () => Common.Instance().is_level_loading);
-		Wait("school_entrance");
+		Play.Wait("school_entrance", Idle);
 		Play.Frames(1);
 		Assert.Equal(new Vector3(0, 0, 7), player.position);
 		Assert.False(shelf_.gameObject.activeSelf);

@@ -17,49 +17,30 @@ public class MenuTests
 	{
 		Host.RegisterScene("Menu", MenuScene);
 		Host.RegisterScene("ItemList", () => { Input(); ItemScreen<UIItemList>("ItemList").gameObject.SetActive(true); });
-		Host.RegisterScene("ChapterClear", () => { Input(); Add<Scene.ChapterClear.ChapterClear>(new GameObject("ChapterClear")); });
+		Host.RegisterScene("ChapterClear", () => { Input(); Play.Add<Scene.ChapterClear.ChapterClear>(new GameObject("ChapterClear")); });
 		Host.RegisterScene("PlayMovie", () => {
-			GameObject root = Obj("PlayMovie", null);
-			GameObject camera = Obj("MovieCamera", root.transform);
-			Add<Camera>(camera);
-			Add<PlayMovieMain>(root, "ctrl", Add<MovieController>(camera));
+			GameObject root = Play.Obj("PlayMovie", null);
+			GameObject camera = Play.Obj("MovieCamera", root.transform);
+			Play.Add<Camera>(camera);
+			Play.Add<PlayMovieMain>(root, "ctrl", Play.Add<MovieController>(camera));
 			root.SetActive(true);
 		});
 	}
 
-	// Objects are built inactive under an inactive root, so that Awake sees the inspector's fields, as in a loaded scene.
-	static GameObject Obj(string name, Transform parent)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		go.transform.parent = parent;
-		go.SetActive(parent != null);
-		return go;
-	}
-
 	static GameObject Root(string name)
 	{
-		GameObject root = Obj(name, null);
-		sprites_ = Add<tk2dSpriteCollectionData>(Obj("Sprites", root.transform));
+		GameObject root = Play.Obj(name, null);
+		sprites_ = Play.Add<tk2dSpriteCollectionData>(Play.Obj("Sprites", root.transform));
 		sprites_.spriteNames = new[] { "menu_off", "menu_on", "menu_icon_ayumi", "menu_icon_naomi", "item_icon_01", "item_icon_02", "item_icon_06", "item_icon_10" };
 		return root;
 	}
 
-	static T Add<T>(GameObject go, params object[] fields) where T : Component
-	{
-		T c = go.AddComponent<T>();
-		for (int i = 0; i < fields.Length; i += 2) Play.Set(c, (string)fields[i], fields[i + 1]);
-		return c;
-	}
-
-	static tk2dTextMesh Text(string name, Transform parent) { return Add<tk2dTextMesh>(Obj(name, parent)); }
-	static tk2dSprite Sprite(string name, Transform parent) { return Add<tk2dSprite>(Obj(name, parent), "collection", sprites_); }
 	static void Input() { new GameObject("Input").AddComponent<DeviceInputController>(); }
 
 	// A vertical list of rows copied from an inactive template (the prefab).
 	static UIScrollList List(GameObject go, UIListItemBase template, int rows)
 	{
-		UIScrollList list = Add<UIScrollList>(go, "prefabeItem", template, "capacityPerLine", 1, "heightSpacing", 40f);
+		UIScrollList list = Play.Add<UIScrollList>(go, "prefabeItem", template, "capacityPerLine", 1, "heightSpacing", 40f);
 		list.container = go.transform;
 		FieldInfo view = typeof(UIScrollList).GetField("maxRowColumnInView", BindingFlags.Instance | BindingFlags.NonPublic);
 		view.SetValue(list, Activator.CreateInstance(view.FieldType, 1, rows));
@@ -68,49 +49,37 @@ public class MenuTests
 
 	static CharacterStatus StatusTemplate()
 	{
-		Transform t = Obj("CharacterStatus", null).transform;
-		return Add<CharacterStatus>(t.gameObject, "selectionLine", Obj("Selection", t).transform, "characterName", Text("Name", t), "icon", Sprite("Icon", t),
-			"hpGauge", Add<tk2dUIProgressBar>(Obj("HP", t)), "blackGauge", Add<tk2dUIProgressBar>(Obj("Black", t)));
+		Transform t = Play.Obj("CharacterStatus", null).transform;
+		return Play.Add<CharacterStatus>(t.gameObject, "selectionLine", Play.Obj("Selection", t).transform, "characterName", Play.Text("Name", t), "icon", Play.Sprite("Icon", t, sprites_),
+			"hpGauge", Play.Add<tk2dUIProgressBar>(Play.Obj("HP", t)), "blackGauge", Play.Add<tk2dUIProgressBar>(Play.Obj("Black", t)));
 	}
 
 	static void MenuScene()
 	{
 		Input();
 		GameObject root = Root("MainMenu");
-		Add<MenuTransition>(root);
+		Play.Add<MenuTransition>(root);
 		var items = new MenuParam[4];
 		for (int i = 0; i < items.Length; i++)
-			items[i] = Play.Set(Play.Set(Play.Set(new MenuParam(), "icon", Sprite("Menu" + i, root.transform)), "icon_on", "menu_on"), "icon_off", "menu_off");
-		Add<UIMainMenu>(root, "characterStatus", List(Obj("CharacterList", root.transform), StatusTemplate(), 3),
-			"selection_menu", Add<SelectionMenu>(Obj("SelectionMenu", root.transform), "menu_params", items),
-			"playTime", Text("PlayTime", root.transform), "menuItemMessage", Text("MsgText", root.transform));
+			items[i] = Play.Set(Play.Set(Play.Set(new MenuParam(), "icon", Play.Sprite("Menu" + i, root.transform, sprites_)), "icon_on", "menu_on"), "icon_off", "menu_off");
+		Play.Add<UIMainMenu>(root, "characterStatus", List(Play.Obj("CharacterList", root.transform), StatusTemplate(), 3),
+			"selection_menu", Play.Add<SelectionMenu>(Play.Obj("SelectionMenu", root.transform), "menu_params", items),
+			"playTime", Play.Text("PlayTime", root.transform), "menuItemMessage", Play.Text("MsgText", root.transform));
 		root.SetActive(true);
 	}
 
 	static T ItemScreen<T>(string name) where T : UIItemList
 	{
 		GameObject root = Root(name);
-		Add<MenuTransition>(root);
-		Transform rows = Obj("Row", null).transform;
-		GameObject characters = Obj("CharacterList", root.transform);
-		Sprite("CircleButton", characters.transform);
-		Transform desc = Obj("Description", root.transform).transform;
-		return Add<T>(root, "itemList", List(Obj("ItemList", root.transform), Add<UIListItem>(rows.gameObject, "selectionLine", Obj("Selection", rows).transform, "text", Text("Name", rows)), 6),
+		Play.Add<MenuTransition>(root);
+		Transform rows = Play.Obj("Row", null).transform;
+		GameObject characters = Play.Obj("CharacterList", root.transform);
+		Play.Sprite("CircleButton", characters.transform, sprites_);
+		Transform desc = Play.Obj("Description", root.transform).transform;
+		return Play.Add<T>(root, "itemList", List(Play.Obj("ItemList", root.transform), Play.Add<UIListItem>(rows.gameObject, "selectionLine", Play.Obj("Selection", rows).transform, "text", Play.Text("Name", rows)), 6),
 			"characterStatusList", List(characters, StatusTemplate(), 3),
-			"itemDescription", Add<UIItemDescription>(desc.gameObject, "image", Sprite("Image", desc), "nameText", Text("Name", desc),
-				"descriptionText", Text("Desc", desc), "circleButton", Sprite("CircleButton", desc)));
-	}
-
-	static void Wait(string scene)
-	{
-		Assert.True(Play.Until(() => Application.loadedLevelName == scene && !Common.Instance().is_level_load_fading), "loading " + scene);
-	}
-
-	static void Open(string scene)
-	{
-		Assert.True(Play.Until(() => !Common.Instance().is_level_load_fading));
-		Common.Instance().LoadLevel(scene);
-		Wait(scene);
+			"itemDescription", Play.Add<UIItemDescription>(desc.gameObject, "image", Play.Sprite("Image", desc, sprites_), "nameText", Play.Text("Name", desc),
+				"descriptionText", Play.Text("Desc", desc), "circleButton", Play.Sprite("CircleButton", desc, sprites_)));
 	}
 
 	static string TextOf(Component root, string path) { return root.transform.Find(path).GetComponent<tk2dTextMesh>().text; }
@@ -138,7 +107,7 @@ public class MenuTests
 		Common common = Common.Instance();
 		GameData data = Data(new[] { "ayumi", "naomi" });
 		SaveLoadController.Instance().CallSaveForGameData();
-		Open("Menu");
+		Play.Open("Menu");
 		UIMainMenu menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		int time = common.system_data.play_time;
@@ -148,28 +117,28 @@ public class MenuTests
 		Assert.Equal("持っているアイテムを確認します。", TextOf(menu, "MsgText"));
 
 		Play.Press("Circle");	// items, and × back from the item list
-		Wait("ItemList");
+		Play.Wait("ItemList");
 		Play.Frames(40);
 		Play.Press("Cross");
-		Wait("Menu");
+		Play.Wait("Menu");
 
 		menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		Play.Press("Ddown");
 		Assert.Equal("音量などの設定を変更します。", TextOf(menu, "MsgText"));
 		Play.Press("Circle");
-		Wait("OptionMenu");
+		Play.Wait("OptionMenu");
 		Assert.Equal("Menu", Scene.OptionMenu.OptionMenu.open_option_by_);
 
-		Open("Menu");	// continue: the saved game (the map school_entrance) is loaded and resumed on its map
+		Play.Open("Menu");	// continue: the saved game (the map school_entrance) is loaded and resumed on its map
 		menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		Play.Press("Ddown");
 		data.map_scene_name = "infirmary";
 		Play.Press("Circle");
-		Wait("school_entrance");
+		Play.Wait("school_entrance");
 
-		Open("Menu");	// return to title: the choice window, yes, then chapter clear
+		Play.Open("Menu");	// return to title: the choice window, yes, then chapter clear
 		menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		for (int i = 0; i < 3; i++) Play.Press("Ddown");
@@ -178,13 +147,13 @@ public class MenuTests
 		Assert.True(Play.Until(() => window.IsStandBy));
 		Assert.Equal("タイトル画面へ戻りますか？\nセーブしていない進行は失われます。", TextOf(menu, "MsgText"));
 		Play.Press("Circle");
-		Wait("ChapterClear");
+		Play.Wait("ChapterClear");
 
-		Open("Menu");	// × back to the map
+		Play.Open("Menu");	// × back to the map
 		menu = Object.FindObjectOfType<UIMainMenu>();
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		Play.Press("Cross");
-		Wait("school_entrance");
+		Play.Wait("school_entrance");
 	}
 
 	[Fact]
@@ -195,7 +164,7 @@ public class MenuTests
 		Character ayumi = data.characters[0];
 		ayumi.hp = 40;
 		UIItemList.isFromMainMenu = true;
-		Open("ItemList");
+		Play.Open("ItemList");
 		UIItemList screen = Object.FindObjectOfType<UIItemList>();
 		Transform desc = screen.transform.Find("Description"), circle = desc.Find("CircleButton");
 		Play.Frames(40);
@@ -225,7 +194,7 @@ public class MenuTests
 		Assert.Equal("保健室の鍵", TextOf(desc, "Name"));
 		Assert.False(circle.gameObject.activeSelf);
 		Play.Press("Cross");
-		Wait("Menu");
+		Play.Wait("Menu");
 	}
 
 	[Fact]
@@ -233,10 +202,10 @@ public class MenuTests
 	{
 		Play.Boot();
 		GameData data = Data(new[] { "ayumi" }, "item01", "item10");
-		Open("Void");
+		Play.Open("Void");
 		LuaItemList picker = ItemScreen<LuaItemList>("LuaItemList");
 		GameObject caller = Root("LuaItemListCaller");
-		Add<LuaItemListCaller>(caller, "nowLoading", Obj("NowLoading", caller.transform), "itemList", picker);
+		Play.Add<LuaItemListCaller>(caller, "nowLoading", Play.Obj("NowLoading", caller.transform), "itemList", picker);
 		caller.SetActive(true);
 		picker.gameObject.SetActive(true);
 		Play.Frames(1);
@@ -260,11 +229,11 @@ public class MenuTests
 		foreach (string button in new[] { "Circle", "Cross" })
 		{
 			File.Delete(save);
-			Open("ChapterClear");
+			Play.Open("ChapterClear");
 			UIChoiceWindows window = Object.FindObjectOfType<UIChoiceWindows>();
 			Assert.True(Play.Until(() => window.IsStandBy));
 			Play.Press(button);
-			Wait("title");
+			Play.Wait("title");
 			Assert.Equal(button == "Circle", File.Exists(save));
 		}
 	}
@@ -274,7 +243,7 @@ public class MenuTests
 	{
 		Play.Boot();
 		PlayMovieMain.Setup("OP_MOVIE", "title", true, true);
-		Open("PlayMovie");
+		Play.Open("PlayMovie");
 		MovieController movie = Object.FindObjectOfType<MovieController>();
 		Assert.True(Play.Until(() => movie.IsPlaying));
 		Assert.Equal("OP_MOVIE.mp4", movie.MovieName);
@@ -288,11 +257,11 @@ public class MenuTests
 		Assert.True(movie.GetCurrentTime() > time);
 		Play.Press("Start");	// skip
 		Assert.True(movie.IsFinish);
-		Wait("title");
+		Play.Wait("title");
 
 		Data(new[] { "ayumi" });	// a movie from the map plays to its end, then the saved map loads
 		PlayMovieMain.SetupToMapForLua("OP_MOVIE", false, false);
-		Open("PlayMovie");
-		Wait("school_entrance");
+		Play.Open("PlayMovie");
+		Play.Wait("school_entrance");
 	}
 }

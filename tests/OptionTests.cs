@@ -23,74 +23,49 @@ public class OptionTests
 		Host.RegisterScene("EndingList", EndingScene);
 	}
 
-	// Objects are built inactive under an inactive root, so that Awake sees the inspector's fields, as in a loaded scene.
-	static GameObject Obj(string name, Transform parent)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		go.transform.parent = parent;
-		go.SetActive(parent != null);
-		return go;
-	}
-
-	static T Add<T>(GameObject go, params object[] fields) where T : Component
-	{
-		T c = go.AddComponent<T>();
-		for (int i = 0; i < fields.Length; i += 2) Play.Set(c, (string)fields[i], fields[i + 1]);
-		return c;
-	}
-
-	static tk2dTextMesh Text(string name, Transform parent) { return Add<tk2dTextMesh>(Obj(name, parent)); }
-	static tk2dSprite Sprite(string name, Transform parent, string sprite)
-	{
-		tk2dSprite s = Add<tk2dSprite>(Obj(name, parent), "collection", sprites_);
-		s.SetSprite(sprite);
-		return s;
-	}
-
 	// The scene's root with the screen slider, the input controller and the sprites.
 	static GameObject Root(string name, out ScreenMenuSlider slider)
 	{
 		new GameObject("Input").AddComponent<VitaDeviceInputController>();
-		GameObject root = Obj(name, null);
-		sprites_ = Add<tk2dSpriteCollectionData>(Obj("Sprites", root.transform));
+		GameObject root = Play.Obj(name, null);
+		sprites_ = Play.Add<tk2dSpriteCollectionData>(Play.Obj("Sprites", root.transform));
 		sprites_.spriteNames = new[] { "option_off", "option_on", "common_button", "common_button_on", "nametaglist_icon_filter", "nametaglist_icon_filter_on",
 			"endinglist_star_01", "endinglist_star_02", "endinglist_star_03" }.Concat(Enumerable.Range(0, 11).Select(i => "endinglist_chapter_" + i.ToString("00")))
 			.Concat(Enumerable.Range(0, 10).Select(i => "volume_" + i)).Concat(Enumerable.Range(1, 3).Select(i => "nametag_icon_0" + i)).ToArray();
-		slider = Add<ScreenMenuSlider>(root);
+		slider = Play.Add<ScreenMenuSlider>(root);
 		return root;
 	}
 
 	static MoveSelectionMenuItem Menu(GameObject go, Transform parent, string[] items, ScreenMenuSlider slider, Option screen)
 	{
-		return Add<MoveSelectionMenuItem>(go, "menu_item_", items.Select(n => new MoveSelectionMenuItem.MenuInput { menu_item_ = Sprite(n, parent, "option_off") }).ToList(),
-			"message_label_", Text("Message", go.transform.root), "screen_menu_slider_", slider, "CurrenScreenEn", screen);
+		return Play.Add<MoveSelectionMenuItem>(go, "menu_item_", items.Select(n => new MoveSelectionMenuItem.MenuInput { menu_item_ = Play.Sprite(n, parent, sprites_, "option_off") }).ToList(),
+			"message_label_", Play.Text("Message", go.transform.root), "screen_menu_slider_", slider, "CurrenScreenEn", screen);
 	}
 
 	static void OptionScene()
 	{
 		ScreenMenuSlider slider;
 		GameObject root = Root("parent", out slider);
-		Obj("Title", root.transform);
-		Menu(root, Obj("Menu", root.transform).transform, new[] { "btnVolume", "btnNameTagList", "btnEndingList" }, slider, Option.OptionsMenu);
-		Add<OptionMenu>(root, "screen_menu_slider_", slider);
+		Play.Obj("Title", root.transform);
+		Menu(root, Play.Obj("Menu", root.transform).transform, new[] { "btnVolume", "btnNameTagList", "btnEndingList" }, slider, Option.OptionsMenu);
+		Play.Add<OptionMenu>(root, "screen_menu_slider_", slider);
 		root.SetActive(true);
 	}
 
 	// A dialog prefab: ○ and × sprites (with their labels), and guide buttons that run the dialog's action for them.
 	static GameObject Dialog<T>(Transform prefabs) where T : Component
 	{
-		GameObject d = Obj(typeof(T).Name, prefabs);
-		tk2dSprite circle = Sprite("Circle", d.transform, "common_button"), cross = Sprite("Cross", d.transform, "common_button");
-		T dialog = Add<T>(d, "btn_circle_", circle, "btn_cross_", cross);
-		tk2dTextMesh yes = Text("Label", circle.transform), no = Text("Label", cross.transform);
+		GameObject d = Play.Obj(typeof(T).Name, prefabs);
+		tk2dSprite circle = Play.Sprite("Circle", d.transform, sprites_, "common_button"), cross = Play.Sprite("Cross", d.transform, sprites_, "common_button");
+		T dialog = Play.Add<T>(d, "btn_circle_", circle, "btn_cross_", cross);
+		tk2dTextMesh yes = Play.Text("Label", circle.transform), no = Play.Text("Label", cross.transform);
 		if (dialog is VolumeResetDialog) Play.Set(Play.Set(dialog, "yes_label_", yes), "no_label_", no);
 		Type group = typeof(GuideButton).GetNestedType("ButtonGroup", BindingFlags.NonPublic), button = typeof(GuideButton).GetNestedType("ButtonProperty", BindingFlags.NonPublic);
 		Array groups = Array.CreateInstance(group, 1), buttons = Array.CreateInstance(button, 2);
-		buttons.SetValue(Play.Set(Play.Set(Play.Set(Activator.CreateInstance(button, true), "button", circle), "vitaButtonFlag", VitaButtonInput.ButtonFlag.kCircle), "allowAutoSetSpriteName", true), 0);
-		buttons.SetValue(Play.Set(Play.Set(Play.Set(Activator.CreateInstance(button, true), "button", cross), "vitaButtonFlag", VitaButtonInput.ButtonFlag.kCross), "allowAutoSetSpriteName", true), 1);
-		groups.SetValue(Play.Set(Play.Set(Activator.CreateInstance(group, true), "isRunning", true), "buttonProperty", buttons), 0);
-		Add<GuideButton>(d, "buttonGroup", groups, "isUseSystemAction", true);
+		buttons.SetValue(Play.New(button, "button", circle, "vitaButtonFlag", VitaButtonInput.ButtonFlag.kCircle, "allowAutoSetSpriteName", true), 0);
+		buttons.SetValue(Play.New(button, "button", cross, "vitaButtonFlag", VitaButtonInput.ButtonFlag.kCross, "allowAutoSetSpriteName", true), 1);
+		groups.SetValue(Play.New(group, "isRunning", true, "buttonProperty", buttons), 0);
+		Play.Add<GuideButton>(d, "buttonGroup", groups, "isUseSystemAction", true);
 		return d;
 	}
 
@@ -98,22 +73,22 @@ public class OptionTests
 	{
 		ScreenMenuSlider slider;
 		GameObject root = Root("Parent", out slider);
-		Transform group = Obj("VolumeSettingMenuGroup", root.transform).transform, prefabs = Obj("Prefabs", null).transform;
-		GameObject menu = Obj("VolumeSettingMenu", root.transform);
-		Obj("Title", menu.transform);
-		Obj("StartButton", menu.transform);
+		Transform group = Play.Obj("VolumeSettingMenuGroup", root.transform).transform, prefabs = Play.Obj("Prefabs", null).transform;
+		GameObject menu = Play.Obj("VolumeSettingMenu", root.transform);
+		Play.Obj("Title", menu.transform);
+		Play.Obj("StartButton", menu.transform);
 		Menu(menu, group, volumes_, slider, Option.VolumeSettingMenu);
-		Add<GuideButton>(menu);
+		Play.Add<GuideButton>(menu);
 		var fields = new List<object> { "screen_menu_slider_", slider, "volume_confirm_dialog_prefab_", Dialog<VolumeSettingConfirmDialog>(prefabs),
 			"volume_reset_dialog_prefab_", Dialog<VolumeResetDialog>(prefabs) };
 		string[] controllers = { "BGM_volume_", "system_volume_", "SE_volume_", "Voice_volume_" }, bars = { "BGM_bar_", "system_bar_", "SE_bar_", "voice_bar_" };
 		for (int i = 0; i < 4; i++)
 		{
 			Transform t = group.Find(volumes_[i]);
-			fields.AddRange(new object[] { controllers[i], new VolumeSettingMenu.SoundController { Volume_percen_1 = Sprite("Digit1", t, "volume_0"),
-				Volume_percen_2 = Sprite("Digit2", t, "volume_0"), Volume_percen_3 = Sprite("Digit3", t, "volume_0") }, bars[i], Add<tk2dUIProgressBar>(t.gameObject) });
+			fields.AddRange(new object[] { controllers[i], new VolumeSettingMenu.SoundController { Volume_percen_1 = Play.Sprite("Digit1", t, sprites_, "volume_0"),
+				Volume_percen_2 = Play.Sprite("Digit2", t, sprites_, "volume_0"), Volume_percen_3 = Play.Sprite("Digit3", t, sprites_, "volume_0") }, bars[i], Play.Add<tk2dUIProgressBar>(t.gameObject) });
 		}
-		Add<VolumeSettingMenu>(menu, fields.ToArray());
+		Play.Add<VolumeSettingMenu>(menu, fields.ToArray());
 		root.SetActive(true);
 	}
 
@@ -121,30 +96,30 @@ public class OptionTests
 	{
 		ScreenMenuSlider slider;
 		GameObject root = Root("Parent", out slider);
-		GameObject menu = Obj("NameTagListMenu", root.transform);
-		Obj("Title", menu.transform);
-		Obj("ControlInstruction", menu.transform);
-		Transform filter = Obj("FrameFilter", root.transform).transform, info = Obj("StudentInfo", root.transform).transform;
-		var data = new NameTagListMenu.NameTagListClass { school_obj_ = Obj("School", filter), school_name_filter_List_ = new List<string>() };
-		foreach (string f in new[] { "chapter_bg_off_", "chapter_bg_on_", "school_bg_off_", "school_bg_on_" }) Play.Set(data, f, Add<MeshRenderer>(Obj(f, filter)).transform);
-		Play.Set(data, "chapter_label_", Text("Chapter", filter));
-		Obj("Frame", data.school_obj_.transform);
-		Obj("Icon", data.school_obj_.transform);
-		Text("Name", data.school_obj_.transform);
+		GameObject menu = Play.Obj("NameTagListMenu", root.transform);
+		Play.Obj("Title", menu.transform);
+		Play.Obj("ControlInstruction", menu.transform);
+		Transform filter = Play.Obj("FrameFilter", root.transform).transform, info = Play.Obj("StudentInfo", root.transform).transform;
+		var data = new NameTagListMenu.NameTagListClass { school_obj_ = Play.Obj("School", filter), school_name_filter_List_ = new List<string>() };
+		foreach (string f in new[] { "chapter_bg_off_", "chapter_bg_on_", "school_bg_off_", "school_bg_on_" }) Play.Set(data, f, Play.Add<MeshRenderer>(Play.Obj(f, filter)).transform);
+		Play.Set(data, "chapter_label_", Play.Text("Chapter", filter));
+		Play.Obj("Frame", data.school_obj_.transform);
+		Play.Obj("Icon", data.school_obj_.transform);
+		Play.Text("Name", data.school_obj_.transform);
 
-		Transform list = Obj("NameTagList", root.transform).transform, item = Obj("Item", Obj("Prefabs", null).transform).transform;
-		Add<MyListItem>(item.gameObject, "item_text_", Text("Text", item), "forcus_sprite_batch_", Add<tk2dStaticSpriteBatcher>(Obj("Focus", item)), "height_", 40f);
-		GameObject grid = Obj("Grid", list);
-		MyList names = Add<MyList>(list.gameObject, "grid_", Add<MyGridItem>(grid, "grid_pos", grid.transform), "root_", grid.transform,
-			"scroll_bar", Obj("ScrollBar", list).transform, "item_prefab_", item.gameObject);
+		Transform list = Play.Obj("NameTagList", root.transform).transform, item = Play.Obj("Item", Play.Obj("Prefabs", null).transform).transform;
+		Play.Add<MyListItem>(item.gameObject, "item_text_", Play.Text("Text", item), "forcus_sprite_batch_", Play.Add<tk2dStaticSpriteBatcher>(Play.Obj("Focus", item)), "height_", 40f);
+		GameObject grid = Play.Obj("Grid", list);
+		MyList names = Play.Add<MyList>(list.gameObject, "grid_", Play.Add<MyGridItem>(grid, "grid_pos", grid.transform), "root_", grid.transform,
+			"scroll_bar", Play.Obj("ScrollBar", list).transform, "item_prefab_", item.gameObject);
 
 		var fields = new List<object> { "name_tag_data_", data, "screen_menu_slider_", slider, "name_tag_list_", names,
-			"player_time_label_", Text("Label", Obj("PlayTime", root.transform).transform), "photo_", Sprite("Photo", info, "nametag_icon_01") };
-		foreach (string f in new[] { "L_button_", "R_button_", "LR_button_" }) fields.AddRange(new object[] { f, Sprite(f, filter, "nametaglist_icon_filter") });
+			"player_time_label_", Play.Text("Label", Play.Obj("PlayTime", root.transform).transform), "photo_", Play.Sprite("Photo", info, sprites_, "nametag_icon_01") };
+		foreach (string f in new[] { "L_button_", "R_button_", "LR_button_" }) fields.AddRange(new object[] { f, Play.Sprite(f, filter, sprites_, "nametaglist_icon_filter") });
 		foreach (string f in new[] { "student_name_", "student_gender_", "student_group_", "student_affiliation_", "student_age_", "cause_of_death_label_",
-			"cause_of_death_", "name_tag_recoverate_", "name_tag_percent_rate_" }) fields.AddRange(new object[] { f, Text(f, info) });
-		Add<GuideButton>(menu);
-		Add<NameTagListMenu>(menu, fields.ToArray());
+			"cause_of_death_", "name_tag_recoverate_", "name_tag_percent_rate_" }) fields.AddRange(new object[] { f, Play.Text(f, info) });
+		Play.Add<GuideButton>(menu);
+		Play.Add<NameTagListMenu>(menu, fields.ToArray());
 		root.SetActive(true);
 	}
 
@@ -152,38 +127,26 @@ public class OptionTests
 	{
 		ScreenMenuSlider slider;
 		GameObject root = Root("EndingList", out slider);
-		GameObject screen = Obj("EndingListScreen", root.transform);
-		Obj("Title", screen.transform);
-		Transform content = Obj("Content", screen.transform).transform, prefabs = Obj("Prefabs", null).transform;
-		GameObject star = Sprite("Star", prefabs, "endinglist_star_01").gameObject;
+		GameObject screen = Play.Obj("EndingListScreen", root.transform);
+		Play.Obj("Title", screen.transform);
+		Transform content = Play.Obj("Content", screen.transform).transform, prefabs = Play.Obj("Prefabs", null).transform;
+		GameObject star = Play.Sprite("Star", prefabs, sprites_, "endinglist_star_01").gameObject;
 		Func<string, GameObject> row = name => {
-			GameObject r = Obj(name, prefabs);
-			Add<EndingItem>(r, "chapter_label_", Sprite("Label", r.transform, "endinglist_chapter_00"), "star_", Obj("Stars", r.transform).transform, "start_prefab_", star, "height_", 40f);
+			GameObject r = Play.Obj(name, prefabs);
+			Play.Add<EndingItem>(r, "chapter_label_", Play.Sprite("Label", r.transform, sprites_, "endinglist_chapter_00"), "star_", Play.Obj("Stars", r.transform).transform, "start_prefab_", star, "height_", 40f);
 			return r;
 		};
 		Func<string, EndingList> list = name => {
-			GameObject l = Obj(name, content);
-			return Add<EndingList>(l, "grid_", Add<EndingListGrid>(l, "grid_pos", l.transform));
+			GameObject l = Play.Obj(name, content);
+			return Play.Add<EndingList>(l, "grid_", Play.Add<EndingListGrid>(l, "grid_pos", l.transform));
 		};
-		Add<EndingListScreen>(screen, "end_chapter_list_", list("Chapters"), "end_ex_chapter_list_", list("ExChapters"),
+		Play.Add<EndingListScreen>(screen, "end_chapter_list_", list("Chapters"), "end_ex_chapter_list_", list("ExChapters"),
 			"chapter_prefab_", row("Chapter"), "exchapter_prefab_", row("ExChapter"), "screen_menu_slider_", slider);
 		root.SetActive(true);
 	}
 
-	// Loads the scene as the game does and waits until its screen has slid in.
-	static void Open(string scene)
-	{
-		Common common = Common.Instance();
-		Assert.True(Play.Until(() => !common.is_level_load_fading));
-		common.LoadLevel(scene);
-		Entered(scene);
-	}
-
-	static void Entered(string scene)
-	{
-		Assert.True(Play.Until(() => Application.loadedLevelName == scene && !Common.Instance().is_level_load_fading
-			&& !Object.FindObjectOfType<ScreenMenuSlider>().IsTransiting), "entering " + scene);
-	}
+	// Entering a scene waits also until its screen has slid in.
+	static bool Slid() { return !Object.FindObjectOfType<ScreenMenuSlider>().IsTransiting; }
 
 	static string Lua(string table, object key)
 	{
@@ -200,14 +163,14 @@ public class OptionTests
 		string[] screens = { "VolumeSetting", "NameTagList", "EndingList" };
 		for (int entry = 0; entry < 3; entry++)
 		{
-			Open("OptionMenu");
+			Play.Open("OptionMenu", Slid);
 			Assert.Equal(Lua("Database.StringTable.option", 1), TextOf("parent/Message"));
 			for (int i = 0; i < entry; i++) Play.Press("Ddown");
 			Assert.Equal(Lua("Database.StringTable.option", entry + 1), TextOf("parent/Message"));
 			Play.Press("Circle");
-			Entered(screens[entry]);
+			Play.Wait(screens[entry], Slid);
 		}
-		Open("OptionMenu");
+		Play.Open("OptionMenu", Slid);
 		Play.Press("Dup");
 		Assert.Equal(Lua("Database.StringTable.option", 3), TextOf("parent/Message"));
 		Play.Press("Cross");
@@ -221,9 +184,9 @@ public class OptionTests
 		AudioSystem audio = AudioSystem.Instance();
 		Func<int[]> volumes = () => new[] { audio.bgm_volume, audio.system_volume, audio.se_volume, audio.voice_volume };
 		audio.bgm_volume = audio.system_volume = audio.se_volume = audio.voice_volume = 20;
-		Open("OptionMenu");
+		Play.Open("OptionMenu", Slid);
 		Play.Press("Circle");
-		Entered("VolumeSetting");
+		Play.Wait("VolumeSetting", Slid);
 		VolumeSettingMenu menu = Object.FindObjectOfType<VolumeSettingMenu>();
 
 		// Start asks, and ○ resets the volumes.
@@ -244,7 +207,7 @@ public class OptionTests
 		Play.Press("Cross");
 		Assert.Equal(Option.VolumeConfirmDialog, menu.CurrenScreenEn);
 		Play.Press("Circle");
-		Entered("OptionMenu");
+		Play.Wait("OptionMenu", Slid);
 		Common.Instance().system_data.bgm_volume = 0;
 		SaveLoadController.Instance().CallLoadForSystemData();
 		Assert.True(Play.Until(() => !SaveLoadController.Instance().IsBusy()));
@@ -252,12 +215,12 @@ public class OptionTests
 
 		// × then × puts back the volumes of when the screen opened.
 		Play.Press("Circle");
-		Entered("VolumeSetting");
+		Play.Wait("VolumeSetting", Slid);
 		Play.Press("Dright");
 		Assert.Equal(52, audio.bgm_volume);
 		Play.Press("Cross");
 		Play.Press("Cross");
-		Entered("OptionMenu");
+		Play.Wait("OptionMenu", Slid);
 		Assert.Equal(new[] { 51, 74, 100, 100 }, volumes());
 		File.Delete(Path.Combine(Host.SaveDataFolder, "SAVEDATA00"));
 		new SystemData().DataReflection();
@@ -269,7 +232,7 @@ public class OptionTests
 		Play.Boot();
 		Flags tags = Common.Instance().system_data.name_tag_flags;
 		for (int i = 0; i < tags.count; i++) tags[i] = i != 1;
-		Open("NameTagList");
+		Play.Open("NameTagList", Slid);
 		NameTagListMenu menu = Object.FindObjectOfType<NameTagListMenu>();
 		Func<string[]> rows = () => menu.name_tag_list_.NameList.Select(r => r.item_text_.text).ToArray();
 		Assert.Equal(new[] { "田中 ユキ", Lua("Database.StringTable", "unknown"), "森 かおり" }, rows());
@@ -300,7 +263,7 @@ public class OptionTests
 		Assert.Equal("私立天神小学校", TextOf("School/Name"));
 		Assert.Equal(new[] { "田中 ユキ" }, rows());
 		Play.Press("Cross");
-		Entered("OptionMenu");
+		Play.Wait("OptionMenu", Slid);
 		for (int i = 0; i < tags.count; i++) tags[i] = false;
 	}
 
@@ -311,12 +274,12 @@ public class OptionTests
 		SystemData system = Common.Instance().system_data;
 		for (int i = 0; i < system.chapter_flags.count; i++) system.chapter_flags[i] = i == 0 || i == 1 || i == 3;
 		for (int i = 0; i < system.ending_flags.count; i++) system.ending_flags[i] = i < 3;
-		Open("EndingList");
+		Play.Open("EndingList", Slid);
 		List<EndingItem> rows = Object.FindObjectOfType<EndingListScreen>().GetComponentInChildren<EndingList>().grid_.ListItems;
 		Assert.Equal(new[] { "endinglist_chapter_00", "endinglist_chapter_01", "endinglist_chapter_03" }, rows.Select(r => r.chapter_label_.GetCurrentSpriteDef().name));
 		Assert.Equal(new[] { "03", "03 02", "01 01 01" }, rows.Select(r => string.Join(" ", r.StarList.Select(s => s.GetCurrentSpriteDef().name.Substring(16)))));
 		Play.Press("Cross");
-		Entered("OptionMenu");
+		Play.Wait("OptionMenu", Slid);
 		for (int i = 0; i < system.chapter_flags.count; i++) system.chapter_flags[i] = i == 0;
 		for (int i = 0; i < system.ending_flags.count; i++) system.ending_flags[i] = false;
 	}

@@ -30,11 +30,9 @@ public class TitleTests
 	// Loads the title scene on a page as the game does, and waits for its fade-in.
 	static PageSwitcher Title(int page)
 	{
-		Common common = Common.Instance();
-		Assert.True(Play.Until(() => !common.is_level_load_fading));
+		Play.Settle();
 		PageSwitcher.StartFirstPage(page, page == 0 ? 0 : 1);
-		common.LoadLevel("title");
-		Assert.True(Play.Until(() => Application.loadedLevelName == "title" && !common.is_level_load_fading));
+		Play.Load("title");
 		return Object.FindObjectOfType<PageSwitcher>();
 	}
 
@@ -131,7 +129,7 @@ public class TitleTests
 		Play.Press("Dup");
 		Play.Press("Circle");
 		Assert.Equal("CHAPTER 00", GameObject.Find("ChapterTitle/Title").GetComponent<tk2dTextMesh>().text);
-		Assert.True(Play.Until(() => Application.loadedLevelName == "school_entrance" && !common.is_level_load_fading));
+		Play.Wait("school_entrance");
 		GameData data = common.game_data;
 		Assert.Equal("00", data.chapter_name);
 		Assert.Equal(0, data.SearchCharacter("ayumi"));
