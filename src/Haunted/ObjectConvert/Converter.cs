@@ -10,7 +10,7 @@ namespace ObjectConvert
 	// オブジェクトのインスタンスフィールド(基底クラスから宣言順、NotConvert以外)とバイト列の相互変換
 	//
 	// クラスと配列は有無の1バイト、配列は要素数を前に書きます。
-	// FixedStringの文字列は指定文字数のUTF-16(余りは0埋め)、それ以外の文字列は有無と長さ付きUTF-8です。
+	// 文字列はFixedStringの指定文字数のUTF-16(余りは0埋め)です。
 	// ToObjectは既存のインスタンスに読み込みます(同じ要素数の配列、nullでないクラスはそのまま使います)。
 	//
 	public static class Converter
@@ -63,30 +63,15 @@ namespace ObjectConvert
 
 		static void Write(BinaryWriter writer, Type type, object value, int fixed_length)
 		{
-			if (type.IsEnum) {
-				writer.Write(Convert.ToInt64(value));
-				return;
-			}
 			switch (Type.GetTypeCode(type)) {
 			case TypeCode.Boolean:	writer.Write((bool)value); return;
-			case TypeCode.Char:		writer.Write((ushort)(char)value); return;
-			case TypeCode.SByte:	writer.Write((sbyte)value); return;
-			case TypeCode.Byte:		writer.Write((byte)value); return;
-			case TypeCode.Int16:	writer.Write((short)value); return;
-			case TypeCode.UInt16:	writer.Write((ushort)value); return;
 			case TypeCode.Int32:	writer.Write((int)value); return;
-			case TypeCode.UInt32:	writer.Write((uint)value); return;
-			case TypeCode.Int64:	writer.Write((long)value); return;
-			case TypeCode.UInt64:	writer.Write((ulong)value); return;
 			case TypeCode.Single:	writer.Write((float)value); return;
-			case TypeCode.Double:	writer.Write((double)value); return;
 			case TypeCode.String:	WriteString(writer, (string)value, fixed_length); return;
 			}
-			if (!type.IsValueType) {
-				writer.Write(value != null);
-				if (value == null) {
-					return;
-				}
+			writer.Write(value != null);
+			if (value == null) {
+				return;
 			}
 			if (type.IsArray) {
 				Array array = (Array)value;
@@ -101,25 +86,13 @@ namespace ObjectConvert
 
 		static object Read(BinaryReader reader, Type type, object current, int fixed_length)
 		{
-			if (type.IsEnum) {
-				return Enum.ToObject(type, reader.ReadInt64());
-			}
 			switch (Type.GetTypeCode(type)) {
 			case TypeCode.Boolean:	return reader.ReadBoolean();
-			case TypeCode.Char:		return (char)reader.ReadUInt16();
-			case TypeCode.SByte:	return reader.ReadSByte();
-			case TypeCode.Byte:		return reader.ReadByte();
-			case TypeCode.Int16:	return reader.ReadInt16();
-			case TypeCode.UInt16:	return reader.ReadUInt16();
 			case TypeCode.Int32:	return reader.ReadInt32();
-			case TypeCode.UInt32:	return reader.ReadUInt32();
-			case TypeCode.Int64:	return reader.ReadInt64();
-			case TypeCode.UInt64:	return reader.ReadUInt64();
 			case TypeCode.Single:	return reader.ReadSingle();
-			case TypeCode.Double:	return reader.ReadDouble();
 			case TypeCode.String:	return ReadString(reader, fixed_length);
 			}
-			if (!type.IsValueType && !reader.ReadBoolean()) {
+			if (!reader.ReadBoolean()) {
 				return null;
 			}
 			if (type.IsArray) {
@@ -133,7 +106,6 @@ namespace ObjectConvert
 				}
 				return array;
 			}
-			// 構造体はボックス化したコピーに読み込んで返します
 			object obj = current ?? Activator.CreateInstance(type, true);
 			ReadFields(reader, type, obj);
 			return obj;
@@ -141,13 +113,6 @@ namespace ObjectConvert
 
 		static void WriteString(BinaryWriter writer, string value, int fixed_length)
 		{
-			if (fixed_length <= 0) {
-				writer.Write(value != null);
-				if (value != null) {
-					writer.Write(value);
-				}
-				return;
-			}
 			for (int i = 0; i < fixed_length; ++i) {
 				writer.Write(value != null && i < value.Length ? (ushort)value[i] : (ushort)0);
 			}
@@ -155,9 +120,6 @@ namespace ObjectConvert
 
 		static string ReadString(BinaryReader reader, int fixed_length)
 		{
-			if (fixed_length <= 0) {
-				return reader.ReadBoolean() ? reader.ReadString() : null;
-			}
 			char[] chars = new char[fixed_length];
 			for (int i = 0; i < fixed_length; ++i) {
 				chars[i] = (char)reader.ReadUInt16();
