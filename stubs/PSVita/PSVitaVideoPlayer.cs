@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.PSVita.PSVitaVideoPlayer: every movie plays for kMovieLength seconds of game
 // time, advanced by Update(); its events reach the scripts' OnMovieEvent(int) through SendMessage.
-using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.PSVita
 {
@@ -69,9 +69,7 @@ namespace UnityEngine.PSVita
 
 		static void Send(MovieEvent id)
 		{
-			var receivers = new HashSet<GameObject>();
-			foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>()) receivers.Add(behaviour.gameObject);
-			foreach (GameObject receiver in receivers) receiver.SendMessage("OnMovieEvent", (int)id, SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject receiver in GameObject.scene_.ToList()) receiver.SendMessage("OnMovieEvent", (int)id, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

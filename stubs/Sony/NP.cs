@@ -54,7 +54,6 @@ namespace Sony.NP
 	{
 		public class TrophyDetails
 		{
-			public int trophyId;
 			public string name;
 		}
 
@@ -70,7 +69,7 @@ namespace Sony.NP
 				OnRegisterPackageFailed?.Invoke(new Messages.PluginMessage("trophy pack not found"));
 				return;
 			}
-			pack_ = File.ReadAllLines(path).Select((name, id) => new TrophyDetails { trophyId = id, name = name.Trim() }).ToArray();
+			pack_ = File.ReadAllLines(path).Select(name => new TrophyDetails { name = name.Trim() }).ToArray();
 			OnPackageRegistered?.Invoke(new Messages.PluginMessage("trophy pack registered"));
 		}
 

@@ -124,12 +124,7 @@ return function(f) return function(...) return check(f(...)) end end";
 		}
 
 		public LuaType Type(int index) { return (LuaType)l_.Type(index); }
-		public bool IsNone(int index) { return l_.IsNone(index); }
 		public bool IsNil(int index) { return l_.IsNil(index); }
-		public bool IsNoneOrNil(int index) { return l_.IsNoneOrNil(index); }
-		public bool IsBoolean(int index) { return l_.IsBoolean(index); }
-		public bool IsNumber(int index) { return l_.IsNumber(index); }
-		public bool IsString(int index) { return l_.IsString(index); }
 		public bool IsTable(int index) { return l_.IsTable(index); }
 		public bool IsFunction(int index) { return l_.IsFunction(index); }
 		public bool ToBoolean(int index) { return l_.ToBoolean(index); }
@@ -145,8 +140,6 @@ return function(f) return function(...) return check(f(...)) end end";
 		public void GetField(int index, string key) { l_.GetField(index, key); }
 		public void SetField(int index, string key) { l_.SetField(index, key); }
 		public void GetTable(int index) { l_.GetTable(index); }
-		public void RawGet(int index) { l_.RawGet(index); }
-		public void RawSet(int index) { l_.RawSet(index); }
 		public void RawGetI(int index, int n) { l_.RawGetInteger(index, n); }
 		public void RawSetI(int index, int n) { l_.RawSetInteger(index, n); }
 		public bool Next(int index) { return l_.Next(index); }

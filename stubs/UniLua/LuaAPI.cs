@@ -35,12 +35,7 @@ namespace UniLua
 		void PushCSharpFunction(CSharpFunctionDelegate f);
 		void PushGlobalTable();
 		LuaType Type(int index);
-		bool IsNone(int index);
 		bool IsNil(int index);
-		bool IsNoneOrNil(int index);
-		bool IsBoolean(int index);
-		bool IsNumber(int index);
-		bool IsString(int index);
 		bool IsTable(int index);
 		bool IsFunction(int index);
 		bool ToBoolean(int index);
@@ -55,8 +50,6 @@ namespace UniLua
 		void GetField(int index, string key);
 		void SetField(int index, string key);
 		void GetTable(int index);
-		void RawGet(int index);
-		void RawSet(int index);
 		void RawGetI(int index, int n);
 		void RawSetI(int index, int n);
 		bool Next(int index);

@@ -24,7 +24,6 @@ namespace UnityEngine
         {
             byte[] b = File.ReadAllBytes(path);
             AudioClip c = new AudioClip();
-            c.name = Path.GetFileNameWithoutExtension(path);
             int bits = 16;
             for (int p = 12; p + 8 <= b.Length;)
             {

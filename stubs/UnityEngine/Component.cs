@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods_ = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods_ = new Dictionary<(Type, string), MethodInfo>();
         internal GameObject gameObject_;
         internal bool awoken_, live_, started_, dying_;
 
@@ -30,14 +30,12 @@ namespace UnityEngine
 
         internal static MethodInfo Method(Type type, string name)
         {
-            var key = new KeyValuePair<Type, string>(type, name);
             MethodInfo m;
-            if (!methods_.TryGetValue(key, out m))
+            if (!methods_.TryGetValue((type, name), out m))
             {
                 for (Type t = type; m == null && t != typeof(Component); t = t.BaseType)
-                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
-                methods_[key] = m;
+                    m = t.GetMethods(All).Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+                methods_[(type, name)] = m;
             }
             return m;
         }
@@ -89,7 +87,6 @@ namespace UnityEngine
     {
         internal bool enabled_ = true;
         public bool enabled { get { return enabled_; } set { enabled_ = value; Refresh(); } }
-        public bool isActiveAndEnabled { get { return enabled_ && gameObject_.activeInHierarchy; } }
         internal override bool enabledSelf { get { return enabled_; } }
     }
 

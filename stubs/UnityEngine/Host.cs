@@ -41,15 +41,15 @@ namespace UnityEngine
             try
             {
                 Time.Advance(deltaTime);
-                List<Component> all = GameObject.scene_.ToList().SelectMany(g => g.components_.ToList()).ToList();
+                List<Component> all = GameObject.scene_.SelectMany(g => g.components_).ToList();
                 foreach (Component c in all)
                     if (c.live_ && !c.started_) { c.started_ = true; c.Send("Start"); }
                 Pass(all, "Update");
                 Coroutine.StepAll();
-                Pass(all, "OnAnimatorMove", c => (c.GetComponent(typeof(Animator)) as Behaviour)?.enabled == true);
+                Pass(all, "OnAnimatorMove", c => c.GetComponent<Animator>()?.enabled == true);
                 Pass(all, "LateUpdate");
                 Object.DestroyDoomed();
-                Pass(all, "OnPostRender", c => (c.GetComponent(typeof(Camera)) as Behaviour)?.enabled == true);
+                Pass(all, "OnPostRender", c => c.GetComponent<Camera>()?.enabled == true);
                 Pass(all, "OnGUI");
                 Application.LoadPending();
                 Input.EndFrame();

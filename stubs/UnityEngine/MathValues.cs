@@ -24,8 +24,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng_ = new System.Random();
-        public static int seed { set { rng_ = new System.Random(value); } }
+        static readonly System.Random rng_ = new System.Random();
         public static float value { get { return (float)rng_.NextDouble(); } }
         public static int Range(int min, int max) { return min >= max ? min : rng_.Next(min, max); }
         public static float Range(float min, float max) { return min + (max - min) * value; }

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        internal const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static int last_id_;
         static readonly List<KeyValuePair<Object, float>> doomed_ = new List<KeyValuePair<Object, float>>();
         static readonly Type[] core_ = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject) };
@@ -66,9 +66,14 @@ namespace UnityEngine
             {
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(All))
-                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (engine || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType)))
-                        f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (Serialized(f, engine)) f.SetValue(to, CopyValue(f.GetValue(from), map));
             }
+        }
+
+        static bool Serialized(FieldInfo f, bool engine)
+        {
+            return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute))
+                && (engine || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType));
         }
 
         static bool Serializable(Type t)
@@ -82,12 +87,12 @@ namespace UnityEngine
         // Unity's serializer leaves no serialized string, array, list or serializable-class field of a script null.
         internal static void FillSerialized(object o, int depth)
         {
+            if (depth > 6) return;
             for (Type t = o.GetType(); t != typeof(object) && !core_.Contains(t) && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(All))
                 {
                     Type ft = f.FieldType;
-                    if (depth > 6 || f.GetValue(o) != null || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))
-                        || !Serializable(ft) || typeof(Object).IsAssignableFrom(ft)) continue;
+                    if (f.GetValue(o) != null || !Serialized(f, false) || typeof(Object).IsAssignableFrom(ft)) continue;
                     object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : New(ft);
                     if (!ft.IsArray && !ft.IsGenericType && ft != typeof(string)) FillSerialized(v, depth + 1);
                     f.SetValue(o, v);

@@ -8,8 +8,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, orthographicSize = 5;
-        public bool orthographic;
+        public float fieldOfView = 60, nearClipPlane = 0.3f;
         public int cullingMask = -1;
 
         public static Camera main
@@ -23,7 +22,7 @@ namespace UnityEngine
         }
 
         // Half the height of the view at the given depth; the view spans the whole screen.
-        float HalfHeight(float depth) { return orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+        float HalfHeight(float depth) { return depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
@@ -110,7 +109,6 @@ namespace UnityEngine
             byte[] b = new byte[24];
             using (FileStream f = File.OpenRead(path)) f.ReadExactly(b, 0, 24);
             Texture2D t = new Texture2D();
-            t.name = Path.GetFileNameWithoutExtension(path);
             t.width = b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19];
             t.height = b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23];
             return t;

@@ -109,7 +109,6 @@ namespace UnityEngine
 
         static void Assign(object target, XElement e, GameObject root)
         {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             var values = e.Attributes().Select(a => Tuple.Create(a.Name.LocalName, (Func<Type, object>)(ft => Parse(ft, a.Value, root))))
                 .Concat(e.Elements().Select(c => Tuple.Create(c.Name.LocalName, (Func<Type, object>)(ft => Nested(ft, c, root)))));
             foreach (var v in values)
@@ -118,8 +117,8 @@ namespace UnityEngine
                 Type t = target.GetType();
                 for (; t != null; t = t.BaseType)
                 {
-                    FieldInfo f = t.GetField(name, flags);
-                    PropertyInfo p = f == null ? t.GetProperty(name, flags) : null;
+                    FieldInfo f = t.GetField(name, Object.All);
+                    PropertyInfo p = f == null ? t.GetProperty(name, Object.All) : null;
                     if (f != null) f.SetValue(target, v.Item2(f.FieldType));
                     else if (p != null && p.CanWrite) p.SetValue(target, v.Item2(p.PropertyType));
                     else continue;
@@ -133,24 +132,29 @@ namespace UnityEngine
         // object's fields; for an array or a list each child element is one item.
         static object Nested(Type t, XElement e, GameObject root)
         {
-            Type item = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
+            Type item = ItemType(t);
             if (item == null) { object o = Object.New(t); Assign(o, e, root); return o; }
-            Array a = Array.CreateInstance(item, e.Elements().Count());
-            int i = 0;
-            foreach (XElement c in e.Elements()) a.SetValue(Nested(item, c, root), i++);
+            return Collection(t, item, e.Elements().Select(c => Nested(item, c, root)));
+        }
+
+        // The item type of an array or List<>, else null.
+        static Type ItemType(Type t)
+        {
+            return t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+        }
+
+        static object Collection(Type t, Type item, IEnumerable<object> items)
+        {
+            object[] values = items.ToArray();
+            Array a = Array.CreateInstance(item, values.Length);
+            Array.Copy(values, a, values.Length);
             return t.IsArray ? a : Activator.CreateInstance(t, a);
         }
 
         static object Parse(Type t, string s, GameObject root)
         {
-            if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                Type item = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                string[] parts = s.Length == 0 ? new string[0] : s.Split(';');
-                Array a = Array.CreateInstance(item, parts.Length);
-                for (int i = 0; i < parts.Length; i++) a.SetValue(Parse(item, parts[i].Trim(), root), i);
-                return t.IsArray ? a : Activator.CreateInstance(t, a);
-            }
+            Type item = ItemType(t);
+            if (item != null) return Collection(t, item, s.Length == 0 ? new object[0] : s.Split(';').Select(p => Parse(item, p.Trim(), root)));
             if (typeof(Object).IsAssignableFrom(t)) return Reference(t, s, root);
             if (t.IsEnum) return Enum.Parse(t, s, true);
             if (t == typeof(string)) return s;

@@ -16,10 +16,10 @@ public class tk2dBaseSprite : MonoBehaviour
 	public int spriteId
 	{
 		get { return _spriteId; }
-		set { _spriteId = Mathf.Clamp(value, 0, collection.inst.spriteDefinitions.Length - 1); }
+		set { _spriteId = Mathf.Clamp(value, 0, collection.spriteDefinitions.Length - 1); }
 	}
 
-	public tk2dSpriteDefinition GetCurrentSpriteDef() { return collection.inst.spriteDefinitions[_spriteId]; }
+	public tk2dSpriteDefinition GetCurrentSpriteDef() { return collection.spriteDefinitions[_spriteId]; }
 	public int GetSpriteIdByName(string name) { return collection.GetSpriteIdByName(name); }
 	public bool UsesSpriteCollection(tk2dSpriteCollectionData spriteCollection) { return collection == spriteCollection; }
 

@@ -23,10 +23,7 @@ namespace Scene.Map {
 
 		// カメラからターゲットまでの線分が半径内を通るか
 		public virtual bool IsObstructing(Vector3 camera_position, Vector3 target_position) {
-			Vector3 line = target_position - camera_position;
-			Vector3 position = transform.position;
-			float t = Mathf.Clamp01(Vector3.Dot(position - camera_position, line) / line.sqrMagnitude);
-			return Vector3.Distance(camera_position + line * t, position) < radius_;
+			return MathHelper.LineSegmentSqrDistance(transform.position, camera_position, target_position) < radius_ * radius_;
 		}
 
 		// 自分と子のレンダラーの表示切り替え

@@ -1,1 +1,1 @@
-return dofile("Lua/Enemies/Ai.lua").Attack
+return require("Lua.Enemies.Ai").Attack

@@ -1,1 +1,1 @@
-return dofile("Lua/Enemies/Ai.lua").Chase
+return require("Lua.Enemies.Ai").Chase

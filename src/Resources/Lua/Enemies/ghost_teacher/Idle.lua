@@ -1,1 +1,1 @@
-return dofile("Lua/Enemies/Ai.lua").Idle
+return require("Lua.Enemies.Ai").Idle

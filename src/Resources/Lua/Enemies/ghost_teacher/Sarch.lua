@@ -1,1 +1,1 @@
-return dofile("Lua/Enemies/Ai.lua").Sarch
+return require("Lua.Enemies.Ai").Sarch
