@@ -5,6 +5,12 @@ using Xunit;
 
 public class LuaApiTests
 {
+	class Receiver : MonoBehaviour
+	{
+		public object got_;
+		void OnHello(object value) { got_ = value; }
+	}
+
 	// Defines the Lua function `name` from code and calls it through MkLua.
 	static void RunLua(string name, string code)
 	{
@@ -23,9 +29,12 @@ public class LuaApiTests
 		common.system_data.name_tag_flags[5] = false;
 		Host.SetButton("Circle", true);
 		Host.SetAxis("Left Stick Horizontal", 0.5f);
+		Receiver receiver = Play.Add<Receiver>(Play.Obj("J24Receiver", null));
+		receiver.gameObject.SetActive(true);
 		Play.Frames(1);
 		RunLua("J24", @"function J24()
 			local r = {}
+			GameObject.Find('J24Receiver'):SendMessage('OnHello', 'hello')
 			local go = GameObject.Create('J24Object')
 			go:SetPosition(1, 2, 3, false)
 			go:set_Name('J24Renamed')
@@ -58,6 +67,8 @@ public class LuaApiTests
 		Play.Frames(1);
 
 		Assert.Null(GameObject.Find("J24Renamed"));
+		Assert.Equal("hello", receiver.got_);
+		Object.Destroy(receiver.gameObject);
 		Assert.True(common.system_data.name_tag_flags[5]);
 		Assert.True(common.game_data.adventure_flags[2]);
 		using (ForUniLua.Table r = HauntedLua.Instance().GetTable("J24Result"))

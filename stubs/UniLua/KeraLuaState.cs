@@ -119,6 +119,12 @@ return function(f) return function(...) return check(f(...)) end end";
 
 		public object ToObject(int index)
 		{
+			switch (l_.Type(index))
+			{
+				case KeraLua.LuaType.String: return l_.ToString(index, false);
+				case KeraLua.LuaType.Number: return l_.ToNumber(index);
+				case KeraLua.LuaType.Boolean: return l_.ToBoolean(index);
+			}
 			long h = l_.IsLightUserData(index) ? (long)l_.ToUserData(index) : 0;
 			return h > 0 && h <= objects_.Count ? objects_[(int)h - 1] : null;
 		}
