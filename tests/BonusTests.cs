@@ -242,6 +242,12 @@ public class BonusTests : IDisposable
 		Play.Wait("Album", () => album.gameObject.activeSelf);
 		Leave(album);
 		Assert.Equal(new[] { "event_001", "event_002", "event_003" }, Album.FileNameImages);
+
+		Unlock(Data.album_flags, 1, 3);	// the group's first picture locked: the viewer opens on the one its thumbnail shows
+		album = Open(prefab);
+		Assert.Equal("album_thumbnail_002", Name(album.transform.Find("Main - Menu").GetChild(0).GetChild(0).GetComponent<tk2dSprite>()));
+		Play.Press("Circle");
+		Assert.True(Play.Until(() => Shown(album, album.mainMenuInDisplayImage) == "event_002"));
 	}
 
 	[Fact]
@@ -371,7 +377,7 @@ public class BonusTests : IDisposable
 	public void J13_BinauralVoice()
 	{
 		LoadBonus();
-		Unlock(Data.binaural_voice_flags, 0, 1);
+		Unlock(Data.binaural_voice_flags, 0, 2);
 		var prefab = Prefab<BinauralVoice>();
 		Transform root = prefab.transform, main = root.Find("Main - Menu"), buttons = root.Find("Button - Menu");
 		prefab.voiceItem = Row();
@@ -396,22 +402,23 @@ public class BonusTests : IDisposable
 		BinauralVoice voice = Open(prefab);
 		BonusAudioManager sound = BonusAudioManager.Instance;
 		Assert.Equal("All", voice.characterName.text);
-		Assert.Equal(new[] { "おやすみなさい", "後ろにいるよ", "？？？" }, Texts(voice.voices));
-		Play.Press("Right Shoulder");
-		Assert.Equal("あゆみ", voice.characterName.text);
-		Assert.Equal(new[] { "おやすみなさい", "後ろにいるよ" }, Texts(voice.voices));
+		Assert.Equal(new[] { "おやすみなさい", "？？？", "保健室" }, Texts(voice.voices));
 		Play.Press("Circle");
 		Assert.True(Play.Until(() => sound.IsPlayingVoice && voice.subTitle.text == "……ねえ、眠れないの？ 朝まで一緒にいてあげる。"));
-		Play.Press("Triangle");
-		Assert.True(Play.Until(() => sound.IsPlayingVoice && voice.subTitle.text == "振り向いちゃ駄目。……まだ、そこにいるから。"));
+		Play.Press("Triangle");	// all mode: the next unlocked voice, with its own subtitle
+		Assert.True(Play.Until(() => sound.IsPlayingVoice && voice.subTitle.text == "じっとしてて。すぐに手当てするから。"));
 		Play.Press("Circle");
 		Assert.True(Play.Until(() => !sound.IsPlayingVoice && voice.subTitle.text == ""));
+		Play.Press("Right Shoulder");
+		Assert.Equal("あゆみ", voice.characterName.text);
+		Assert.Equal(new[] { "おやすみなさい", "？？？" }, Texts(voice.voices));
 
 		Play.Press("Square");
 		Play.Press("Square");
 		Assert.Equal(new[] { "おやすみなさい" }, Texts(voice.voicesInProgram));
 		Play.Press("Start");
 		Assert.True(Play.Until(() => voice.messageWindows.activeSelf));
+		Assert.Equal("プログラムリストをクリアしますか？", voice.messageText.text);
 		Play.Press("Circle");
 		Assert.True(Play.Until(() => !voice.messageWindows.activeSelf));
 		Assert.Empty(Texts(voice.voicesInProgram));

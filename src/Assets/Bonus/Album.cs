@@ -248,7 +248,7 @@ namespace Scene.BonusMenu
 		void DisplayImage_Start()
 		{
 			tape.SetActive(false);
-			this.SelectedDisplayImageDataIndex = this.DisplayImageData.FindIndex(a => a.FileName == ThumbnailManagerObj.GetSelectedFileName);
+			this.SelectedDisplayImageDataIndex = this.DisplayImageData.FindIndex(a => a.FileName == ThumbnailManagerObj.GetFirstAvailableDataFrom(ThumbnailManagerObj.GetSelectedImage, d => d.FileName));
 			this.imageEvent = this.GenerateImageFromResource(imageEvent, this.DisplayImageData[SelectedDisplayImageDataIndex].FileName, this.mainMenuInDisplayImage, Vector3.back / 2);
 		}
 

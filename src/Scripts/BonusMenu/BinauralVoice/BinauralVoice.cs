@@ -35,6 +35,7 @@ namespace Scene.BonusMenu
         bool isMovingItemThatHasInProgram = false;
         bool isSelectingItemThatHasInProgram = false;
         bool isPlayingInVoiceList = false;
+        IAudio[] playingVoices = null;
 
         AudioListManager _voiceListManager = null;
         AudioListManager _programVoiceListManager = null;
@@ -430,14 +431,14 @@ namespace Scene.BonusMenu
                         }
                         else if (VoiceListManager.IsSelecting && !VoiceListManager.GetIsUnknownSelectedAudio)
                         {
-                            BonusAudioManager.Instance.AddNewAudio(VoiceListManager.GetAvailableAudio);
+                            BonusAudioManager.Instance.AddNewAudio(playingVoices = VoiceListManager.GetAvailableAudio);
                             BonusAudioManager.Instance.PlayVoice(VoiceListManager.GetSelectedAudioFileName);
                             ExtensionManager.SetText(subTitle, ((BinauralVoiceData)VoiceListManager.GetSelectedAudio).Message);
                             isPlayingInVoiceList = true;
                         }
                         else
                         {
-                            BonusAudioManager.Instance.AddNewAudio(ProgramVoiceListManager.GetAvailableAudio);
+                            BonusAudioManager.Instance.AddNewAudio(playingVoices = ProgramVoiceListManager.GetAvailableAudio);
                             BonusAudioManager.Instance.PlayVoice(ProgramVoiceListManager.GetSelectedAudioFileName);
                             ExtensionManager.SetText(subTitle, ((BinauralVoiceData)ProgramVoiceListManager.GetSelectedAudio).Message);
                             isPlayingInVoiceList = false;
@@ -455,12 +456,12 @@ namespace Scene.BonusMenu
                 if (playbackForm.spriteId == playbackForm.GetSpriteIdByName("bgm_allplay"))
                 {
                     index = BonusAudioManager.Instance.NextPlayVoice();
-                    ExtensionManager.SetText(subTitle, ((BinauralVoiceData)VoiceListManager.GetAudioFromIndex(index)).Message);
+                    ExtensionManager.SetText(subTitle, ((BinauralVoiceData)playingVoices[index]).Message);
                 }
                 else if (playbackForm.spriteId == playbackForm.GetSpriteIdByName("bgm_randomplay"))
                 {
                     index = BonusAudioManager.Instance.PlayVoiceRandom();
-                    ExtensionManager.SetText(subTitle, ((BinauralVoiceData)VoiceListManager.GetAudioFromIndex(index)).Message);
+                    ExtensionManager.SetText(subTitle, ((BinauralVoiceData)playingVoices[index]).Message);
                 }
                 else
                 {
