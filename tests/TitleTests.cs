@@ -1,5 +1,6 @@
 // J02-J04: the title scene, built as the scene holds it (the page switcher loads its pages from Resources/Title).
 using System.IO;
+using System.Linq;
 using Haunted;
 using Scene.Title;
 using UnityEngine;
@@ -89,15 +90,19 @@ public class TitleTests
 		Play.Press("Ddown");
 		Assert.Equal(2, GameObject.Find("TitleMenu").GetComponent<MeshSelection>().SelectedIndex);
 
-		// With a save, Continue loads it and resumes the game on its map.
+		// With a save, Continue loads it and resumes the game on its map, with the party as saved.
+		common.ResetGameData();
 		common.game_data.chapter_name = "00";
 		common.game_data.map_scene_name = "school_entrance";
+		common.game_data.AddCharacter("naomi");
+		common.game_data.AddCharacter("yoshiki");
 		SaveLoadController.Instance().CallSaveForGameData();
 		Assert.True(Play.Until(() => !SaveLoadController.Instance().IsBusy()));
 		common.ResetGameData();
 		Choose(1);
 		Assert.True(Play.Until(() => Application.loadedLevelName == "school_entrance"));
 		Assert.Equal("00", common.game_data.chapter_name);
+		Assert.Equal(new[] { 0, 1, -1 }, new[] { "naomi", "yoshiki", "ayumi" }.Select(common.game_data.SearchCharacter));
 
 		Choose(2);
 		Assert.True(Play.Until(() => Application.loadedLevelName == "OptionMenu"));
