@@ -12,7 +12,7 @@ public class LuaApiTests
 	}
 
 	// Defines the Lua function `name` from code and calls it through MkLua.
-	static void RunLua(string name, string code)
+	internal static void RunLua(string name, string code)
 	{
 		MkLua lua = HauntedLua.Instance().lua;
 		Assert.Equal(UniLua.ThreadStatus.LUA_OK, lua.LuaState.L_LoadString(code));

@@ -112,13 +112,15 @@ public class MapTests
 		Assert.InRange(p.x, 0.9f, 1.1f);
 		Assert.True(Vector3.Distance(camera.position, p - camera.forward * 3) < 1e-3f);
 
-		// × runs until the stamina runs out, then the player must rest.
+		// × runs until the stamina runs out, then the player must rest; the HUD's gauge follows the stamina.
+		tk2dClippedSprite gauge = GameObject.Find("MapSystem/StaminaGauge/Gauge").GetComponent<tk2dClippedSprite>();
 		Walk("Cross", () => player.stamina <= 0, -1);
+		Assert.Equal(0, gauge.ClipRect.width);
 		Assert.True(player.transform.position.x < p.x - 2);
 		p = player.transform.position;
 		Walk("Cross", () => player.stamina_penalty_timer < 2.5f, -1);
 		Assert.Equal(p, player.transform.position);
-		Assert.True(Play.Until(() => player.stamina == player.max_stamina));
+		Assert.True(Play.Until(() => player.stamina == player.max_stamina && gauge.ClipRect.width == 1));
 
 		// R switches to the next member of the party.
 		data.AddCharacter("naomi");
@@ -141,10 +143,15 @@ public class MapTests
 		Play.Frames(30);
 		Assert.True(data.flashlight_enable && battery == data.flashlight_battery);
 
-		// □ opens the message log; △ saves where the player stands and opens the menu, which returns to the map.
+		// □ opens the message log with what Lua wrote in it, × closes it; △ saves where the player stands and opens the menu,
+		// which returns to the map.
+		LuaApiTests.RunLua("J20", "function J20() Adventure.GameData():AddMessageLog('あゆみ', '……誰？', '') end");
+		GameObject log = AdventureSystem.Instance().message_log;
 		Play.Press("Square");
-		Assert.True(AdventureSystem.Instance().message_log.activeSelf);
-		AdventureSystem.Instance().message_log.SetActive(false);
+		Assert.True(log.activeSelf);
+		Assert.Equal("あゆみ\n……誰？\n", log.transform.Find("Text").GetComponent<tk2dTextMesh>().text);
+		Play.Press("Cross");
+		Assert.False(log.activeSelf);
 		p = player.transform.position;
 		Play.Press("Triangle");
 		Play.Wait("Menu", Idle);
@@ -194,6 +201,11 @@ public class MapTests
 		Assert.Equal(new Vector3(0, 0, 7), player.position);
 		Assert.False(shelf_.gameObject.activeSelf);
 		Assert.True(MapSystemForLua.GetDoor("door_infirmary").GetOpenFlag());
+
+		// Walking into the trigger again: its script sees its flag and does nothing.
+		Walk("Ddown", () => player.position.z < 2);
+		Assert.True(Play.Until(Idle));
+		Assert.Equal(1, data.message_log_count);
 	}
 
 	[Fact]

@@ -63,6 +63,9 @@ public class MapSystem : MonoBehaviour
 	// 懐中電灯の残量表示クラス
 	[SerializeField]
 	private MapFlashlightBatteryMessage map_flashlight_battery_message_ = null;
+	// スタミナゲージ
+	[SerializeField]
+	private MapStaminaGauge map_stamina_gauge_ = null;
 	// プレイヤーの初期座標
 	private Vector3 player_character_first_position_ = Vector3.zero;
 	// プレイヤーの初期回転角
@@ -255,6 +258,7 @@ public class MapSystem : MonoBehaviour
 		go.name = prefab.name;
 		go.transform.parent = this.transform;
 		player_character_ = go.GetComponent<MapPlayerCharacter>();
+		map_stamina_gauge_.player_character = player_character_;
 		player_character_.Initialize();
 		player_character_.gameObject.SetActive(false);
 		player_character_.nav_mesh_agent.enabled = true;
@@ -612,6 +616,7 @@ public class MapSystem : MonoBehaviour
 		SetAdventureTimerPause(false);
 		SetDispBloodActive(true);
 		SetDispNoiseActive(true);
+		map_stamina_gauge_.SetActive(true);
 		MapEnemyCharacter.seal_appear_ = seal_enemy_character_across_scene_to_player_;
 		seal_enemy_character_across_scene_to_player_ = false;
 		flag_not_map_transitions_ = false;
