@@ -143,15 +143,21 @@ public class MapTests
 		Play.Frames(30);
 		Assert.True(data.flashlight_enable && battery == data.flashlight_battery);
 
-		// □ opens the message log with what Lua wrote in it, × closes it; △ saves where the player stands and opens the menu,
-		// which returns to the map.
+		// □ opens the message log with what Lua wrote in it and hides the low-HP edge blood, × closes it and the blood comes back;
+		// △ saves where the player stands and opens the menu, which returns to the map.
 		LuaApiTests.RunLua("J20", "function J20() Adventure.GameData():AddMessageLog('あゆみ', '……誰？', '') end");
 		GameObject log = AdventureSystem.Instance().message_log;
+		GameObject blood = map.transform.Find("DispBlood/ef_edge_blood_00").gameObject;
+		data.characters[data.current_character_index].hp = 32;
+		Assert.True(Play.Until(() => blood.activeSelf, 60));
 		Play.Press("Square");
 		Assert.True(log.activeSelf);
 		Assert.Equal("あゆみ\n……誰？\n", log.transform.Find("Text").GetComponent<tk2dTextMesh>().text);
+		Play.Frames(60);
+		Assert.False(blood.activeSelf);
 		Play.Press("Cross");
 		Assert.False(log.activeSelf);
+		Assert.True(Play.Until(() => blood.activeSelf, 60));
 		p = player.transform.position;
 		Play.Press("Triangle");
 		Play.Wait("Menu", Idle);

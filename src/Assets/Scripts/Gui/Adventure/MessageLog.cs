@@ -37,8 +37,10 @@ namespace Adventure
             if (VitaButtonInput.Instance().IsButtonDown(VitaButtonInput.ButtonFlag.kCross))
             {
                 gameObject.SetActive(false);
-                // アドベンチャータイマーを再開 (プレイヤーと敵が動き出す)
+                // アドベンチャータイマーを再開 (プレイヤーと敵が動き出す)、血染めとノイズを戻す
                 MapSystem.Instance().SetAdventureTimerPause(false);
+                MapSystem.Instance().SetDispBloodActive(true);
+                MapSystem.Instance().SetDispNoiseActive(true);
             }
         }
     }
