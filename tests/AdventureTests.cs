@@ -73,5 +73,18 @@ public class AdventureTests
 		Assert.Equal(40, camera.fieldOfView, 3);
 		Assert.False(camera.GetComponent<GD_IE_RadialBlurFilter>().enabled || camera.GetComponent<TwirlEffect>().enabled);
 		Assert.True(camera.GetComponent<MapCameraDefaultBehaviour>().enabled);
+
+		// A bust-up named without its face shows face 01; an effect whose prefab is gone plays nothing.
+		Adventure.BustUpObject bust_up = Adventure.BustUpObject.Create();
+		bust_up.Load("ayumi_normal");
+		Assert.True(bust_up.GetGameObject().transform.GetChild(0).Find("Body_normal/Face_01").gameObject.activeSelf);
+		bust_up.Destroy();
+		Adventure.EffectObject effect = Adventure.EffectObject.Create();
+		effect.Load("radar");
+		ParticleSystem particles = effect.GetGameObject().GetComponentInChildren<ParticleSystem>();
+		effect.Load("missing");
+		effect.Play();
+		Assert.False(particles.isPlaying);
+		effect.Destroy();
 	}
 }

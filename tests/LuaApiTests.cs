@@ -41,6 +41,9 @@ public class LuaApiTests
 			local p = GameObject.Find('J24Renamed'):GetPosition()
 			r.position = p.x_ + p.y_ + p.z_
 			r.name = go:get_Name()
+			local alias = GameObject.Find('J24Receiver')
+			alias:set_RealGameObject(go)
+			r.alias = alias:get_Name()
 			go:Delete()
 			local vita = VitaButtonInput.Instance()
 			r.circle = Input.GetButton('Circle') and vita:IsButtonDown(VitaButtonInput.ButtonFlag.kCircle) and not vita:IsButton(VitaButtonInput.ButtonFlag.kCross)
@@ -75,6 +78,7 @@ public class LuaApiTests
 		{
 			Assert.Equal(6, r.GetInteger("position"));
 			Assert.Equal("J24Renamed", r.GetString("name"));
+			Assert.Equal("J24Renamed", r.GetString("alias"));
 			Assert.True(r.GetBoolean("circle"));
 			Assert.Equal("0.5", r.GetString("stick"));
 			Assert.Equal(100, r.GetInteger("hp"));

@@ -1,6 +1,7 @@
 // J20-J22: the map, its objects and its enemies, the map scenes built as the game's scenes hold them
 // (the chapter's objects come from Prefabs/Scenario/<scene>/Chapter_00).
 using System;
+using System.Globalization;
 using System.Linq;
 using AdventureSystem = Adventure.AdventureSystem;
 using Haunted;
@@ -220,6 +221,10 @@ public class MapTests
 		GameData data = Enter("infirmary");
 		Character ayumi = data.characters[0];
 		Assert.True(GameObject.Find("MapSystem/EnemyRadar").activeSelf);
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a comma locale reads Lua's numbers all the same
+		try { Assert.Equal(1.2f, Haunted.Database.Enemy.ReadDatabase()[0].walk_speed); }
+		finally { CultureInfo.CurrentCulture = culture; }
 
 		// Standing in the enemy caller: its trap enemy charges from the side, hits once and is gone.
 		MapTrapEnemyCharacter trap = MapTrapEnemyCharacter.GetEnemy("enemy_caller_infirmary_called_enemy");

@@ -53,7 +53,7 @@ namespace Adventure
 				bustup_data_ = bustup_.GetComponent<BustUpData>();
 				bustup_data_.InitializeRuntimeData();
 				
-				SetBodyBase(param[1],param[2]);
+				SetBodyBase(param.Length > 1 ? param[1] : null, param.Length > 2 ? param[2] : null);
 			}
 		}
 		public void Unload()

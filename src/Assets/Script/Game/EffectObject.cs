@@ -92,6 +92,8 @@ namespace Adventure
 			{
 				Object.Destroy(effect_.gameObject);
 				effect_ = null;
+				animation_ = null;
+				plarticle_system_ = null;
 			}
 		}
 		public override void SetParent(GameObject obj)

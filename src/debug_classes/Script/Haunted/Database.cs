@@ -1,6 +1,7 @@
 using UnityEngine;
 using UniLua;
 using TaldaDor.MkGo.Lua;
+using System.Globalization;
 
 namespace Haunted.Database
 {
@@ -29,22 +30,22 @@ namespace Haunted.Database
 		private Enemy(string[] params_) : base(params_[0],
 		                                       params_[1],
 		                                       params_[2],
-		                                       float.Parse(params_[3]),
+		                                       float.Parse(params_[3], CultureInfo.InvariantCulture),
 		                                       params_[4])
 		{
-			this.walk_speed_ = float.Parse(params_[5]);
-			this.run_speed_ = float.Parse(params_[6]);
-			this.sarch_radius_ = float.Parse(params_[7]);
-			this.sarch_distance_ = float.Parse(params_[8]);
-			this.lost_sight_time_ = float.Parse(params_[9]);
-			this.randam_distance_x_ = float.Parse(params_[10]);
-			this.randam_distance_z_ = float.Parse(params_[11]);
+			this.walk_speed_ = float.Parse(params_[5], CultureInfo.InvariantCulture);
+			this.run_speed_ = float.Parse(params_[6], CultureInfo.InvariantCulture);
+			this.sarch_radius_ = float.Parse(params_[7], CultureInfo.InvariantCulture);
+			this.sarch_distance_ = float.Parse(params_[8], CultureInfo.InvariantCulture);
+			this.lost_sight_time_ = float.Parse(params_[9], CultureInfo.InvariantCulture);
+			this.randam_distance_x_ = float.Parse(params_[10], CultureInfo.InvariantCulture);
+			this.randam_distance_z_ = float.Parse(params_[11], CultureInfo.InvariantCulture);
 			this.atk_hp_ = int.Parse(params_[12]);
 			this.atk_black_ = int.Parse(params_[13]);
-			this.start_atk_radius_rate_ = float.Parse(params_[14]);
-			this.valid_atk_radius_rate_ = float.Parse(params_[15]);
-			this.valid_atk_distance_rate_ = float.Parse(params_[16]);
-			this.valid_atk_time_ = float.Parse(params_[17]);
+			this.start_atk_radius_rate_ = float.Parse(params_[14], CultureInfo.InvariantCulture);
+			this.valid_atk_radius_rate_ = float.Parse(params_[15], CultureInfo.InvariantCulture);
+			this.valid_atk_distance_rate_ = float.Parse(params_[16], CultureInfo.InvariantCulture);
+			this.valid_atk_time_ = float.Parse(params_[17], CultureInfo.InvariantCulture);
 			this.atk_effect_ = params_[18];
 			this.visible_aura_ = bool.Parse(params_[19]);
 			this.visible_black_aura_ = bool.Parse(params_[20]);

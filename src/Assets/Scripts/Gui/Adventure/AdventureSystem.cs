@@ -154,12 +154,12 @@ namespace Adventure
             system.ClearTriggerFlag();
 
             // マップキャラクターの状態をここでリセット
-            system.player_character.prohibit_run = false;
             system.prohibit_change_character = false;
             system.flashlight_no_cost = false;
             MapPlayerCharacter player = system.player_character;
             if (player != null)
             {
+                player.prohibit_run = false;
                 player.stamina = player.max_stamina;
                 player.forced_move = false;
                 player.forced_move_to = UnityEngine.Vector3.zero;

@@ -226,7 +226,7 @@ public class LuaBind_MkLuaGameObject : MkLuaLibInterface
         if (lua.IsTable(2))
         {
             lua.GetField(2, "this");
-            value= (UnityEngine.GameObject)(lua.ToObject(-1));
+            value= ((MkLuaGameObject)(lua.ToObject(-1))).RealGameObject;
             lua.Pop(1);
         }
         else
