@@ -107,7 +107,7 @@ public class LuaBind_MapCharacter : TaldaDor.MkGo.Lua.MkLuaLibInterface
 		
 		lua.NewTable();
 
-		lua.PushLightUserData( new Scene.Map.MapCharacterForLua() );
+		lua.PushLightUserData( new UnityEngine.GameObject( "MapCharacterForLua" ).AddComponent<Scene.Map.MapCharacterForLua>() );
 		lua.SetField( 1, "this" );
 		
 		lua.GetGlobal( "MapCharacterObject" );

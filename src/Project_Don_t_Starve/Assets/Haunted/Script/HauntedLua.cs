@@ -118,10 +118,11 @@ public class HauntedLua{
 		string msg = string.Empty;
 		int level = 1;
 		
-		if( lua.GetTop() >= 3)
+		if( lua.Type( 1) == LuaType.LUA_TTHREAD)
 		{
 			subLua = lua.ToThread( 1);
 			lua.Remove( 1);
+			level = 0;
 		}
 
 		if( lua.GetTop() >= 1)

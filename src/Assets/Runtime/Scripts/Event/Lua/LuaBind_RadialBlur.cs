@@ -76,7 +76,7 @@ public class LuaBind_RadialBlur : MkLuaLibInterface
     {
         lua.SetTop(0);
         lua.NewTable();
-        lua.PushLightUserData(new RadialBlurFilter());
+        lua.PushLightUserData(new UnityEngine.GameObject("RadialBlurFilter").AddComponent<RadialBlurFilter>());
         lua.SetField(1, "this");
         lua.GetGlobal("RadialBlurFilter");
         lua.SetMetaTable(1);

@@ -76,7 +76,7 @@ public class LuaBind_TwirlEffectFilter : MkLuaLibInterface
     {
         lua.SetTop(0);
         lua.NewTable();
-        lua.PushLightUserData(new TwirlEffectFilter());
+        lua.PushLightUserData(new UnityEngine.GameObject("TwirlEffectFilter").AddComponent<TwirlEffectFilter>());
         lua.SetField(1, "this");
         lua.GetGlobal("TwirlEffectFilter");
         lua.SetMetaTable(1);

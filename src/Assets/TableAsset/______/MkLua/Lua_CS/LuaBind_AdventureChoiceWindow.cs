@@ -70,7 +70,7 @@ public class LuaBind_AdventureChoiceWindow : TaldaDor.MkGo.Lua.MkLuaLibInterface
 		lua.SetTop( 0 );
 
 		lua.NewTable();						//instance = {}
-		lua.PushLightUserData( new Adventure.ChoiceWindow() );//LightUserData = instance
+		lua.PushLightUserData( new UnityEngine.GameObject( "ChoiceWindow" ).AddComponent<Adventure.ChoiceWindow>() );//LightUserData = instance
 		lua.SetField( 1, "this" );			//instance["this"] = LightUserData
 		lua.GetGlobal( "AdventureChoiceWindow" );//local metatable = AdventureChoiceWindow
 		lua.SetMetaTable( 1 );				//setmetatable(instance, metatable)
