@@ -73,5 +73,14 @@ public class AdventureTests
 		Assert.Equal(40, camera.fieldOfView, 3);
 		Assert.False(camera.GetComponent<GD_IE_RadialBlurFilter>().enabled || camera.GetComponent<TwirlEffect>().enabled);
 		Assert.True(camera.GetComponent<MapCameraDefaultBehaviour>().enabled);
+
+		// A blur and a twirl set at once fade out from what they were set to; a target whose points meet is reached as a point.
+		LuaApiTests.RunLua("J23", "function J23() local b, t = RadialBlurFilter.EnabledRadialBlur(), TwirlEffectFilter.EnabledTwirlEffect() b:StartRadialBlur(1, 4, 0) t:StartTwirl(180, 0) b:EndRadialBlur(1) t:EndTwirl(1) end");
+		Play.Frames(1);
+		Assert.True(camera.GetComponent<GD_IE_RadialBlurFilter>().SampleStrength > 2 && camera.GetComponent<TwirlEffect>().angle > 90);
+		Assert.True(Play.Until(() => !camera.GetComponent<GD_IE_RadialBlurFilter>().enabled && !camera.GetComponent<TwirlEffect>().enabled));
+		MapObjectTargetLineSegment desk = Find<MapObjectTargetLineSegment>("desk");
+		desk.point1 = desk.point2 = Vector3.zero;
+		Assert.Equal(0.25f, desk.Check(new Vector3(0, 0, 0.5f), Vector3.forward), 3);
 	}
 }

@@ -82,6 +82,15 @@ public class LibraryTests
 		Play.Press("Start");
 		Assert.Equal(new Vector3(0, 0, -10), cam.position);
 		Object.DestroyImmediate(free.gameObject);
+
+		// A camera apart from its controller is turned toward the target from where the camera stands.
+		free = new GameObject("FreeCamera").AddComponent<FreeCameraVitaController>();
+		Camera apart = free.target_camera = new GameObject("Camera").AddComponent<Camera>();
+		apart.transform.position = new Vector3(10, 0, 0);
+		free.SaveDefault();
+		Assert.Equal(-1, apart.transform.forward.x, 3);
+		Object.DestroyImmediate(free.gameObject);
+		Object.DestroyImmediate(apart.gameObject);
 	}
 
 	class Command : MkWebApiInterface, MkWebApiListenerInterface

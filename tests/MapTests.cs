@@ -103,6 +103,7 @@ public class MapTests
 		Assert.Equal("MapCamera", camera.name);
 		Assert.Equal(30, camera.eulerAngles.x, 3);
 		Assert.Equal("本校舎 昇降口", GameObject.Find("MapSystem/MapNameWindow/Text").GetComponent<tk2dTextMesh>().text);
+		Assert.True(Vector3.Distance(new Vector3(10000, 0, 5), MapSystem.GetNearestNavMeshPoint(new Vector3(10001, 1, 5))) < 0.01f);
 
 		// The stick walks right and the d-pad down, at walking speed, relative to the camera; the camera follows.
 		int frames = 0;

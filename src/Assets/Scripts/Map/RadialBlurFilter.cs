@@ -71,6 +71,9 @@ public class RadialBlurFilter : MonoBehaviour
 		radial_blur_.enabled = true;
 		if (time <= 0)
 		{
+			blur_state_ = State.NONE;
+			blur_dist_cnt_ = dist;
+			blur_strength_cnt_ = strength;
 			radial_blur_.SampleDist = dist;
 			radial_blur_.SampleStrength = strength;
 		}

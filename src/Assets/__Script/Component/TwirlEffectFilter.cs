@@ -75,6 +75,8 @@ public class TwirlEffectFilter : MonoBehaviour
 
     if (time <= 0.0f)
     {
+      twirl_state_ = State.NONE;
+      twirl_angle_cnt_ = angle;
       twirl_.angle = angle;
     }
     else

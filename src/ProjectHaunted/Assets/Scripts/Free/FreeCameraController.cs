@@ -498,7 +498,7 @@ public class FreeCameraController : MonoBehaviour
 
     private void LookAt( Vector3 target )
     {
-        Quaternion  rotation    = Quaternion.LookRotation( target - transform.position );
+        Quaternion  rotation    = Quaternion.LookRotation( target - target_camera_.transform.position );
 
         Vector3 angles  = rotation.eulerAngles;
 

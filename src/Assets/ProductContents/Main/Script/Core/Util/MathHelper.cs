@@ -24,7 +24,7 @@ public static class MathHelper
 		var vAB = line_segment_end - line_segment_start;
 		var vAP = point - line_segment_start;
 		float projection = Vector3.Dot(vAB, vAP);
-		if (projection < 0.0f)
+		if (projection <= 0.0f)
 		{
 			return vAP.sqrMagnitude;
 		}
@@ -167,9 +167,10 @@ public static class MathHelper
 	{
 		var nearest_dir = points[0] - point;
 		var nearest = nearest_dir.sqrMagnitude;
-		for (var i = 1; i < points.Length; ++i)
+		for (var i = 1; i <= points.Length; ++i)
 		{
-			var dir = points[i] - point;
+			var edge = points[i % points.Length] - points[i - 1];
+			var dir = points[i - 1] + edge * Mathf.Clamp01(Vector3.Dot(point - points[i - 1], edge) / Mathf.Max(edge.sqrMagnitude, 1.1754944e-38f)) - point;
 			var distance = dir.sqrMagnitude;
 			if (distance < nearest)
 			{
