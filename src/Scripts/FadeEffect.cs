@@ -64,7 +64,7 @@ public class FadeEffect : FadeQuad
 		dir_ = -dir;
 
 		quad_.transform.LocalPositionX(0);
-		quad_.transform.LocalPositionY(size_y_ * dir);
+		quad_.transform.LocalPositionY(size_y_ * dir_);
 		SetState(State.kFadeout, DelegateFadeoutShutter);
 		
 		using_color_ = color_;

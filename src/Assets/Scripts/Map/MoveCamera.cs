@@ -351,7 +351,10 @@ public class MoveCamera : MonoBehaviour
 		
 		if (main_camera_ == null || !main_camera_.Equals(Camera.main)) {
 			main_camera_ = Camera.main;
-			behaviour = main_camera_.gameObject.AddComponent<MoveCamera>();
+			behaviour = main_camera_.gameObject.GetComponent<MoveCamera>();
+			if (behaviour == null) {
+				behaviour = main_camera_.gameObject.AddComponent<MoveCamera>();
+			}
 		}
 		else {
 			behaviour = main_camera_.gameObject.GetComponent<MoveCamera>();

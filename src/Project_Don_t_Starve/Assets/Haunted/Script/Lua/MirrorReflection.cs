@@ -25,7 +25,10 @@ namespace Adventure{
 				if( lua.Type(i) == LuaType.LUA_TSTRING)
 				{
 					string layer = lua.ToString(i);
-					self.mirror_reflection_.m_ReflectLayers.value |= 1 << (LayerMask.NameToLayer(layer) & 31);
+					if (LayerMask.NameToLayer(layer) >= 0)
+					{
+						self.mirror_reflection_.m_ReflectLayers.value |= 1 << (LayerMask.NameToLayer(layer) & 31);
+					}
 				}
 			}
 
@@ -51,7 +54,10 @@ namespace Adventure{
 				if( lua.Type(i) == LuaType.LUA_TSTRING)
 				{
 					string layer = lua.ToString(i);
-					self.mirror_reflection_.m_ReflectLayers.value &= ~(1 << (LayerMask.NameToLayer(layer) & 31));
+					if (LayerMask.NameToLayer(layer) >= 0)
+					{
+						self.mirror_reflection_.m_ReflectLayers.value &= ~(1 << (LayerMask.NameToLayer(layer) & 31));
+					}
 				}
 			}
 
