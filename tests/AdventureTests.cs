@@ -73,5 +73,10 @@ public class AdventureTests
 		Assert.Equal(40, camera.fieldOfView, 3);
 		Assert.False(camera.GetComponent<GD_IE_RadialBlurFilter>().enabled || camera.GetComponent<TwirlEffect>().enabled);
 		Assert.True(camera.GetComponent<MapCameraDefaultBehaviour>().enabled);
+
+		// An NPC whose model is not found takes a face all the same, and the script goes on.
+		LuaApiTests.RunLua("J23", "function J23() local npc = MapNpc.Create(Vector3.New(0, 0, 3)) npc:Load('nobody', 1, 'player_male') npc:SetFace_Lua(1) npc:SetAnimatorEnable(false) npc:SetName('Npc_nobody') end");
+		Assert.NotNull(GameObject.Find("Npc_nobody"));
+		Object.Destroy(GameObject.Find("Npc_nobody"));
 	}
 }

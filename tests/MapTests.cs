@@ -165,6 +165,14 @@ public class MapTests
 		map.LoadMapLevel();
 		Play.Wait("school_entrance", Idle);
 		Assert.Equal(p, player.transform.position);
+
+		// A model's joint child manager sets its children free, a child with no joint too.
+		GameObject holder = Obj("JointChildren", Vector3.zero);
+		Transform child = Obj("child", Vector3.zero, holder.transform).transform;
+		holder.AddComponent<CharacterModelJointChildManager>();
+		Play.Frames(1);
+		Assert.Null(child.parent);
+		Object.Destroy(holder);
 	}
 
 	[Fact]

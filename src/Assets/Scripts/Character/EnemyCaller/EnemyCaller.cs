@@ -104,7 +104,7 @@ public class EnemyCaller : MapObjectTrigger {
 			float rotation_y = 0.0f;
 
 			position = this.appear_point_.transform.position;
-			rotation_y = Vector3.Angle(position, map_system_.player_character.transform.position);
+			rotation_y = Quaternion.LookRotation(map_system_.player_character.transform.position - position).eulerAngles.y;
 	
 			enemy = MapEnemyCharacter.CreateEnemy(position, rotation_y, this.call_enemy_id, this.name);
 		}

@@ -178,6 +178,7 @@ namespace Scene.Map {
 		/// </summary>
 		/// <param name="index">MapSystem の UV オフセット番号</param>
 		public void SetFace(int index) {
+			if (model_object_ == null) return;
 			Vector2 offset = MapSystem.Instance().map_character_face_uv_offsets[index];
 			ScriptHelper.EnumerateTransformChildren(model_object_.transform, (Transform node) => {
 				if (node.name.Contains("face") && node.renderer && node.renderer.material) {
@@ -206,6 +207,7 @@ namespace Scene.Map {
 		/// <param name="path">モデル内のノードのパス</param>
 		/// <param name="obj">持たせるオブジェクト</param>
 		public void SetModelChildObject(string path, GameObject obj) {
+			if (model_object_ == null) return;
 			Transform t = obj.transform;
 			t.parent = ScriptHelper.GetChildTransform(model_object_.transform, path);
 			t.localPosition = Vector3.zero;

@@ -352,7 +352,7 @@ namespace Scene.Map {
 		public void SetAura(bool visible) {
 			aura_visible_ = visible;
 			if (aura_) {
-				aura_.SetActive(visible);
+				aura_.SetActive(visible_ && visible);
 			}
 		}
 
@@ -361,7 +361,9 @@ namespace Scene.Map {
 		/// </summary>
 		/// <param name="enable">真で有効化する</param>
 		public void SetAnimatorEnable(bool enable) {
-			character_animator_.enabled = enable;
+			if (character_animator_) {
+				character_animator_.enabled = enable;
+			}
 		}
 
 		/// <summary>
@@ -415,7 +417,7 @@ namespace Scene.Map {
 				AnimatorStateInfo info = animator_.GetCurrentAnimatorStateInfo(layer);
 				if (info.length > 0.0f) {
 					float frame_rate = 1.0f;
-					AnimationInfo[] clip_info = animator_.GetCurrentAnimationClipState(0);
+					AnimationInfo[] clip_info = animator_.GetCurrentAnimationClipState(layer);
 					if (clip_info.Length > 0) {
 						frame_rate = 60.0f / clip_info[0].clip.frameRate;
 					}

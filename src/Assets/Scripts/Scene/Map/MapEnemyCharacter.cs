@@ -215,7 +215,7 @@ namespace Scene.Map
             direction.y = 0;
             Quaternion rotation = Quaternion.LookRotation(direction);
             float next_distance = nav_mesh_agent.speed * Time.deltaTime;
-            if (Vector3.Angle(transform.position, move_target_) < 30.0f)
+            if (Vector3.Angle(transform.forward, direction) < 30.0f)
             {
                 transform.rotation = Quaternion.Slerp(transform.rotation, rotation, next_distance);
             }
@@ -418,7 +418,7 @@ namespace Scene.Map
             }
             else
             {
-                Destroy(this);
+                Destroy(true);
             }
         }
 

@@ -14,6 +14,7 @@ namespace Scene.Map
         protected string unique_id_ = string.Empty;
 
         protected static Haunted.Database.Enemy[] database_ = null;
+        static int created_count_ = 0;
         protected Common common_ = null;
         protected Adventure.AdventureSystem adventrue_system_ = null;
         protected MapSystem map_system_ = null;
@@ -240,7 +241,7 @@ namespace Scene.Map
             Object prefab = Resources.Load("Prefabs/" + prefab_name);
             enemy_ = Instantiate(prefab) as GameObject;
             if (enemy_ == null) { return null; }
-            enemy_.name = enemy_.name + "[" + (MapSystem.Instance().all_enemies_list.Count - 1) + "]";
+            enemy_.name = enemy_.name + "[" + (created_count_++) + "]";
             enemy_.transform.position = pos;
             enemy_.transform.rotation = rot;
             MapEnemyCharacterBase enemy = enemy_.GetComponent<MapEnemyCharacterBase>();

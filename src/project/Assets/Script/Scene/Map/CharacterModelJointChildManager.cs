@@ -91,7 +91,7 @@ namespace Scene.Map
                 data.object_ = child_transforms[i].gameObject;
 
                 Joint joint = data.object_.GetComponent<Joint>();
-                if (joint.connectedBody != null)
+                if (joint != null && joint.connectedBody != null)
                 {
                     data.observer_ = CharacterModelActiveObserver.GetOrAddComponent(joint.connectedBody.gameObject);
 
