@@ -95,5 +95,10 @@ public class AdventureTests
 		MapObjectTargetLineSegment desk = Find<MapObjectTargetLineSegment>("desk");
 		desk.point1 = desk.point2 = Vector3.zero;
 		Assert.Equal(0.25f, desk.Check(new Vector3(0, 0, 0.5f), Vector3.forward), 3);
+
+		// An NPC whose model is not found takes a face all the same, and the script goes on.
+		LuaApiTests.RunLua("J23", "function J23() local npc = MapNpc.Create(Vector3.New(0, 0, 3)) npc:Load('nobody', 1, 'player_male') npc:SetFace_Lua(1) npc:SetAnimatorEnable(false) npc:SetName('Npc_nobody') end");
+		Assert.NotNull(GameObject.Find("Npc_nobody"));
+		Object.Destroy(GameObject.Find("Npc_nobody"));
 	}
 }
