@@ -154,6 +154,10 @@ public class MenuTests
 		Assert.True(Play.Until(() => !menu.IsInterrupting));
 		Play.Press("Cross");
 		Play.Wait("school_entrance");
+
+		Transform bar = Play.Obj("ScrollBar", null).transform, fore = Play.Obj("Foreground", bar).transform;	// a horizontal bar showing 2 of 4 columns is half as long
+		Play.Add<UIScrollBar>(bar.gameObject, "direction", Enum.ToObject(typeof(UIScrollBar).GetNestedType("Direction", BindingFlags.NonPublic), 1), "foreground", fore, "maxBarSize", 10f).ResizeScrollBar(4, 2);
+		Assert.Equal(new Vector3(0.5f, 1f, 1f), fore.localScale);
 	}
 
 	[Fact]
@@ -195,6 +199,22 @@ public class MenuTests
 		Assert.False(circle.gameObject.activeSelf);
 		Play.Press("Cross");
 		Play.Wait("Menu");
+
+		Data(new[] { "ayumi" }, "item02", "item02", "item02", "item02", "item02", "item10", "item06", "item01").characters[0].hp = 40;	// the last of 8 items used
+		UIItemList.isFromMainMenu = true;
+		Play.Open("ItemList");
+		screen = Object.FindObjectOfType<UIItemList>();
+		UIScrollList list = screen.transform.Find("ItemList").GetComponent<UIScrollList>();
+		Play.Frames(40);
+		list.MarkAllItems(true);
+		for (int i = 0; i < 7; i++) Play.Press("Ddown");
+		Play.Press("Circle");
+		Play.Frames(20);
+		Play.Press("Circle");
+		Assert.Equal("乾電池", TextOf(screen, "ItemList/viewer_5_0/Name"));	// the new last row is in view
+		Assert.DoesNotContain("item01|救急箱", list.GetMarkedItems());
+		list.MarkAllItems(false);
+		Assert.Equal(0, list.MarkCount);
 	}
 
 	[Fact]

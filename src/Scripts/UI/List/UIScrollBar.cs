@@ -42,7 +42,7 @@ namespace UI.List {
 
 			if (direction == Direction.Horizontal) {
 				Vector3 scale = foreground.localScale;
-				scale.y = currentBarSize / maxBarSize;
+				scale.x = currentBarSize / maxBarSize;
 				foreground.localScale = scale;
 			} else {
 				Vector3 scale = foreground.localScale;

@@ -682,6 +682,7 @@ namespace UI.List
                         OnItemRemoved(items[i], ref cancelled);
                     if (cancelled)
                         continue;
+                    markedItems.Remove(store[store.Search(items[i])]);
                     store.Remove(items[i]);
                 }
             }
@@ -692,10 +693,10 @@ namespace UI.List
                 var vector2_ = ConvertArrayIndexToVectorIndex(ItemCount - 1);
                 selectedRowIndex = vector2_.y;
                 selectedColumnIndex = vector2_.x;
-                startRowIndex = selectedRowIndex > maxRowColumnInView.y
+                startRowIndex = selectedRowIndex >= maxRowColumnInView.y
                                     ? selectedRowIndex - (maxRowColumnInView.y - 1)
                                     : 0;
-                startColumnIndex = selectedColumnIndex > maxRowColumnInView.x
+                startColumnIndex = selectedColumnIndex >= maxRowColumnInView.x
                                        ? selectedColumnIndex - (maxRowColumnInView.x - 1)
                                        : 0;
             }
@@ -723,6 +724,7 @@ namespace UI.List
         {
             isProcessing = true;
             store.Clear();
+            markedItems.Clear();
             Reset();
             RefreshVerticalScrollBar();
             RefreshHorizontalScrollBar();
@@ -774,16 +776,24 @@ namespace UI.List
             for (var i = ItemCount - 1; i >= 0; i--)
             {
                 var selectedItem = store[i];
-                if (!markedItems.Contains(selectedItem))
+                if (markedItems.Contains(selectedItem) ^ marked)
                 {
                     bool cancel = false;
                     RaiseDelegateOnItemMarked(this, selectedItem, ref cancel);
                     if (!cancel)
                     {
-                        markedItems.Add(store[i]);
+                        if (marked)
+                        {
+                            markedItems.Add(store[i]);
+                        }
+                        else
+                        {
+                            markedItems.Remove(store[i]);
+                        }
                     }
                 }
             }
+            RenderMarkedItem();
         }
 
         public object[] GetMarkedItems()
