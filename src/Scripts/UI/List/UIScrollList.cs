@@ -222,6 +222,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -292,6 +293,7 @@ namespace UI.List
             isProcessing = true;
             if (maxRows <= maxRowColumnInView.y)
             {
+                isProcessing = false;
                 return;
             }
             var originalStartRowIndex = startRowIndex;
@@ -334,6 +336,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -406,6 +409,7 @@ namespace UI.List
             isProcessing = true;
             if (maxColumns <= maxRowColumnInView.x)
             {
+                isProcessing = false;
                 return;
             }
             var originalStartColumnIndex = startColumnIndex;
@@ -424,9 +428,17 @@ namespace UI.List
                     selectedColumnIndex += startColumnIndex;
                     if (SelectedItem == null)
                     {
-                        if (selectedRowIndex > 0)
+                        switch (direction)
                         {
-                            selectedRowIndex--;
+                            case Direction.Vertical:
+                                if (selectedRowIndex > 0)
+                                {
+                                    selectedRowIndex--;
+                                }
+                                break;
+                            case Direction.Horizontal:
+                                selectedRowIndex = ConvertArrayIndexToVectorIndex(ItemCount - 1).y;
+                                break;
                         }
                     }
                 }
@@ -441,6 +453,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -510,6 +523,7 @@ namespace UI.List
             isProcessing = true;
             if (maxColumns <= maxRowColumnInView.x)
             {
+                isProcessing = false;
                 return;
             }
             var originalStartColumnIndex = startColumnIndex;
@@ -552,6 +566,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -648,6 +663,8 @@ namespace UI.List
             {
                 selectedRowIndex = startRowIndex = rowIndex;
                 selectedColumnIndex = startColumnIndex = columnIndex;
+                ClampStartRowIndex();
+                ClampStartColumnIndex();
                 RefreshVerticalScrollBar();
                 RefreshHorizontalScrollBar();
                 DisplayItemInView(startRowIndex, endRowIndex, startColumnIndex, endColumnIndex);
@@ -671,6 +688,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0 || items.Length == 0)
             {
+                isProcessing = false;
                 return;
             }
             for (var i = items.Length - 1; i >= 0; i--)
