@@ -222,6 +222,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -292,6 +293,7 @@ namespace UI.List
             isProcessing = true;
             if (maxRows <= maxRowColumnInView.y)
             {
+                isProcessing = false;
                 return;
             }
             var originalStartRowIndex = startRowIndex;
@@ -334,6 +336,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -406,6 +409,7 @@ namespace UI.List
             isProcessing = true;
             if (maxColumns <= maxRowColumnInView.x)
             {
+                isProcessing = false;
                 return;
             }
             var originalStartColumnIndex = startColumnIndex;
@@ -424,9 +428,17 @@ namespace UI.List
                     selectedColumnIndex += startColumnIndex;
                     if (SelectedItem == null)
                     {
-                        if (selectedRowIndex > 0)
+                        switch (direction)
                         {
-                            selectedRowIndex--;
+                            case Direction.Vertical:
+                                if (selectedRowIndex > 0)
+                                {
+                                    selectedRowIndex--;
+                                }
+                                break;
+                            case Direction.Horizontal:
+                                selectedRowIndex = ConvertArrayIndexToVectorIndex(ItemCount - 1).y;
+                                break;
                         }
                     }
                 }
@@ -441,6 +453,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -510,6 +523,7 @@ namespace UI.List
             isProcessing = true;
             if (maxColumns <= maxRowColumnInView.x)
             {
+                isProcessing = false;
                 return;
             }
             var originalStartColumnIndex = startColumnIndex;
@@ -552,6 +566,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0)
             {
+                isProcessing = false;
                 return false;
             }
             var originalSelectedRowIndex = selectedRowIndex;
@@ -648,6 +663,8 @@ namespace UI.List
             {
                 selectedRowIndex = startRowIndex = rowIndex;
                 selectedColumnIndex = startColumnIndex = columnIndex;
+                ClampStartRowIndex();
+                ClampStartColumnIndex();
                 RefreshVerticalScrollBar();
                 RefreshHorizontalScrollBar();
                 DisplayItemInView(startRowIndex, endRowIndex, startColumnIndex, endColumnIndex);
@@ -671,6 +688,7 @@ namespace UI.List
             isProcessing = true;
             if (ItemCount == 0 || items.Length == 0)
             {
+                isProcessing = false;
                 return;
             }
             for (var i = items.Length - 1; i >= 0; i--)
@@ -682,6 +700,7 @@ namespace UI.List
                         OnItemRemoved(items[i], ref cancelled);
                     if (cancelled)
                         continue;
+                    markedItems.Remove(store[store.Search(items[i])]);
                     store.Remove(items[i]);
                 }
             }
@@ -692,10 +711,10 @@ namespace UI.List
                 var vector2_ = ConvertArrayIndexToVectorIndex(ItemCount - 1);
                 selectedRowIndex = vector2_.y;
                 selectedColumnIndex = vector2_.x;
-                startRowIndex = selectedRowIndex > maxRowColumnInView.y
+                startRowIndex = selectedRowIndex >= maxRowColumnInView.y
                                     ? selectedRowIndex - (maxRowColumnInView.y - 1)
                                     : 0;
-                startColumnIndex = selectedColumnIndex > maxRowColumnInView.x
+                startColumnIndex = selectedColumnIndex >= maxRowColumnInView.x
                                        ? selectedColumnIndex - (maxRowColumnInView.x - 1)
                                        : 0;
             }
@@ -723,6 +742,7 @@ namespace UI.List
         {
             isProcessing = true;
             store.Clear();
+            markedItems.Clear();
             Reset();
             RefreshVerticalScrollBar();
             RefreshHorizontalScrollBar();
@@ -774,16 +794,24 @@ namespace UI.List
             for (var i = ItemCount - 1; i >= 0; i--)
             {
                 var selectedItem = store[i];
-                if (!markedItems.Contains(selectedItem))
+                if (markedItems.Contains(selectedItem) ^ marked)
                 {
                     bool cancel = false;
                     RaiseDelegateOnItemMarked(this, selectedItem, ref cancel);
                     if (!cancel)
                     {
-                        markedItems.Add(store[i]);
+                        if (marked)
+                        {
+                            markedItems.Add(store[i]);
+                        }
+                        else
+                        {
+                            markedItems.Remove(store[i]);
+                        }
                     }
                 }
             }
+            RenderMarkedItem();
         }
 
         public object[] GetMarkedItems()
