@@ -176,7 +176,9 @@ public class LibraryTests
 		Play.Set(bgm, "_BgmClip", new AudioClip { samples = 8000, frequency = 8000 });
 		bgm.LoopStartSampleTime = 2000;
 		bgm.LoopEndSampleTime = 6000;
+		bgm.Volume = 0.5f;
 		Play.Frames(1);
+		Assert.All(go.GetComponents<AudioSource>(), s => Assert.Equal(0.5f, s.volume));
 		bgm.Play();
 		Play.Frames(3);
 		Assert.InRange(bgm.TimeSamples, 1, 1999);
@@ -187,6 +189,11 @@ public class LibraryTests
 		Assert.Equal(3u, bgm.LoopCount);
 		bgm.Stop();
 		Assert.False(bgm.IsPlaying);
+		// A clip set after Start is the one both sources play.
+		AudioClip next = new AudioClip { samples = 16000, frequency = 8000 };
+		bgm.Clip = next;
+		bgm.Play();
+		Assert.All(go.GetComponents<AudioSource>(), s => Assert.Same(next, s.clip));
 		Object.DestroyImmediate(go);
 	}
 

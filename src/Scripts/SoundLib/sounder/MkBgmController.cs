@@ -353,8 +353,10 @@ namespace TaldaDor.MkGo.Sounder {
 		{
 			volume = Mathf.Clamp(volume, 0f, 1f);
 
-			first_audio_.volume = volume;
-			second_audio_.volume = volume;
+			if (first_audio_ != null) {
+				first_audio_.volume = volume;
+				second_audio_.volume = volume;
+			}
 
 			_Volume = volume;
 		}
@@ -367,8 +369,10 @@ namespace TaldaDor.MkGo.Sounder {
 		{
 			pan = Mathf.Clamp(pan, -1.0f, 1.0f);
 
-			first_audio_.pan = pan;
-			second_audio_.pan = pan;
+			if (first_audio_ != null) {
+				first_audio_.pan = pan;
+				second_audio_.pan = pan;
+			}
 
 			_Pan = pan;
 		}
@@ -384,8 +388,18 @@ namespace TaldaDor.MkGo.Sounder {
 			if (IsPlaying) {
 				return false;
 			}
+
+			// 前のクリップから自動で埋めたループ終了位置は新しいクリップで埋め直す
+			if (_BgmClip != null && _LoopEndSampleTime == _BgmClip.samples) {
+				_LoopEndSampleTime = 0;
+			}
 		
 			_BgmClip = clip;
+
+			if (first_audio_ != null) {
+				first_audio_.clip = clip;
+				second_audio_.clip = clip;
+			}
 
 			return true;
 		}
