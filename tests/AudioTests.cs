@@ -63,6 +63,7 @@ public class AudioTests
 		Assert.Equal(0.75f, system.volume, 3);
 
 		audio.StopBgm(0);
+		Assert.False(audio.CheckPlayBgm("CORP-BD-BGM021-CHASE"));
 		Object.Destroy(subtitle.gameObject);
 		new Haunted.SystemData().DataReflection();
 		Play.Frames(1);

@@ -420,7 +420,7 @@ public class AudioSourceWrapper
   {
     // クリップや音源が消えた？
     if (audio_source_ == null) Stop();
-    if (is_playing_ && audio_source_.clip == null) Stop();
+    if (audio_source_ != null && audio_source_.clip == null) Stop();
 
     if (!is_playing_) return;
     
@@ -625,7 +625,8 @@ public class AudioSystem : MonoBehaviour
   public bool CheckPlayBgm(string name)
   {
     foreach (AudioSourceWrapper asw in bgm_secondary_group_.source_list) {
-      if (asw.audio_source.clip.name == name) {
+      if (asw.audio_source != null && asw.audio_source.clip != null
+          && asw.audio_source.clip.name == name) {
         return asw.audio_source.isPlaying;
       }
     }
@@ -707,7 +708,7 @@ public class AudioSystem : MonoBehaviour
       Debug.Log(path + " not found.");
     }
 
-    AudioSourceWrapper asw = se_group_.NewSource(this.gameObject, true);
+    AudioSourceWrapper asw = se_group_.NewSource(obj, true);
     asw.audio_source.loop = loop;
     asw.SetClip(clip);
     asw.Play();
