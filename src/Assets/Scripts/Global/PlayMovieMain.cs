@@ -102,7 +102,9 @@ public class PlayMovieMain : MonoBehaviour {
 					UpdateRequest();
 				}
 				else if ( !ctrl.Isbusy() && AutoPlayFilename_ != string.Empty ) {
-					ctrl.Play(AutoPlayFilename_);
+					if ( !ctrl.Play(AutoPlayFilename_) ) {
+						ctrl.Stop();	// 再生できない : 終了扱い
+					}
 					AutoPlayFilename_ = string.Empty;
 				}
 			}
