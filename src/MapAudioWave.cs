@@ -41,6 +41,13 @@ public class MapAudioWave : MonoBehaviour {
 		UpdateLine();
 	}
 
+	void OnDestroy () {
+		if( mesh_ ) {
+			Destroy( mesh_ );
+			mesh_ = null;
+		}
+	}
+
 	//	音源の追加
 	public void AddAudioSource( AudioSource source ) {
 		AudioSourceData data = new AudioSourceData();

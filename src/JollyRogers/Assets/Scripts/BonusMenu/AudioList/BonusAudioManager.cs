@@ -169,6 +169,7 @@ namespace Scene.BonusMenu
 
 		public void Play(int index)
 		{
+			if (index < 0 || GetAudioCount == 0) return;
 			UnityEngine.Resources.UnloadUnusedAssets();
 			PlayedIndex = Mathf.Clamp(index, 0, GetAudioCount - 1);
 		    AudioSystemInstance.PlayBgm(UnityEngine.Resources.Load<AudioClip>(Path + "/" + AudioData[PlayedIndex].FileName),false);
@@ -176,6 +177,7 @@ namespace Scene.BonusMenu
 
 		public int PlayVoice(int index)
 		{
+			if (index < 0 || GetAudioCount == 0) return PlayedIndex;
             UnityEngine.Resources.UnloadUnusedAssets();
 			PlayedIndex = Mathf.Clamp(index, 0, GetAudioCount - 1);
 			AudioSystemInstance.PlayVoice(UnityEngine.Resources.Load<AudioClip>(Path + "/" + AudioData[PlayedIndex].FileName));
@@ -196,8 +198,7 @@ namespace Scene.BonusMenu
 		//cast message
 		public void PlayVoice(string soundFile)
 		{
-			PlayedIndex = AudioData.FindIndex(a => a.FileName == soundFile);
-			PlayVoice(PlayedIndex);
+			PlayVoice(AudioData.FindIndex(a => a.FileName == soundFile));
 		}
         
 		public void PlayThisVoice(string soundFile)
