@@ -171,6 +171,19 @@ public class BonusTests : IDisposable
 		Assert.Equal("bonus_menu_4_on", Name(menu.menus[4]));
 		Play.Press("Cross");
 		Play.Wait("title");
+
+		// A window sliding in upward and out to the left slides in on y; slid in twice, it stays in.
+		MoveUI slider = Window("Slider", prefabs_);
+		GameObject part = Obj("Part", slider.transform);
+		slider.menuUI = new[] { UI(0, part, Kind.MessageWindows, Slide.BottomToTop, Slide.RightToLeft) };
+		slider.transform.parent = null;
+		slider.gameObject.SetActive(true);
+		for (int i = 0; i < 2; i++)
+		{
+			slider.SlideIn();
+			Play.Frames(45);
+			Assert.Equal(new Vector3(-200, 200, 0), part.transform.localPosition);
+		}
 	}
 
 	[Fact]
@@ -248,6 +261,11 @@ public class BonusTests : IDisposable
 		Assert.Equal("album_thumbnail_002", Name(album.transform.Find("Main - Menu").GetChild(0).GetChild(0).GetComponent<tk2dSprite>()));
 		Play.Press("Circle");
 		Assert.True(Play.Until(() => Shown(album, album.mainMenuInDisplayImage) == "event_002"));
+
+		Transform shown = Obj("Shown", null).transform;	// only the children with a renderer on
+		Sprite("Image", shown);
+		Obj("Frame", shown);
+		Assert.Single(shown.GetOnlyRenderChild());
 	}
 
 	[Fact]
@@ -335,6 +353,26 @@ public class BonusTests : IDisposable
 		Play.Press("Cross");
 		Assert.True(Play.Until(() => !bgm.imageOfAudioPlayback.activeSelf && bgm.enabled && !sound.IsPlayingBGM));
 		Leave(bgm);
+
+		// A full list of seven: moving an entry to the end scrolls it, and wrapping to the top brings the bar back; the same upward.
+		var list = new ListManager(Obj("List", null).transform, Obj("Bar", null).transform, Row());
+		list.Create(Enumerable.Range(0, 7).Select(i => (object)i.ToString()).ToArray());
+		list.SetFirstSelection();
+		float top = list.ScrollBar.localPosition.y;
+		for (int i = 0; i < 6; i++) list.MoveNextSelectedItem();
+		list.NextSelection();
+		Assert.Equal(top, list.ScrollBar.localPosition.y);
+		list.PreviousSelection();
+		float bottom = list.ScrollBar.localPosition.y;
+		Assert.True(bottom < top);
+		for (int i = 0; i < 6; i++) list.MovePreviousSelectedItem();
+		list.PreviousSelection();
+		Assert.Equal(bottom, list.ScrollBar.localPosition.y);
+
+		// A bar built with its sizes keeps its own scale when reset.
+		Transform bar = Obj("Bar5", null).transform;
+		new ScrollBar(bar, 7, 210f, 16f, 5f).ResetScrollBar();
+		Assert.Equal(1f, bar.localScale.y);
 	}
 
 	[Fact]

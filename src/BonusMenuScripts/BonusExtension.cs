@@ -578,7 +578,7 @@ namespace Scene.BonusMenu
 			for (int i = 0; i < obj.childCount; i++) {
 				Transform t = obj.GetChild (i);
 				
-				if (t.renderer.enabled) {
+				if (t.renderer != null && t.renderer.enabled) {
 					yield return t;
 				}
 			}

@@ -370,6 +370,7 @@ namespace Scene.BonusMenu
 					obj.LocalPosition(0f, 0f, -1f);
 				}
 				ItemList.Add(obj);
+				MaxRange = GetItemListCount - 1;
 			}
 
 			ContentTexts.Insert(0, newChild.TK2DTextMesh().text);
@@ -447,6 +448,8 @@ namespace Scene.BonusMenu
 						ExtensionManager.SetText(ItemList[i].TK2DTextMesh(), ContentTexts[j]);
 					}
 					ScrollBarManager.MoveNext();
+					MaxRange++;
+					MinRange++;
 				}
 				else
 				{
@@ -497,6 +500,8 @@ namespace Scene.BonusMenu
 					}
 
 					ScrollBarManager.MovePrevious();
+					MinRange--;
+					MaxRange--;
 				}
 				else
 				{

@@ -42,6 +42,14 @@ namespace Scene.BonusMenu
 				}
 			}
 
+			public bool IsIn
+			{
+				get
+				{
+					return inOut == InOut.In;
+				}
+			}
+
 			public string SlideDirection
 			{
 				get
@@ -270,7 +278,7 @@ namespace Scene.BonusMenu
 			widthTime = checkExitBonusMenu == 1 && menuUI.Length > 5 ? 0.08f : widthTime;
 			foreach(int id in menuUI.Select(ui => ui.menuId).Distinct())
 			{
-				foreach(UI ui in menuUI.Where(u => u.menuId == id && u.menuObject.activeSelf).ToArray())
+				foreach(UI ui in menuUI.Where(u => u.menuId == id && u.menuObject.activeSelf && u.IsIn == (checkExitBonusMenu == 1)).ToArray())
 				{
 					if(skipTheseGameObjects != null)
 					{
@@ -289,10 +297,11 @@ namespace Scene.BonusMenu
 						ui.menuObject.transform.ChangeTK2DColorThisObjectAndAllChildren(Color.gray);
 					}
 
+					float slideTo = ui.SlideTo;
 					iTween.MoveTo(
 						ui.menuObject,
 						iTween.Hash(
-							ui.SlideDirection, ui.SlideTo,
+							ui.SlideDirection, slideTo,
 							"time", time,
 							"delay", delay,
 							"easetype", easeType

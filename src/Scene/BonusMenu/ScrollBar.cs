@@ -22,6 +22,8 @@ namespace Scene.BonusMenu
 		public ScrollBar(Transform scrollBar, int totalMax, float height, float minSizeY, float pageMax) 
 		{
 			this.scrollBar = scrollBar;
+			this.DefaultScale = this.scrollBar.localScale.y;
+			this.DefaultPosition = this.scrollBar.localPosition.y;
 			this.totalMax = totalMax;
 			this.height = height;
 			this.minSizeY = minSizeY;
