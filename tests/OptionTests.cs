@@ -262,6 +262,13 @@ public class OptionTests
 		Play.Press("Right Shoulder");
 		Assert.Equal("私立天神小学校", TextOf("School/Name"));
 		Assert.Equal(new[] { "田中 ユキ" }, rows());
+		Host.SetButton("Dright", true);	// back to the chapter filter: a chapter without the school's students, then one with them
+		Assert.True(Play.Until(() => menu.name_tag_data_.screen_forcusing_on_ == NameTagListMenu.NameTagForcusOn.ChapterFilter, 30));
+		Host.SetButton("Dright", false);
+		Play.Press("Right Shoulder");
+		Assert.Equal(Lua("Database.StringTable", "unknown"), TextOf("School/Name"));
+		Play.Press("Left Shoulder");
+		Assert.Equal("私立天神小学校", TextOf("School/Name"));
 		Play.Press("Cross");
 		Play.Wait("OptionMenu", Slid);
 		for (int i = 0; i < tags.count; i++) tags[i] = false;

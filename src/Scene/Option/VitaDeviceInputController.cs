@@ -40,9 +40,9 @@ namespace Scene.OptionMenu {
         
         public delegate void VitaDelegateOnkLeftButton();
         
-        public static event VitaDelegateOnkDownButton OnkLeftButtonEDown;
-        public static event VitaDelegateOnkDownButton OnkLeftButtonEUp;
-        public static event VitaDelegateOnkDownButton OnkLeftButtonERepeat;
+        public static event VitaDelegateOnkLeftButton OnkLeftButtonEDown;
+        public static event VitaDelegateOnkLeftButton OnkLeftButtonEUp;
+        public static event VitaDelegateOnkLeftButton OnkLeftButtonERepeat;
         
         public delegate void VitaDelegateOnkRightButton();
         

@@ -513,7 +513,7 @@ namespace Scene.OptionMenu
 			VitaDeviceInputController.OnkDownButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
 			VitaDeviceInputController.OnkUpButtonEDown += new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
 			VitaDeviceInputController.OnkUpButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkLeftButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkDownButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkLeftButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkLeftButton(RepeatMoveNextScreenCursorSlection);
 	
 			VitaDeviceInputController.OnkRightButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
 			VitaDeviceInputController.OnkLeftShoulderButtonEDown += OnPresskLeftShoulderButtonDown;
@@ -651,7 +651,7 @@ namespace Scene.OptionMenu
 			VitaDeviceInputController.OnkDownButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
 			VitaDeviceInputController.OnkUpButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
 			VitaDeviceInputController.OnkUpButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkLeftButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkDownButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkLeftButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkLeftButton(RepeatMoveNextScreenCursorSlection);
 	
 
 			VitaDeviceInputController.OnkRightButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
@@ -919,6 +919,10 @@ namespace Scene.OptionMenu
 			if((name_tag_data_.CurrentSchoolName() != "All Schools") && (none_unlock_student == student_.Count () ))
 			{
 				name_tag_data_.ChangeSchoolName = unknown_text_;
+			}
+			else
+			{
+				name_tag_data_.ChangeSchoolName = sc_name;
 			}
 		}
 		

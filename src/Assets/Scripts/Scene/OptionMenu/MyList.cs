@@ -177,6 +177,7 @@ namespace Scene.OptionMenu
                     if (i == NameList.Count - 1)
                     {
                         current_forcus_index_ = i;
+                        NameList[i].Displaying = true;
                         NameList[i].gameObject.SetActive(true);
                         ForcusOnItem(current_forcus_index_);
                     }
@@ -251,7 +252,7 @@ namespace Scene.OptionMenu
                     SetTop(scroll_pos_);
                 }
             }
-            else
+            else if (NameList.Count > 0)
             {
                 ResetDefaultList();
                 grid_.RePosition();
@@ -283,7 +284,7 @@ namespace Scene.OptionMenu
                 }
                 
             }
-            else
+            else if (NameList.Count > 0)
             {
                 MoveToLastItem();
                 root_y_ = MaxYRootMove;
