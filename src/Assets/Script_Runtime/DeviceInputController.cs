@@ -82,10 +82,10 @@ public class DeviceInputController : MonoBehaviour
 		CheckPressedButtonAction(VitaButtonInput.ButtonFlag.kDown, OnArrowDownPressed); // kDown
 		CheckPressedButtonAction(VitaButtonInput.ButtonFlag.kLeft, OnArrowLeftPressed); // kLeft
 		CheckPressedButtonAction(VitaButtonInput.ButtonFlag.kRight, OnArrowRightPressed); // kRight
-		CheckButtonDownAction(VitaButtonInput.ButtonFlag.kLeftShoulder, OnLButtonPressed); // L
-		CheckButtonDownAction(VitaButtonInput.ButtonFlag.kRightShoulder, OnRButtonPressed); // R
-		CheckButtonDownAction(VitaButtonInput.ButtonFlag.kStart, OnStartButtonPressed); // start
-		CheckButtonDownAction(VitaButtonInput.ButtonFlag.kSelect, OnSelectButtonPressed); // select
+		CheckPressedButtonAction(VitaButtonInput.ButtonFlag.kLeftShoulder, OnLButtonPressed); // L
+		CheckPressedButtonAction(VitaButtonInput.ButtonFlag.kRightShoulder, OnRButtonPressed); // R
+		CheckPressedButtonAction(VitaButtonInput.ButtonFlag.kStart, OnStartButtonPressed); // start
+		CheckPressedButtonAction(VitaButtonInput.ButtonFlag.kSelect, OnSelectButtonPressed); // select
 		
 		#endregion
 		

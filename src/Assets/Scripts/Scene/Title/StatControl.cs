@@ -67,6 +67,10 @@ namespace Scene.Title
                 return;
             }
 
+            available_to_press = false;
+
+            this.enabled = false;
+
             audio_system.PlaySystem(AudioSystem.SystemClip.kPressStart);
 
             blink_start_button.StopFading();
