@@ -87,7 +87,7 @@ public class AdventureTests
 		Assert.False(particles.isPlaying);
 		effect.Destroy();
 
-		// A blur and a twirl set at once fade out from what they were set to; a target whose points meet is reached as a point.
+		// A blur and a twirl set at once fade out from what they were set to; a target whose points meet is reached as a point, facing it.
 		LuaApiTests.RunLua("J23", "function J23() local b, t = RadialBlurFilter.EnabledRadialBlur(), TwirlEffectFilter.EnabledTwirlEffect() b:StartRadialBlur(1, 4, 0) t:StartTwirl(180, 0) b:EndRadialBlur(1) t:EndTwirl(1) end");
 		Play.Frames(1);
 		Assert.True(camera.GetComponent<GD_IE_RadialBlurFilter>().SampleStrength > 2 && camera.GetComponent<TwirlEffect>().angle > 90);
@@ -95,6 +95,7 @@ public class AdventureTests
 		MapObjectTargetLineSegment desk = Find<MapObjectTargetLineSegment>("desk");
 		desk.point1 = desk.point2 = Vector3.zero;
 		Assert.Equal(0.25f, desk.Check(new Vector3(0, 0, 0.5f), Vector3.forward), 3);
+		Assert.Equal(-1f, desk.Check(new Vector3(0, 0, 0.5f), Vector3.back));
 
 		// An NPC whose model is not found takes a face all the same, and the script goes on.
 		LuaApiTests.RunLua("J23", "function J23() local npc = MapNpc.Create(Vector3.New(0, 0, 3)) npc:Load('nobody', 1, 'player_male') npc:SetFace_Lua(1) npc:SetAnimatorEnable(false) npc:SetName('Npc_nobody') end");

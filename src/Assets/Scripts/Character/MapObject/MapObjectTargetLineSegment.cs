@@ -69,7 +69,7 @@ namespace Scene.Map
 			float baseLength = Vector3.Dot(seg, playerhead);
 
 			// 線分の単位ベクトルに射影したベクトルの始点からの長さ
-			Vector3 toPosition = pos1 + (baseLength / seg.sqrMagnitude) * seg; // 垂線の交点のベクトル
+			Vector3 toPosition = pos1 + (seg.sqrMagnitude > 0 ? baseLength / seg.sqrMagnitude : 0) * seg; // 垂線の交点のベクトル
 
 			// 方向ベクトル
 			if (Vector3.Dot(forward, (toPosition - position)) < 0) 

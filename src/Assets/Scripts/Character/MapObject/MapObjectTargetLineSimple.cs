@@ -37,7 +37,7 @@ namespace Scene.Map
 			float base_length = Vector3.Dot(dir, head);
 			// 線分の単位ベクトルに射影したベクトルの始点からの長さ
 		
-			Vector3 to_position = start + (base_length / dir.sqrMagnitude) * dir; // 垂線の交点のベクトル
+			Vector3 to_position = start + (dir.sqrMagnitude > 0 ? base_length / dir.sqrMagnitude : 0) * dir; // 垂線の交点のベクトル
 			if (Vector3.Dot(forward, to_position - position) < 0)
 			{
 				// 違う方向だったのでハズレ
