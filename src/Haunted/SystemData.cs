@@ -18,24 +18,24 @@ namespace Haunted
         int bgm_list_count_;
         int binaural_voice_list_count_;
 
-		int system_volume_ = 75;
-		int bgm_volume_		= 50;
-		int se_volume_		= 100;
-		int voice_volume_	= 100;
+		int system_volume_ = Constants.kSystemVolumeDefault;
+		int bgm_volume_		= Constants.kBgmVolumeDefault;
+		int se_volume_		= Constants.kSeVolumeDefault;
+		int voice_volume_	= Constants.kVoiceVolumeDefault;
 
-		Flags chapter_flags_ = new Flags(20);
-        Flags name_tag_flags_ = new Flags(128);
-        Flags ending_flags_ = new Flags(50);
-        Flags album_flags_ = new Flags(128);
-        Flags bgm_flags_ = new Flags(64);
-        Flags binaural_voice_flags_ = new Flags(448);
-        Flags cast_message_flags_ = new Flags(32);
-        Flags basic_knowledge_flags_ = new Flags(96);
+		Flags chapter_flags_ = new Flags(Constants.kChapterKind);
+        Flags name_tag_flags_ = new Flags(Constants.kNameTagKind);
+        Flags ending_flags_ = new Flags(Constants.kEndingKind);
+        Flags album_flags_ = new Flags(Constants.kAlbumKind);
+        Flags bgm_flags_ = new Flags(Constants.kBgmKind);
+        Flags binaural_voice_flags_ = new Flags(Constants.kBinauralVoiceKind);
+        Flags cast_message_flags_ = new Flags(Constants.kCastMessageKind);
+        Flags basic_knowledge_flags_ = new Flags(Constants.kBasicKnowledgeKind);
 
-        Flags album_check_ = new Flags(128);
+        Flags album_check_ = new Flags(Constants.kMaxAlbumCheck);
 
-        int[] bgm_list_ = new int[30];
-        int[] binaural_voice_list_ = new int[30];
+        int[] bgm_list_ = new int[Constants.kMaxBgmList];
+        int[] binaural_voice_list_ = new int[Constants.kMaxBinauralVoiceList];
 
         public SystemData()
         {
