@@ -208,11 +208,11 @@ public class AudioGroup
     }
 
     // AudioSourceの更新
-    LinkedListNode<AudioSourceWrapper> node2 = source_list_.First;
+    LinkedListNode<AudioSourceWrapper> source_node = source_list_.First;
 
-    while (node2 != null) {
-      LinkedListNode<AudioSourceWrapper> tmp_node = node2;
-      node2 = node2.Next;
+    while (source_node != null) {
+      LinkedListNode<AudioSourceWrapper> tmp_node = source_node;
+      source_node = source_node.Next;
 
       tmp_node.Value.Update();
 
