@@ -135,12 +135,10 @@ namespace Scene.BonusMenu
 			}
 			else if(GetAudioCount == 2)
 			{
-				int nextIndex;
 				if(PlayedIndex == 0)
-					nextIndex = 1;
+					index = 1;
 				else
-					nextIndex = 0;
-				index = nextIndex;
+					index = 0;
 			}
 			Play(index);
 		}
@@ -156,12 +154,10 @@ namespace Scene.BonusMenu
 			}
 			else if(GetAudioCount == 2)
 			{
-				int nextIndex;
 				if(PlayedIndex == 0)
-					nextIndex = 1;
+					index = 1;
 				else
-					nextIndex = 0;
-				index = nextIndex;
+					index = 0;
 				
 			}
 			return PlayVoice(index);
