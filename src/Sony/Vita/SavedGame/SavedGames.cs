@@ -119,7 +119,7 @@ public class SavedGames
 	public bool SavedGameDeleteList()
 	{
 		ClearFlag();
-		return ErrorCode.kErrorCodeNone == SaveLoad.DeleteGameList() ? true : false;
+		return ErrorCode.kErrorCodeNone == SaveLoad.DeleteGameList();
 	}
 
 	public byte[] GetData(int slotNum)
@@ -185,7 +185,7 @@ public class SavedGames
 			break;
 		}
 
-		return ErrorCode.kErrorCodeNone == errorCode ? true : false;
+		return ErrorCode.kErrorCodeNone == errorCode;
 	}
 
 	private bool LoadData(int saveType, int slotNum)
@@ -207,7 +207,7 @@ public class SavedGames
 			break;
 		}
 
-		return ErrorCode.kErrorCodeNone == errorCode ? true : false;
+		return ErrorCode.kErrorCodeNone == errorCode;
 	}
 
 	private void DevLog(string text)
