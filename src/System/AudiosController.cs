@@ -41,17 +41,17 @@ namespace Scene.OptionMenu
 		#endregion
 
 		#region Indexer
-		public AudioClip this[string key_]
+		public AudioClip this[string key]
 		{
 			get
 			{
-				return AudioData.ContainsKey(key_) ? AudioData[key_] : null;
+				return AudioData.ContainsKey(key) ? AudioData[key] : null;
 			}
 			set
 			{
-				if (!AudioData.ContainsKey(key_))
+				if (!AudioData.ContainsKey(key))
 				{
-					AudioData.Add(key_, value);
+					AudioData.Add(key, value);
 				}
 			}
 		}
