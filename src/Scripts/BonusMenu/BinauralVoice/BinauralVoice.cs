@@ -226,10 +226,10 @@ namespace Scene.BonusMenu
         {
             SelectedCharacterNameIndex += inc;
             var currentName = VoiceData.Keys.ToArray()[SelectedCharacterNameIndex];
-            var tmpData = VoiceData[currentName].FirstOrDefault(v => v.CharacterName != UnknownText);
+            var knownVoice = VoiceData[currentName].FirstOrDefault(v => v.CharacterName != UnknownText);
 
             if (currentName != "All")
-                ExtensionManager.SetText(characterName, tmpData == null ? UnknownText : tmpData.CharacterName);
+                ExtensionManager.SetText(characterName, knownVoice == null ? UnknownText : knownVoice.CharacterName);
             else
                 ExtensionManager.SetText(characterName, "All");
             VoiceListManager.RemoveAllItems();
