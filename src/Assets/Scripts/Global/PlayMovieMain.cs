@@ -68,16 +68,16 @@ public class PlayMovieMain : MonoBehaviour {
 				}
 	}
 	private IEnumerator ChangeSceneCoroutine() {
-		Common common_ = Common.Instance ();
+		Common common = Common.Instance ();
 		
-		while (common_.is_level_load_fading) {
+		while (common.is_level_load_fading) {
 						yield return 0;
 				}
 		string new_scene = nextScene.Replace ("?", string.Empty);
 		Debug.Log ("[PlayMovieMain] next scene name is [" + new_scene + "]");
 
 		if (nextScene.IndexOf ("?") < 0) {
-						common_.LoadLevel (new_scene);
+						common.LoadLevel (new_scene);
 				} else {
 						Scene.Map.MapSystem.Instance ().LoadMapLevel ();
 				}
