@@ -54,9 +54,9 @@ namespace Adventure
 	}
 	public class BustUpData : MonoBehaviour
 	{
-		new public const string kBodyObjectNameHeader = "Body_";
-		new public const string kFaceObjectNameHeader = "Face_";
-		new public const string kAccessoryObjectName = "Accessory";
+		public const string kBodyObjectNameHeader = "Body_";
+		public const string kFaceObjectNameHeader = "Face_";
+		public const string kAccessoryObjectName = "Accessory";
 		
 		public BustUpBodyData[] database_ = new BustUpBodyData[0];
 		
