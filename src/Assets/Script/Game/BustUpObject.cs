@@ -83,14 +83,14 @@ namespace Adventure
 				return ;
 			}
 
-			body_ = bustup_data_.SetBody(body as string);
+			body_ = bustup_data_.SetBody(body);
 			if(body_!=null)
 			{
 				body_.color = bustup_color_;
 			}
 			else
 			{
-				Debug.Log("Body Null " + body as string);
+				Debug.Log("Body Null " + body);
 			}
 
 			if(string.IsNullOrEmpty(face))
@@ -115,7 +115,7 @@ namespace Adventure
 			}
 			else
 			{
-				Debug.Log("Face Null " + face as string);
+				Debug.Log("Face Null " + face);
 			}
 		}
 		public void
