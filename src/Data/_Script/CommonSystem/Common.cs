@@ -166,9 +166,9 @@ public class Common : MonoBehaviour {
 		while (play_time_millisecond_ >= 1.0f) {
 			--play_time_millisecond_;
 			++system_data_.play_time;
-			if (system_data_.play_time >= 3599999) {
+			if (system_data_.play_time >= Haunted.Constants.kMaxPlayTime) {
 				// 打ち止め
-				system_data_.play_time = 3599999;
+				system_data_.play_time = Haunted.Constants.kMaxPlayTime;
 			}
 		}
 	}
