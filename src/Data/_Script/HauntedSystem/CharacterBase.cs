@@ -6,13 +6,13 @@ namespace Haunted
 	public class CharacterBase
 	{
 		
-		[ObjectConvert.FixedString(16)]
+		[ObjectConvert.FixedString(Constants.kMaxCharacterIdLength)]
 		protected string id_;
 		
 		[ObjectConvert.NotConvert]
 		protected string name_;
 		
-		[ObjectConvert.FixedString(16)]
+		[ObjectConvert.FixedString(Constants.kMaxCharacterModelNameLength)]
 		protected string model_name_;
 
 		[ObjectConvert.NotConvert]
