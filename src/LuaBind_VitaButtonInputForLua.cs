@@ -38,64 +38,64 @@ public class LuaBind_VitaButtonInputForLua : MkLuaLibInterface
 		lua.SetField (1, "__index");
 		
 		lua.NewTable ();
-		lua.PushInteger (1);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kLeftShoulder);
 		lua.SetField (-2, "kLeftShoulder");
 
-		lua.PushInteger (2);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kRightShoulder);
 		lua.SetField (-2, "kRightShoulder");
 
-		lua.PushInteger (4);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kLeft);
 		lua.SetField (-2, "kLeft");
 
-		lua.PushInteger (8);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kUp);
 		lua.SetField (-2, "kUp");
 
-		lua.PushInteger (16);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kRight);
 		lua.SetField (-2, "kRight");
 
-		lua.PushInteger (32);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kDown);
 		lua.SetField (-2, "kDown");
 
-		lua.PushInteger (64);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kSquare);
 		lua.SetField (-2, "kSquare");
 
-		lua.PushInteger (128);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kTriangle);
 		lua.SetField (-2, "kTriangle");
 
-		lua.PushInteger (256);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kCircle);
 		lua.SetField (-2, "kCircle");
 
-		lua.PushInteger (512);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kCross);
 		lua.SetField (-2, "kCross");
 
-		lua.PushInteger (1024);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kSelect);
 		lua.SetField (-2, "kSelect");
 
-		lua.PushInteger (2048);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kStart);
 		lua.SetField (-2, "kStart");
 
-		lua.PushInteger (4096);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kLSLeft);
 		lua.SetField (-2, "kLSLeft");
 
-		lua.PushInteger (8192);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kLSUp);
 		lua.SetField (-2, "kLSUp");
 
-		lua.PushInteger (16384);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kLSRight);
 		lua.SetField (-2, "kLSRight");
 
-		lua.PushInteger (32768);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kLSDown);
 		lua.SetField (-2, "kLSDown");
 
-		lua.PushInteger (65536);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kRSLeft);
 		lua.SetField (-2, "kRSLeft");
 
-		lua.PushInteger (131072);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kRSUp);
 		lua.SetField (-2, "kRSUp");
 
-		lua.PushInteger (262144);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kRSRight);
 		lua.SetField (-2, "kRSRight");
 
-		lua.PushInteger (524288);
+		lua.PushInteger ((int)VitaButtonInputForLua.ButtonFlag.kRSDown);
 		lua.SetField (-2, "kRSDown");
 
 		lua.SetField (1, "ButtonFlag");
