@@ -75,7 +75,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("GetID is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.GetID();
         lua.SetTop(0);  // clear the stack, ensure
@@ -88,7 +88,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("GetName is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.GetName();
         lua.SetTop(0);  // clear the stack, ensure
@@ -101,7 +101,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("GetModelName is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.GetModelName();
         lua.SetTop(0);  // clear the stack, ensure
@@ -114,7 +114,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("SetModelName is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
 
         var arg0 = lua.ToString(2);
@@ -129,7 +129,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("GetHp is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.GetHp();
         lua.SetTop(0);  // clear the stack, ensure
@@ -142,10 +142,10 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("SetHp is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
 
-        var arg0 = (int)lua.ToInteger(2);
+        var arg0 = lua.ToInteger(2);
 
         pthis.SetHp(arg0);
         lua.SetTop(0);  // clear the stack, ensure
@@ -157,10 +157,10 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("AddHp is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
 
-        var arg0 = (int)lua.ToInteger(2);
+        var arg0 = lua.ToInteger(2);
 
         pthis.AddHp(arg0);
         lua.SetTop(0);  // clear the stack, ensure
@@ -172,7 +172,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("GetMaxHp is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.GetMaxHp();
         lua.SetTop(0);  // clear the stack, ensure
@@ -185,7 +185,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("GetBlack is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.GetBlack();
         lua.SetTop(0);  // clear the stack, ensure
@@ -198,10 +198,10 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("SetBlack is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
 
-        var arg0 = (int)lua.ToInteger(2);
+        var arg0 = lua.ToInteger(2);
 
         pthis.SetBlack(arg0);
         lua.SetTop(0);  // clear the stack, ensure
@@ -213,10 +213,10 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("AddBlack is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
 
-        var arg0 = (int)lua.ToInteger(2);
+        var arg0 = lua.ToInteger(2);
 
         pthis.AddBlack(arg0);
         lua.SetTop(0);  // clear the stack, ensure
@@ -228,7 +228,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("GetMaxBlack is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.GetMaxBlack();
         lua.SetTop(0);  // clear the stack, ensure
@@ -241,7 +241,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("IsDeadHp is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.IsDeadHp();
         lua.SetTop(0);  // clear the stack, ensure
@@ -254,7 +254,7 @@ public class LuaBind_Character : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("IsDeadBlack is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.CharacterForLua)(lua.ToObject(-1) as Haunted.CharacterForLua);
+        var pthis = lua.ToObject(-1) as Haunted.CharacterForLua;
         lua.Pop(1);
         var ret = pthis.IsDeadBlack();
         lua.SetTop(0);  // clear the stack, ensure

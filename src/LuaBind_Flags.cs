@@ -63,7 +63,7 @@ public class LuaBind_Flags : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("Get is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.FlagsForLua)(lua.ToObject(-1) as Haunted.FlagsForLua);
+        var pthis = lua.ToObject(-1) as Haunted.FlagsForLua;
         lua.Pop(1);
 
         var arg0 = lua.ToInteger(2);
@@ -79,7 +79,7 @@ public class LuaBind_Flags : MkLuaLibInterface
         if (!lua.IsTable(1))
             return lua.L_Error("Reset is function not static.");
         lua.GetField(1, "this");
-        var pthis = (Haunted.FlagsForLua)(lua.ToObject(-1) as Haunted.FlagsForLua);
+        var pthis = lua.ToObject(-1) as Haunted.FlagsForLua;
         lua.Pop(1);
 
         var arg0 = lua.ToInteger(2);

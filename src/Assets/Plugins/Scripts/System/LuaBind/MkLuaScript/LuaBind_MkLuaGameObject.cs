@@ -128,7 +128,7 @@ public class LuaBind_MkLuaGameObject : MkLuaLibInterface
     public static int CreatePrimitive_Glue(ILuaState lua)
     {      
         string name = lua.ToString(1);
-        int type = (int)(lua.ToInteger(2));
+        int type = lua.ToInteger(2);
         var temp_res = MkLuaGameObject.CreatePrimitive(name, (MkLuaGameObject.PrimitiveType)type);
         lua.SetTop(0);
         if(null == temp_res)

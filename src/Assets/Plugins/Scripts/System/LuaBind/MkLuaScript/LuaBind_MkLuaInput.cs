@@ -129,7 +129,7 @@ public class LuaBind_MkLuaInput : MkLuaLibInterface
 
     public static int GetMouseButton_Glue(ILuaState lua)
     {      
-        int button = (int)(lua.ToInteger(1));
+        int button = lua.ToInteger(1);
         bool temp_res = MkLuaInput.GetMouseButton(button);
         lua.SetTop(0);
         lua.PushBoolean(temp_res);
@@ -138,7 +138,7 @@ public class LuaBind_MkLuaInput : MkLuaLibInterface
 
     public static int GetMouseButtonDown_Glue(ILuaState lua)
     {      
-        int button = (int)(lua.ToInteger(1));
+        int button = lua.ToInteger(1);
         bool temp_res = MkLuaInput.GetMouseButtonDown(button);
         lua.SetTop(0);
         lua.PushBoolean(temp_res);
@@ -147,7 +147,7 @@ public class LuaBind_MkLuaInput : MkLuaLibInterface
 
     public static int GetMouseButtonUp_Glue(ILuaState lua)
     {      
-        int button = (int)(lua.ToInteger(1));
+        int button = lua.ToInteger(1);
         bool temp_res = MkLuaInput.GetMouseButtonUp(button);
         lua.SetTop(0);
         lua.PushBoolean(temp_res);
