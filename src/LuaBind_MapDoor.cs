@@ -115,7 +115,7 @@ public class LuaBind_MapDoor : MkLuaLibInterface
 		Scene.Map.MapDoor instance = lua.ToObject (-1) as Scene.Map.MapDoor;
         lua.Pop (1);
 		
-        System.Boolean p_flag = (System.Boolean)lua.ToBoolean(2);
+        System.Boolean p_flag = lua.ToBoolean(2);
         instance.SetOpenState(p_flag);
 
         lua.SetTop (0);
@@ -134,7 +134,7 @@ public class LuaBind_MapDoor : MkLuaLibInterface
 		Scene.Map.MapDoor instance = lua.ToObject (-1) as Scene.Map.MapDoor;
         lua.Pop (1);
 		
-        System.Boolean flag = (System.Boolean)lua.ToBoolean(2);
+        System.Boolean flag = lua.ToBoolean(2);
         instance.SetOpenFlag(flag);
 
         lua.SetTop (0);

@@ -78,9 +78,9 @@ public class LuaBind_MapNpc : MkLuaLibInterface
 		lua.GetField(1, "this");
 		MapNpcForLua self = lua.ToObject(-1) as MapNpcForLua;
 		lua.Pop(1);
-		string arg1 = ((ILuaAPI)lua).ToString(2);
+		string arg1 = lua.ToString(2);
 		float arg2 = (float)lua.ToNumber(3);
-		string arg3 = ((ILuaAPI)lua).ToString(4);
+		string arg3 = lua.ToString(4);
 		self.Load(arg1, arg2, arg3);
 		lua.SetTop(0);
 		return 0;

@@ -163,7 +163,7 @@ public class LuaBind_MapSwitchAnimation : MkLuaLibInterface
 		Scene.Map.MapSwitchAnimation instance = lua.ToObject (-1) as Scene.Map.MapSwitchAnimation;
         lua.Pop (1);
 		
-        System.Boolean flag = (System.Boolean)lua.ToBoolean(2);
+        System.Boolean flag = lua.ToBoolean(2);
         instance.SetSwitchState(flag);
 
         lua.SetTop (0);
@@ -182,7 +182,7 @@ public class LuaBind_MapSwitchAnimation : MkLuaLibInterface
 		Scene.Map.MapSwitchAnimation instance = lua.ToObject (-1) as Scene.Map.MapSwitchAnimation;
         lua.Pop (1);
 		
-        System.Boolean flag = (System.Boolean)lua.ToBoolean(2);
+        System.Boolean flag = lua.ToBoolean(2);
         instance.SetSwitchFlag(flag);
 
         lua.SetTop (0);
@@ -201,7 +201,7 @@ public class LuaBind_MapSwitchAnimation : MkLuaLibInterface
 		Scene.Map.MapSwitchAnimation instance = lua.ToObject (-1) as Scene.Map.MapSwitchAnimation;
         lua.Pop (1);
 		
-        System.String animation_name = (System.String)lua.ToString(2);
+        System.String animation_name = lua.ToString(2);
         System.Single valSequence = (System.Single)lua.ToNumber(3);
         instance.CrossFade(animation_name, valSequence);
 
@@ -221,7 +221,7 @@ public class LuaBind_MapSwitchAnimation : MkLuaLibInterface
 		Scene.Map.MapSwitchAnimation instance = lua.ToObject (-1) as Scene.Map.MapSwitchAnimation;
         lua.Pop (1);
 		
-        System.String name = (System.String)lua.ToString(2);
+        System.String name = lua.ToString(2);
         System.Boolean ret = instance.GetBool(name);
 
         lua.SetTop (0);
@@ -241,8 +241,8 @@ public class LuaBind_MapSwitchAnimation : MkLuaLibInterface
 		Scene.Map.MapSwitchAnimation instance = lua.ToObject (-1) as Scene.Map.MapSwitchAnimation;
         lua.Pop (1);
 		
-        System.String name = (System.String)lua.ToString(2);
-        System.Boolean value_b = (System.Boolean)lua.ToBoolean(3);
+        System.String name = lua.ToString(2);
+        System.Boolean value_b = lua.ToBoolean(3);
         instance.SetBool(name, value_b);
 
         lua.SetTop (0);

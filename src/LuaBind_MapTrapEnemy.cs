@@ -77,7 +77,7 @@ public class LuaBind_MapTrapEnemy : MkLuaLibInterface
     // GetEnemy
     public static int GetEnemy_Glue (ILuaState lua)
     {
-	    String key = (System.String)lua.ToString(1);
+	    String key = lua.ToString(1);
         Scene.Map.MapTrapEnemyCharacterForLua ret = Scene.Map.MapTrapEnemyCharacterForLua.GetEnemy(key);
 
         lua.SetTop (0);

@@ -70,7 +70,7 @@ public class LuaBind_SystemForLua : MkLuaLibInterface
     // LoadScene
     public static int LoadScene_Glue (ILuaState lua)
     {
-	    System.String scenePath = (System.String)lua.ToString(1);
+	    System.String scenePath = lua.ToString(1);
         SystemForLua.LoadScene(scenePath);
 
         lua.SetTop (0);
@@ -135,10 +135,10 @@ public class LuaBind_SystemForLua : MkLuaLibInterface
     // SetSaveSlotParam
     public static int SetSaveSlotParam_Glue (ILuaState lua)
     {
-	    String saveServiceName = (System.String)lua.ToString(1);
-        String saveDataTitle = (System.String)lua.ToString(2);
-        String saveDataSubTitle = (System.String)lua.ToString(3);
-        String saveDataDetail = (System.String)lua.ToString(4);
+	    String saveServiceName = lua.ToString(1);
+        String saveDataTitle = lua.ToString(2);
+        String saveDataSubTitle = lua.ToString(3);
+        String saveDataDetail = lua.ToString(4);
         SystemForLua.SetSaveSlotParam(saveServiceName, saveDataTitle, saveDataSubTitle, saveDataDetail);
 
         lua.SetTop (0);
@@ -191,7 +191,7 @@ public class LuaBind_SystemForLua : MkLuaLibInterface
     // PlayMovie
     public static int PlayMovie_Glue (ILuaState lua)
     {
-	    String sequence = (System.String)lua.ToString(1);
+	    String sequence = lua.ToString(1);
         SystemForLua.PlayMovie(sequence);
 
         lua.SetTop (0);
@@ -202,7 +202,7 @@ public class LuaBind_SystemForLua : MkLuaLibInterface
     // OpenItemList
     public static int OpenItemList_Glue (ILuaState lua)
     {
-	    System.Boolean isEvent = (System.Boolean)lua.ToBoolean(1);
+	    System.Boolean isEvent = lua.ToBoolean(1);
         SystemForLua.OpenItemList(isEvent);
 
         lua.SetTop (0);

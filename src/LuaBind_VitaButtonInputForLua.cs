@@ -144,7 +144,7 @@ public class LuaBind_VitaButtonInputForLua : MkLuaLibInterface
 		VitaButtonInputForLua instance = lua.ToObject (-1) as VitaButtonInputForLua;
         lua.Pop (1);
 		
-        System.Int32 flag = (System.Int32)lua.ToInteger(2);
+        System.Int32 flag = lua.ToInteger(2);
         System.Boolean ret = instance.IsButton(flag);
 
         lua.SetTop (0);
@@ -164,7 +164,7 @@ public class LuaBind_VitaButtonInputForLua : MkLuaLibInterface
 		VitaButtonInputForLua instance = lua.ToObject (-1) as VitaButtonInputForLua;
         lua.Pop (1);
 		
-        System.Int32 flag = (System.Int32)lua.ToInteger(2);
+        System.Int32 flag = lua.ToInteger(2);
         System.Boolean ret = instance.IsButtonDown(flag);
 
         lua.SetTop (0);
@@ -184,7 +184,7 @@ public class LuaBind_VitaButtonInputForLua : MkLuaLibInterface
 		VitaButtonInputForLua instance = lua.ToObject (-1) as VitaButtonInputForLua;
         lua.Pop (1);
 		
-        System.Int32 flag = (System.Int32)lua.ToInteger(2);
+        System.Int32 flag = lua.ToInteger(2);
         System.Boolean ret = instance.IsButtonUp(flag);
 
         lua.SetTop (0);
@@ -204,7 +204,7 @@ public class LuaBind_VitaButtonInputForLua : MkLuaLibInterface
 		VitaButtonInputForLua instance = lua.ToObject (-1) as VitaButtonInputForLua;
         lua.Pop (1);
 		
-        System.Int32 flag = (System.Int32)lua.ToInteger(2);
+        System.Int32 flag = lua.ToInteger(2);
         System.Boolean ret = instance.IsButtonRepeat(flag);
 
         lua.SetTop (0);
