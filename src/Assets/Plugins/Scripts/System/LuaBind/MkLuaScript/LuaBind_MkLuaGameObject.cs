@@ -376,20 +376,20 @@ public class LuaBind_MkLuaGameObject : MkLuaLibInterface
         var luaTarget = lua.ToObject(-1) as MkLuaGameObject;
         lua.Pop(1);
 
-        string __p1 = lua.ToString(2);
-        object __p2;
+        string method = lua.ToString(2);
+        object value;
         if (lua.IsTable(3))
         {
             lua.GetField(3, "this");
-            __p2= lua.ToObject(-1);
+            value= lua.ToObject(-1);
             lua.Pop(1);
         }
         else
         {
-            __p2 = lua.ToObject(3);
+            value = lua.ToObject(3);
         }
 
-        luaTarget.SendMessage(__p1, __p2);
+        luaTarget.SendMessage(method, value);
         lua.SetTop(0);
         return 0;
     }
