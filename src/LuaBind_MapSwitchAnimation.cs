@@ -202,8 +202,8 @@ public class LuaBind_MapSwitchAnimation : MkLuaLibInterface
         lua.Pop (1);
 		
         System.String animation_name = lua.ToString(2);
-        System.Single valSequence = (System.Single)lua.ToNumber(3);
-        instance.CrossFade(animation_name, valSequence);
+        System.Single time = (System.Single)lua.ToNumber(3);
+        instance.CrossFade(animation_name, time);
 
         lua.SetTop (0);
 
