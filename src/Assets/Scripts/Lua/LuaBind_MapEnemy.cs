@@ -143,14 +143,14 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("walk_speed is function not static.", new object[0]);
+			return lua.L_Error("walk_speed is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
 		lua.Pop(1);
 		float ret = mapEnemyCharacterForLua.walk_speed();
 		lua.SetTop(0);
-		lua.PushNumber((double)ret);
+		lua.PushNumber(ret);
 		return 1;
 	}
 
@@ -158,14 +158,14 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("run_speed is function not static.", new object[0]);
+			return lua.L_Error("run_speed is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
 		lua.Pop(1);
 		float ret = mapEnemyCharacterForLua.run_speed();
 		lua.SetTop(0);
-		lua.PushNumber((double)ret);
+		lua.PushNumber(ret);
 		return 1;
 	}
 
@@ -173,14 +173,14 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("sarch_radius is function not static.", new object[0]);
+			return lua.L_Error("sarch_radius is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
 		lua.Pop(1);
 		float ret = mapEnemyCharacterForLua.sarch_radius();
 		lua.SetTop(0);
-		lua.PushNumber((double)ret);
+		lua.PushNumber(ret);
 		return 1;
 	}
 
@@ -188,14 +188,14 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("sarch_distance is function not static.", new object[0]);
+			return lua.L_Error("sarch_distance is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
 		lua.Pop(1);
 		float ret = mapEnemyCharacterForLua.sarch_distance();
 		lua.SetTop(0);
-		lua.PushNumber((double)ret);
+		lua.PushNumber(ret);
 		return 1;
 	}
 
@@ -203,14 +203,14 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("lost_sight_time is function not static.", new object[0]);
+			return lua.L_Error("lost_sight_time is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
 		lua.Pop(1);
 		float ret = mapEnemyCharacterForLua.lost_sight_time();
 		lua.SetTop(0);
-		lua.PushNumber((double)ret);
+		lua.PushNumber(ret);
 		return 1;
 	}
 
@@ -218,14 +218,14 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("randam_distance_x is function not static.", new object[0]);
+			return lua.L_Error("randam_distance_x is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
 		lua.Pop(1);
 		float ret = mapEnemyCharacterForLua.randam_distance_x();
 		lua.SetTop(0);
-		lua.PushNumber((double)ret);
+		lua.PushNumber(ret);
 		return 1;
 	}
 
@@ -233,14 +233,14 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("randam_distance_z is function not static.", new object[0]);
+			return lua.L_Error("randam_distance_z is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
 		lua.Pop(1);
 		float ret = mapEnemyCharacterForLua.randam_distance_z();
 		lua.SetTop(0);
-		lua.PushNumber((double)ret);
+		lua.PushNumber(ret);
 		return 1;
 	}
 
@@ -248,7 +248,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("atk_hp is function not static.", new object[0]);
+			return lua.L_Error("atk_hp is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -263,7 +263,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("atk_black is function not static.", new object[0]);
+			return lua.L_Error("atk_black is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -278,7 +278,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("atk_effect is function not static.", new object[0]);
+			return lua.L_Error("atk_effect is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -293,7 +293,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("character_index is function not static.", new object[0]);
+			return lua.L_Error("character_index is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -308,7 +308,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("unique_id is function not static.", new object[0]);
+			return lua.L_Error("unique_id is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -323,7 +323,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsFindTarget is function not static.", new object[0]);
+			return lua.L_Error("IsFindTarget is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -338,7 +338,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsTargetInAttackArea is function not static.", new object[0]);
+			return lua.L_Error("IsTargetInAttackArea is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -353,7 +353,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsTargetInStartAttackArea is function not static.", new object[0]);
+			return lua.L_Error("IsTargetInStartAttackArea is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -368,7 +368,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsValidAttackTime is function not static.", new object[0]);
+			return lua.L_Error("IsValidAttackTime is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -383,7 +383,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsLostTimeOver is function not static.", new object[0]);
+			return lua.L_Error("IsLostTimeOver is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -398,7 +398,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsNearInitPosition is function not static.", new object[0]);
+			return lua.L_Error("IsNearInitPosition is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -413,7 +413,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsNearMoveTargetPosition is function not static.", new object[0]);
+			return lua.L_Error("IsNearMoveTargetPosition is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -428,7 +428,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("IsDead is function not static.", new object[0]);
+			return lua.L_Error("IsDead is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -443,7 +443,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetMoveTargetRandom is function not static.", new object[0]);
+			return lua.L_Error("SetMoveTargetRandom is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -457,7 +457,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetMoveTargetPosition is function not static.", new object[0]);
+			return lua.L_Error("SetMoveTargetPosition is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -471,7 +471,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetMoveTargetInit is function not static.", new object[0]);
+			return lua.L_Error("SetMoveTargetInit is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -485,7 +485,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetMoveTargetForward is function not static.", new object[0]);
+			return lua.L_Error("SetMoveTargetForward is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -499,7 +499,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetMotion is function not static.", new object[0]);
+			return lua.L_Error("SetMotion is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -515,7 +515,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetMotionParam is function not static.", new object[0]);
+			return lua.L_Error("SetMotionParam is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -531,7 +531,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetSpeed is function not static.", new object[0]);
+			return lua.L_Error("SetSpeed is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -546,7 +546,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetDirectionTo is function not static.", new object[0]);
+			return lua.L_Error("SetDirectionTo is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -562,7 +562,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("ChangeScript is function not static.", new object[0]);
+			return lua.L_Error("ChangeScript is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -577,7 +577,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetCheseFlag is function not static.", new object[0]);
+			return lua.L_Error("SetCheseFlag is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -592,7 +592,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("SetAttackFlag is function not static.", new object[0]);
+			return lua.L_Error("SetAttackFlag is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -607,7 +607,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("UpdateMove is function not static.", new object[0]);
+			return lua.L_Error("UpdateMove is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -621,7 +621,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("UpdateMoveFix is function not static.", new object[0]);
+			return lua.L_Error("UpdateMoveFix is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -635,7 +635,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("AddEnemyRaderWave is function not static.", new object[0]);
+			return lua.L_Error("AddEnemyRaderWave is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -649,7 +649,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("GetGameObject is function not static.", new object[0]);
+			return lua.L_Error("GetGameObject is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
@@ -671,7 +671,7 @@ public class LuaBind_MapEnemy : MkLuaLibInterface
 	{
 		if (!lua.IsTable(1))
 		{
-			return lua.L_Error("Destroy is function not static.", new object[0]);
+			return lua.L_Error("Destroy is function not static.");
 		}
 		lua.GetField(1, "this");
 		MapEnemyCharacterForLua mapEnemyCharacterForLua = lua.ToObject(-1) as MapEnemyCharacterForLua;
