@@ -148,8 +148,8 @@ public class RadialBlurFilter : MonoBehaviour
 	public static RadialBlurFilter EnabledRadialBlur()
 	{
 		if(instance_ == null) {
-			GameObject main_camera = GameObject.Find("AdventureSystem/RadialBlur");
-			instance_ = main_camera.GetComponent<RadialBlurFilter>();
+			GameObject radial_blur = GameObject.Find("AdventureSystem/RadialBlur");
+			instance_ = radial_blur.GetComponent<RadialBlurFilter>();
 		}
 		return instance_;
 	}
