@@ -260,8 +260,8 @@ public class MapDispBlood : MonoBehaviour {
 	//-----------------------------------------------------------------------------
 	//血のスケールを変更
 	private void ChangeBloodScale(float scale){
-		ExtensionManager.LocalScaleX(blood_, scale);
-		ExtensionManager.LocalScaleY(blood_, scale);
+		blood_.LocalScaleX(scale);
+		blood_.LocalScaleY(scale);
 
 	}//ChangeBloodScale
 
