@@ -40,7 +40,7 @@ public class MapTrapOnce : MonoBehaviour
 			switch(trap_type_)
 			{
 				case TrapTypes.OnceGimmick:
-					base.gameObject.SetActive(false);
+					gameObject.SetActive(false);
 					break;
 				case TrapTypes.Hole:
 					SetUsedHole();

@@ -306,7 +306,7 @@ namespace Scene.Map
                     // 最大「rotation_limit_」度(角度/秒)ずつ回転させる
                     float rot_deg = rotation_limit_ * Time.deltaTime;
 
-                    Quaternion rot0 = base.transform.rotation;
+                    Quaternion rot0 = transform.rotation;
                     Quaternion rot1 = Quaternion.LookRotation(move_vector);
 
                     float dist_deg = Quaternion.Angle(rot0, rot1);
@@ -322,7 +322,7 @@ namespace Scene.Map
 
             if (is_rot)
             {
-                base.transform.rotation = new_rot;
+                transform.rotation = new_rot;
             }
             last_move_state_ = move_state_;
             move_state_ = MoveState.kStop;
@@ -442,7 +442,7 @@ namespace Scene.Map
 
                 Transform hand = ScriptHelper.GetChildTransform(model_object_.transform, hand_hierarchy_path_);
 
-                if ((bool)hand)
+                if (hand)
                 {
                     Transform t = flashlight_object_root_.transform;
                     t.parent = hand;
