@@ -61,7 +61,7 @@ public class MapTrapOnce : MonoBehaviour
 	/// </summary>
 	bool CheckUsedFlag(string i_flag_name)
 	{
-		var b = false;
+		var used = false;
 
 		var flags = Common.Instance().game_data.adventure_flags;
 
@@ -84,7 +84,7 @@ public class MapTrapOnce : MonoBehaviour
 			{
 				// Set Scope
 				is_found = true;
-				b = flags[i];
+				used = flags[i];
 				break;
 			}
 		}
@@ -95,7 +95,7 @@ public class MapTrapOnce : MonoBehaviour
 			Debug.LogWarning("Adventure flag is not found. ["+this.gameObject.name+"]");
 		}
 
-		return b;
+		return used;
 	}
 	
 	/// <summary>
@@ -122,8 +122,8 @@ public class MapTrapOnce : MonoBehaviour
 	/// </summary>
 	void SetUsedShelf()
 	{
-		bool b = this.CheckUsedFlag(this.name + "_hit");
-		if (b)
+		bool hit = this.CheckUsedFlag(this.name + "_hit");
+		if (hit)
 		{
 			MapSwitchAnimation c = null;
 			c = MapSwitchAnimation.GetOrAddComponent(this.gameObject);

@@ -64,22 +64,22 @@ namespace Scene.Map
 
         // ヒット処理を実行する
         bool ChackHit() {
-            bool hit;
+            bool hit_wall;
 
-            bool hit0 = false;
+            bool hit_player = false;
             Vector3 position = transform.position;
             Vector3 player_position = map_system_.player_character.transform.position;
             
             // 壁に向かって移動中であれば、壁を検査して接近を停止させる
             NavMeshHit result;
             Vector3 target_point = position + transform.forward * nav_mesh_agent.speed * Time.deltaTime;
-            hit = (nav_mesh_agent.enabled == true) && nav_mesh_agent.Raycast(target_point, out result);
-            hit0 = Vector3.Distance(position, player_position) < param_atk_radius_;
+            hit_wall = (nav_mesh_agent.enabled == true) && nav_mesh_agent.Raycast(target_point, out result);
+            hit_player = Vector3.Distance(position, player_position) < param_atk_radius_;
 
-            if (hit || hit0)
+            if (hit_wall || hit_player)
             {
                 Debug.Log("[MapTrapEnemyCharacter] Is hit! = " + name);
-                if (hit0)
+                if (hit_player)
                 {
                     adventrue_system_.LoadScript( "Enemies/OnAttack", this_for_lua_, character_index_ + 1, true );
                 }
