@@ -120,11 +120,11 @@ public class MapDispNoise : MonoBehaviour {
 	//-----------------------------------------------------------------------------
 	//主人公のパラメータを取得
 	private Haunted.Character GetCharaParam(){
-		Haunted.GameData game_data_ = common_.game_data;
+		Haunted.GameData game_data = common_.game_data;
 		
 		//キャラクター数とカレントキャラクターのインデックスを取得
-		int charcount = game_data_.character_count;
-		int index = game_data_.current_character_index;
+		int charcount = game_data.character_count;
+		int index = game_data.current_character_index;
 		
 		//ロード完了してなかったらreturn
 		if(charcount <= 0){
@@ -135,7 +135,7 @@ public class MapDispNoise : MonoBehaviour {
 		}
 		
 		//主人公のパラメータを返す
-		return game_data_.characters[index];
+		return game_data.characters[index];
 	}//GetCharaParam end
 
 	//-----------------------------------------------------------------------------

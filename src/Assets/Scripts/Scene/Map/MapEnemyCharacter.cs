@@ -249,8 +249,8 @@ namespace Scene.Map
         public override void Deactivate()
         {
             base.Deactivate();
-            Transform player_transFrom = GetTarget().transform;
-            float dist = Vector3.Distance(transform.position, player_transFrom.position);
+            Transform player_transform = GetTarget().transform;
+            float dist = Vector3.Distance(transform.position, player_transform.position);
             delay_appear_time_ = (dist / params_.run_speed) + 0.1f;
         }
 
@@ -401,11 +401,11 @@ namespace Scene.Map
 
         IEnumerator SetAppearCoroutine()
         {
-            float timer_ = delay_appear_time_;
-            Debug.Log("[MapEnemyCharacter] " + name + " delay_appear_time : " + timer_);
-            while (timer_ > 0f && !seal_appear_)
+            float timer = delay_appear_time_;
+            Debug.Log("[MapEnemyCharacter] " + name + " delay_appear_time : " + timer);
+            while (timer > 0f && !seal_appear_)
             {
-                if (IsEnabledActive() == 1) { timer_ -= 1.0f * Time.deltaTime; }
+                if (IsEnabledActive() == 1) { timer -= 1.0f * Time.deltaTime; }
                 yield return 0;
             }
 
@@ -800,14 +800,14 @@ namespace Scene.Map
             enemy_.SetMotionParam(motion_name, enable);
         }
 
-        public void SetSpeed(float speed_)
+        public void SetSpeed(float speed)
         {
-            enemy_.nav_mesh_agent.speed = speed_;
+            enemy_.nav_mesh_agent.speed = speed;
         }
 
-        public void SetDirectionTo(float x_, float z_)
+        public void SetDirectionTo(float x, float z)
         {
-            enemy_.transform.LookAt(new UnityEngine.Vector3(x_, 0.0f, z_));
+            enemy_.transform.LookAt(new UnityEngine.Vector3(x, 0.0f, z));
         }
 
         public void ChangeScript(string script_name)

@@ -237,18 +237,18 @@ namespace Scene.Map
 
         public static GameObject Create(string prefab_name, Vector3 pos, Quaternion rot, int index, string unique, Vector3 t_pos)
         {
-            GameObject enemy_ = null;
+            GameObject enemy_object = null;
             Object prefab = Resources.Load("Prefabs/" + prefab_name);
-            enemy_ = Instantiate(prefab) as GameObject;
-            if (enemy_ == null) { return null; }
-            enemy_.name = enemy_.name + "[" + (created_count_++) + "]";
-            enemy_.transform.position = pos;
-            enemy_.transform.rotation = rot;
-            MapEnemyCharacterBase enemy = enemy_.GetComponent<MapEnemyCharacterBase>();
+            enemy_object = Instantiate(prefab) as GameObject;
+            if (enemy_object == null) { return null; }
+            enemy_object.name = enemy_object.name + "[" + (created_count_++) + "]";
+            enemy_object.transform.position = pos;
+            enemy_object.transform.rotation = rot;
+            MapEnemyCharacterBase enemy = enemy_object.GetComponent<MapEnemyCharacterBase>();
             enemy.character_index_ = index;
             enemy.unique_id_ = unique;
-            AdjustPosition(enemy_, t_pos);
-            return enemy_;
+            AdjustPosition(enemy_object, t_pos);
+            return enemy_object;
         }
 
         public static void AdjustPosition(GameObject enemy, Vector3 t_pos)
