@@ -339,7 +339,7 @@ public class MapSystem : MonoBehaviour
 				move_vector.Normalize();	
 			}
 			player_character_.SetMoveVector(move_vector, vita_button_input_.IsButton(VitaButtonInput.ButtonFlag.kCross));
-			// ?ボタンで操作キャラクター変更
+			// Rボタンで操作キャラクター変更
 			if (!prohibit_change_character_ && vita_button_input_.IsButtonDown(VitaButtonInput.ButtonFlag.kRightShoulder)) {
 				Haunted.GameData game_data = common_.game_data;
 				if (game_data.character_count >= 2) {
