@@ -113,8 +113,8 @@ public class QuadVertexColor : MonoBehaviour {
 	public static QuadVertexColor AddComponent(GameObject obj)
 	{
 		QuadVertexColor result = obj.AddComponent<QuadVertexColor>();
-		Material font_material = Resources.Load ("Materials/VertexColorOnly", typeof(Material)) as Material;
-		obj.renderer.material = font_material;
+		Material vertex_color_material = Resources.Load ("Materials/VertexColorOnly", typeof(Material)) as Material;
+		obj.renderer.material = vertex_color_material;
 		return result;
 	}
 	
