@@ -336,7 +336,7 @@ namespace Scene.Map
 
             if( Adventure.AdventureSystem.Instance().is_running )
             {
-                flashlight_battery=100;
+                flashlight_battery=Constants.kMaxFlashlightBattery;
             }
 
             if (game_data.flashlight_enable)
