@@ -38,7 +38,7 @@ namespace Scene.BonusMenu
 		static GameObject lastAlbumObj;
 
 		private AlbumDataImage[] _albumDataImage;
-		private AlbumDataImage[] AlbumData2
+		private AlbumDataImage[] AlbumData
 		{
 			get
 			{
@@ -64,7 +64,7 @@ namespace Scene.BonusMenu
 				if (_thumbnailManager == null)
 				{
 					this._thumbnailManager = new ThumbnailManager<AlbumDataImage>(transform.Find("Main - Menu"), thumbnailPrefab, tape);
-					this._thumbnailManager.Create(AlbumData2, 900, true, 2, 3, true);
+					this._thumbnailManager.Create(AlbumData, 900, true, 2, 3, true);
 
 					for (int i = 0; i < this._thumbnailManager.GetAllImages.Length; ++i)
 					{
