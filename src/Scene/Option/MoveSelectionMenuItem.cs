@@ -35,7 +35,7 @@ namespace Scene.OptionMenu
         public List<MenuInput> menu_item_ = new List<MenuInput>();//MenuInputクラスのリスト
         
         private static int selected_index = 0;
-        private static int selected_index_1 = 0;
+        private static int volume_selected_index = 0;
         private int move_direction_ = 0;
         private static MoveSelectionMenuItem instance_ = null;
         public tk2dTextMesh message_label_ = null;
@@ -216,7 +216,7 @@ namespace Scene.OptionMenu
                 }
                 else if(instance_.CurrenScreenEn == Option.VolumeSettingMenu)
                 {
-                    index = selected_index_1;
+                    index = volume_selected_index;
                 }
                 return index;
             }
@@ -228,7 +228,7 @@ namespace Scene.OptionMenu
                 }
                 else if(instance_.CurrenScreenEn == Option.VolumeSettingMenu)
                 {
-                    selected_index_1 = value;
+                    volume_selected_index = value;
                 }
             }
         }
