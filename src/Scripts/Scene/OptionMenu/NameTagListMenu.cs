@@ -493,7 +493,7 @@ namespace Scene.OptionMenu
 				return (name_tag_data_.CurrentSchoolNameIndex <= max_schoolname_filtered - 1 ? 1 : - max_schoolname_filtered);
 			});
 			
-			if((int)name_tag_data_.screen_forcusing_on_ == (int) NameTagForcusOn.ChapterFilter )
+			if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter )
 			{
 				name_tag_data_.StudenChapterFilterName( ()=>{ 
 					return (name_tag_data_.CurrentChapterIndex <= 0 ? 1 : -1);
@@ -749,11 +749,11 @@ namespace Scene.OptionMenu
 			if(!allow_operation_ || IsPressUpKey() || IsPressDownKey())
 				return;
 			
-			if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter
+			if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter
 			   || name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.SchoolFilter)
 			{
 				audio_system_.PlaySystem(AudioSystem.SystemClip.kCursor);
-				if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter)
+				if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter)
 				{
 					
 					name_tag_list_.ResetDefaultList();
@@ -787,11 +787,11 @@ namespace Scene.OptionMenu
 			if(!allow_operation_ || IsPressUpKey() || IsPressDownKey())
 				return;
 
-			if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter
+			if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter
 			   || name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.SchoolFilter)
 			{			
 				audio_system_.PlaySystem(AudioSystem.SystemClip.kCursor);
-				if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter)
+				if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter)
 				{
 
 
