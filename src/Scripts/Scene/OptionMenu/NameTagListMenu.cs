@@ -507,15 +507,15 @@ namespace Scene.OptionMenu
 		void OnEnable()
 		{
 			
-			VitaDeviceInputController.OnkCircleButtonEDown += new VitaDeviceInputController.VitaDelegateOnkCircleButton(OnPressCircleButtonDown);
-			VitaDeviceInputController.OnkCrossButtonEDown += new VitaDeviceInputController.VitaDelegateOnkCrossButton(OnPressCrossButtonDown);
-			VitaDeviceInputController.OnkDownButtonEDown += new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkDownButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkUpButtonEDown += new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkUpButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkLeftButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkLeftButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkCircleButtonEDown += OnPressCircleButtonDown;
+			VitaDeviceInputController.OnkCrossButtonEDown += OnPressCrossButtonDown;
+			VitaDeviceInputController.OnkDownButtonEDown += OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkDownButtonERepeat += OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkUpButtonEDown += OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkUpButtonERepeat += OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkLeftButtonERepeat += RepeatMoveNextScreenCursorSlection;
 	
-			VitaDeviceInputController.OnkRightButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkRightButtonERepeat += RepeatMoveNextScreenCursorSlection;
 			VitaDeviceInputController.OnkLeftShoulderButtonEDown += OnPresskLeftShoulderButtonDown;
 			VitaDeviceInputController.OnkRightShoulderButtonEDown += OnPresskRightShoulderButtonDown;
 			
@@ -645,16 +645,16 @@ namespace Scene.OptionMenu
 		
 		void OnDisable()
 		{
-			VitaDeviceInputController.OnkCircleButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkCircleButton(OnPressCircleButtonDown);
-			VitaDeviceInputController.OnkCrossButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkCrossButton(OnPressCrossButtonDown);
-			VitaDeviceInputController.OnkDownButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkDownButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkUpButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkUpButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkLeftButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkLeftButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkCircleButtonEDown -= OnPressCircleButtonDown;
+			VitaDeviceInputController.OnkCrossButtonEDown -= OnPressCrossButtonDown;
+			VitaDeviceInputController.OnkDownButtonEDown -= OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkDownButtonERepeat -= OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkUpButtonEDown -= OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkUpButtonERepeat -= OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkLeftButtonERepeat -= RepeatMoveNextScreenCursorSlection;
 	
 
-			VitaDeviceInputController.OnkRightButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkRightButtonERepeat -= RepeatMoveNextScreenCursorSlection;
 			VitaDeviceInputController.OnkLeftShoulderButtonEDown -= OnPresskLeftShoulderButtonDown;
 			VitaDeviceInputController.OnkRightShoulderButtonEDown -= OnPresskRightShoulderButtonDown;
 			
