@@ -293,24 +293,24 @@ public class GuideButton : MonoBehaviour
         private void OnStart()
         {
             this.actionList = new Dictionary<int, Action>();
-            ButtonProperty[] array = (from b in this.buttonGroup.SelectMany((ButtonGroup b) => b.ButtonProperty)
-                                      where b.AllowAutoSetSpriteName
-                                      select b).ToArray<ButtonProperty>();
-            for (int i = 0; i < array.Length; i++)
+            ButtonProperty[] autoNamedProperties = (from b in this.buttonGroup.SelectMany((ButtonGroup b) => b.ButtonProperty)
+                                                    where b.AllowAutoSetSpriteName
+                                                    select b).ToArray<ButtonProperty>();
+            for (int i = 0; i < autoNamedProperties.Length; i++)
             {
-                ButtonProperty property = array[i];
+                ButtonProperty property = autoNamedProperties[i];
                 property.SpriteNames = new ButtonProperty.SpriteName[1];
                 property.SpriteNames[0] = new ButtonProperty.SpriteName();
                 property.SpriteNames[0].OnName = property.ButtonSprite.GetCurrentSpriteDef().name + "_on";
                 property.SpriteNames[0].NormalName = property.ButtonSprite.GetCurrentSpriteDef().name;
             }
             float x = this.pos_x_;
-            ButtonGroup[] array2 = (from b in this.buttonGroup
-                                    where b.AllowAdjustButtonPosition
-                                    select b).ToArray<ButtonGroup>();
-            for (int i = 0; i < array2.Length; i++)
+            ButtonGroup[] adjustedGroups = (from b in this.buttonGroup
+                                            where b.AllowAdjustButtonPosition
+                                            select b).ToArray<ButtonGroup>();
+            for (int i = 0; i < adjustedGroups.Length; i++)
             {
-                ButtonGroup group = array2[i];
+                ButtonGroup group = adjustedGroups[i];
                 for (int k = group.ButtonProperty.Length - 1; k >= 0; k--)
                 {
                     this.pos_x_ -= group.ButtonProperty[k].ButtonSprite.GetBounds().max.x;
@@ -334,11 +334,11 @@ public class GuideButton : MonoBehaviour
     private void UpdateAction()
     {
         VitaButtonInput vitaButtonInput = VitaButtonInput.Instance();
-        ButtonProperty[] array = (from b in this.buttonGroup.Where((ButtonGroup b) => b.IsRunning).SelectMany((ButtonGroup b) => b.ButtonProperty)
-                                  select b).ToArray<ButtonProperty>();
-        for (int i = 0; i < array.Length; i++)
+        ButtonProperty[] runningProperties = (from b in this.buttonGroup.Where((ButtonGroup b) => b.IsRunning).SelectMany((ButtonGroup b) => b.ButtonProperty)
+                                              select b).ToArray<ButtonProperty>();
+        for (int i = 0; i < runningProperties.Length; i++)
         {
-            ButtonProperty buttonProperty = array[i];
+            ButtonProperty buttonProperty = runningProperties[i];
             if (vitaButtonInput.IsButtonDown(buttonProperty.VitaButtonFlag) && !this.isRunning)
             {
                 if (buttonProperty.SpriteNames.Length != 0)
@@ -361,7 +361,6 @@ public class GuideButton : MonoBehaviour
             this.actionList[key]();
         }
         this.isRunning = false;
-        yield break;
     }
 
     public void SetActiveGroup(string groupName)
@@ -407,7 +406,6 @@ public class GuideButton : MonoBehaviour
          select bp).First<ButtonProperty>().SelectedSpriteNameIndex++;
         yield return new WaitForSeconds(this.wait_time_);
         this.waiting = false;
-        yield break;
     }
 
     public static GuideButton Instance()
@@ -459,10 +457,9 @@ public class GuideButton : MonoBehaviour
     public void UpdateGuide()
     {
         VitaButtonInput vitaButtonInput = VitaButtonInput.Instance();
-        GuideButton.GuideParam[] array = this.guide_param_;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < this.guide_param_.Length; i++)
         {
-            GuideButton.GuideParam guideParam = array[i];
+            GuideButton.GuideParam guideParam = this.guide_param_[i];
             if (vitaButtonInput.IsButtonDown(guideParam.ButtonFlag))
             {
                 base.StartCoroutine(this.Notify(guideParam));
@@ -476,6 +473,5 @@ public class GuideButton : MonoBehaviour
         param.Complete();
         yield return new WaitForSeconds(this.wait_time_);
         param.SetNormalSprite();
-        yield break;
     }
 }
