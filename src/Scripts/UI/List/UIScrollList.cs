@@ -352,9 +352,9 @@ namespace UI.List
                             switch (direction)
                             {
                                 case Direction.Vertical:
-                                    var vector2_ = ConvertArrayIndexToVectorIndex(ItemCount - 1);
-                                    selectedRowIndex = vector2_.y;
-                                    selectedColumnIndex = vector2_.x;
+                                    var lastItemIndex = ConvertArrayIndexToVectorIndex(ItemCount - 1);
+                                    selectedRowIndex = lastItemIndex.y;
+                                    selectedColumnIndex = lastItemIndex.x;
                                     break;
                                 case Direction.Horizontal:
                                     selectedRowIndex = maxRows - 1;
@@ -586,9 +586,9 @@ namespace UI.List
                                     selectedColumnIndex = maxColumns - 1;
                                     break;
                                 case Direction.Horizontal:
-                                    var vector2_ = ConvertArrayIndexToVectorIndex(ItemCount - 1);
-                                    selectedRowIndex = vector2_.y;
-                                    selectedColumnIndex = vector2_.x;
+                                    var lastItemIndex = ConvertArrayIndexToVectorIndex(ItemCount - 1);
+                                    selectedRowIndex = lastItemIndex.y;
+                                    selectedColumnIndex = lastItemIndex.x;
                                     break;
                             }
                             startRowIndex = selectedRowIndex;
@@ -708,9 +708,9 @@ namespace UI.List
             RefreshCalculation();
             if (SelectedItem == null)
             {
-                var vector2_ = ConvertArrayIndexToVectorIndex(ItemCount - 1);
-                selectedRowIndex = vector2_.y;
-                selectedColumnIndex = vector2_.x;
+                var lastItemIndex = ConvertArrayIndexToVectorIndex(ItemCount - 1);
+                selectedRowIndex = lastItemIndex.y;
+                selectedColumnIndex = lastItemIndex.x;
                 startRowIndex = selectedRowIndex >= maxRowColumnInView.y
                                     ? selectedRowIndex - (maxRowColumnInView.y - 1)
                                     : 0;
