@@ -43,7 +43,7 @@ public class EndingItem : MonoBehaviour
     public void CreateStar()
     {
         float x = 0;
-        for (int i = 0; i < StartNumber; i++)
+        for (int i = 0; i < StarNumber; i++)
         {
             GameObject obj = Instantiate(start_prefab_,Vector3.zero,Quaternion.identity) as GameObject;
             obj.transform.parent = star_.transform;
@@ -52,7 +52,7 @@ public class EndingItem : MonoBehaviour
             stars_list_.Add(obj.GetComponent<tk2dSprite>());
         }
     }
-    public int StartNumber
+    public int StarNumber
     {
         get { return star_num_; }
         set { star_num_ = value; }

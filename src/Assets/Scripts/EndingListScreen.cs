@@ -169,7 +169,7 @@ namespace Scene.OptionMenu
                 EndingItem item_chapter = chapter_obj.GetComponent<EndingItem>();
                 store_in_list_.AddListItem(item_chapter);
                 item_chapter.ChapterLabel = tar.ChapterName;
-                item_chapter.StartNumber = tar.StarNum;
+                item_chapter.StarNumber = tar.StarNum;
                 item_chapter.CreateStar();
                 stars_collection.AddRange(item_chapter.StarList.ToArray());
                 
