@@ -649,7 +649,7 @@ public class UIItemList : MonoBehaviour
 
         public object[] Elements
         {
-            get { return (object[])Common.Instance().game_data.items; }
+            get { return Common.Instance().game_data.items; }
         }
 
         public int Count
