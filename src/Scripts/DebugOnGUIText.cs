@@ -37,10 +37,10 @@ public class DebugOnGUIText : MonoBehaviour
             if (on_gui_style_delegate != null) gui_style = on_gui_style_delegate();
             if (gui_style == null) gui_style = GUI.skin.box;
 
-            var css = new GUIContent(text_);
-            Vector2 size = gui_style.CalcSize(css);
+            var content = new GUIContent(text_);
+            Vector2 size = gui_style.CalcSize(content);
             Rect r = new Rect(position_.x, position_.y, size.x, size.y);
-            GUI.Box(r, css, gui_style);
+            GUI.Box(r, content, gui_style);
         }
     }
 }
