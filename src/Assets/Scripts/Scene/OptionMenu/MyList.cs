@@ -50,7 +50,7 @@ namespace Scene.OptionMenu
             ResetCurrentIndex();
             ResetRoot();
             DisplayingItems_ = new List<MyListItem>();
-            List<MyListItem> display_items_temp = grid_.name_list_item.Where(a => a.Displaying == true == true).ToList();
+            List<MyListItem> display_items_temp = grid_.name_list_item.Where(a => a.Displaying == true).ToList();
             DisplayingItems_.AddRange(display_items_temp.ToArray());
             if (NameList.Count > max_line_view_)
             {
