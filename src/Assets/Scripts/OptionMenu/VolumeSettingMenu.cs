@@ -354,10 +354,10 @@ namespace Scene.OptionMenu
 		}
 		public void SetToDefaultInfo()
 		{
-			this.BGM_volume_.Volume = 50.0f;
-			this.SE_volume_.Volume = 100.0f;
-			this.system_volume_.Volume = 75.0f;
-			this.Voice_volume_.Volume = 100.0f;
+			this.BGM_volume_.Volume = Haunted.Constants.kBgmVolumeDefault;
+			this.SE_volume_.Volume = Haunted.Constants.kSeVolumeDefault;
+			this.system_volume_.Volume = Haunted.Constants.kSystemVolumeDefault;
+			this.Voice_volume_.Volume = Haunted.Constants.kVoiceVolumeDefault;
 			this.SetVolumeInfo (this.BGM_volume_, this.BGM_volume_.Volume);
 			this.audios_system_.bgm_volume = (int) this.BGM_volume_.Volume;
 			this.SetVolumeInfo (this.system_volume_, this.system_volume_.Volume);
