@@ -38,7 +38,7 @@ namespace Scene.BonusMenu
 		static GameObject lastAlbumObj;
 
 		private AlbumDataImage[] _albumDataImage;
-		private AlbumDataImage[] AlbumData2
+		private AlbumDataImage[] AlbumData
 		{
 			get
 			{
@@ -64,7 +64,7 @@ namespace Scene.BonusMenu
 				if (_thumbnailManager == null)
 				{
 					this._thumbnailManager = new ThumbnailManager<AlbumDataImage>(transform.Find("Main - Menu"), thumbnailPrefab, tape);
-					this._thumbnailManager.Create(AlbumData2, 900, true, 2, 3, true);
+					this._thumbnailManager.Create(AlbumData, 900, true, 2, 3, true);
 
 					for (int i = 0; i < this._thumbnailManager.GetAllImages.Length; ++i)
 					{
@@ -451,27 +451,5 @@ namespace Scene.BonusMenu
 				}
 			}
 		}
-	}
-
-	public class AlbumDataImage : MonoBehaviour, IThumbnail
-	{
-		string IThumbnail.ImageFile { get { return string.Empty; } set { } }
-		string IThumbnail.SoundFile { get { return string.Empty; } set { } }
-		string IThumbnail.MessageFile { get { return string.Empty; } set { } }
-
-		[LuaDataKey(key = "id")]
-		public int ID { get; set; }
-		[LuaDataKey(key = "file_name")]
-		public string FileName { get; set; }
-		[LuaDataKey(key = "group")]
-		public string Group { get; set; }
-
-		string _thumbnail;
-		[LuaDataKey(key = "thumbnail")]
-		public string Thumbnail { get { return IsUnknown ? "albumlist_thumbnail_none" : _thumbnail; } set { _thumbnail = value; } }
-
-		[LuaDataKey(key = "movie")]
-		public bool IsMovie { get; set; }
-		public bool IsUnknown { get; set; }
 	}
 }

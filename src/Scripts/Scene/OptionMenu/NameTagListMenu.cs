@@ -493,7 +493,7 @@ namespace Scene.OptionMenu
 				return (name_tag_data_.CurrentSchoolNameIndex <= max_schoolname_filtered - 1 ? 1 : - max_schoolname_filtered);
 			});
 			
-			if((int)name_tag_data_.screen_forcusing_on_ == (int) NameTagForcusOn.ChapterFilter )
+			if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter )
 			{
 				name_tag_data_.StudenChapterFilterName( ()=>{ 
 					return (name_tag_data_.CurrentChapterIndex <= 0 ? 1 : -1);
@@ -507,15 +507,15 @@ namespace Scene.OptionMenu
 		void OnEnable()
 		{
 			
-			VitaDeviceInputController.OnkCircleButtonEDown += new VitaDeviceInputController.VitaDelegateOnkCircleButton(OnPressCircleButtonDown);
-			VitaDeviceInputController.OnkCrossButtonEDown += new VitaDeviceInputController.VitaDelegateOnkCrossButton(OnPressCrossButtonDown);
-			VitaDeviceInputController.OnkDownButtonEDown += new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkDownButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkUpButtonEDown += new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkUpButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkLeftButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkLeftButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkCircleButtonEDown += OnPressCircleButtonDown;
+			VitaDeviceInputController.OnkCrossButtonEDown += OnPressCrossButtonDown;
+			VitaDeviceInputController.OnkDownButtonEDown += OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkDownButtonERepeat += OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkUpButtonEDown += OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkUpButtonERepeat += OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkLeftButtonERepeat += RepeatMoveNextScreenCursorSlection;
 	
-			VitaDeviceInputController.OnkRightButtonERepeat += new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkRightButtonERepeat += RepeatMoveNextScreenCursorSlection;
 			VitaDeviceInputController.OnkLeftShoulderButtonEDown += OnPresskLeftShoulderButtonDown;
 			VitaDeviceInputController.OnkRightShoulderButtonEDown += OnPresskRightShoulderButtonDown;
 			
@@ -645,16 +645,16 @@ namespace Scene.OptionMenu
 		
 		void OnDisable()
 		{
-			VitaDeviceInputController.OnkCircleButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkCircleButton(OnPressCircleButtonDown);
-			VitaDeviceInputController.OnkCrossButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkCrossButton(OnPressCrossButtonDown);
-			VitaDeviceInputController.OnkDownButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkDownButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkDownButton(OnPressArrowDownMoveNextListItem);
-			VitaDeviceInputController.OnkUpButtonEDown -= new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkUpButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkUpButton(OnPressArrowDownMovePreviousListItem);
-			VitaDeviceInputController.OnkLeftButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkLeftButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkCircleButtonEDown -= OnPressCircleButtonDown;
+			VitaDeviceInputController.OnkCrossButtonEDown -= OnPressCrossButtonDown;
+			VitaDeviceInputController.OnkDownButtonEDown -= OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkDownButtonERepeat -= OnPressArrowDownMoveNextListItem;
+			VitaDeviceInputController.OnkUpButtonEDown -= OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkUpButtonERepeat -= OnPressArrowDownMovePreviousListItem;
+			VitaDeviceInputController.OnkLeftButtonERepeat -= RepeatMoveNextScreenCursorSlection;
 	
 
-			VitaDeviceInputController.OnkRightButtonERepeat -= new VitaDeviceInputController.VitaDelegateOnkRightButton(RepeatMoveNextScreenCursorSlection);
+			VitaDeviceInputController.OnkRightButtonERepeat -= RepeatMoveNextScreenCursorSlection;
 			VitaDeviceInputController.OnkLeftShoulderButtonEDown -= OnPresskLeftShoulderButtonDown;
 			VitaDeviceInputController.OnkRightShoulderButtonEDown -= OnPresskRightShoulderButtonDown;
 			
@@ -749,11 +749,11 @@ namespace Scene.OptionMenu
 			if(!allow_operation_ || IsPressUpKey() || IsPressDownKey())
 				return;
 			
-			if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter
+			if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter
 			   || name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.SchoolFilter)
 			{
 				audio_system_.PlaySystem(AudioSystem.SystemClip.kCursor);
-				if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter)
+				if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter)
 				{
 					
 					name_tag_list_.ResetDefaultList();
@@ -787,11 +787,11 @@ namespace Scene.OptionMenu
 			if(!allow_operation_ || IsPressUpKey() || IsPressDownKey())
 				return;
 
-			if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter
+			if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter
 			   || name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.SchoolFilter)
 			{			
 				audio_system_.PlaySystem(AudioSystem.SystemClip.kCursor);
-				if((int)name_tag_data_.screen_forcusing_on_ == (int)NameTagForcusOn.ChapterFilter)
+				if(name_tag_data_.screen_forcusing_on_ == NameTagForcusOn.ChapterFilter)
 				{
 
 

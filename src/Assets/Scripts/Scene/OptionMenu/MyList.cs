@@ -4,111 +4,6 @@ using System.Linq;
 
 namespace Scene.OptionMenu
 {
-    [ExecuteInEditMode]
-    public class MyGridItem : MonoBehaviour
-    {
-        #region Variable
-        public bool reposition_now_;
-        public bool reposition_;
-        public Vector2 space_ = Vector2.zero;
-        public Vector3 init_pos;
-        public MyList.ListViewType list_type_;
-        public List<MyListItem> name_list_item = new List<MyListItem>();
-        public Transform grid_pos;
-        #endregion
-        void Start()
-        {
-        }
-
-        void Update()
-        {
-            if (reposition_now_)
-            {
-                reposition_ = true;
-                RePosition();
-            }
-        }
-
-        public void RePosition()
-        {
-            if (reposition_now_)
-            {
-                reposition_ = true;
-            }
-            if (reposition_)
-            {
-                foreach (var item in name_list_item)
-                {
-                    if (item != null)
-                    {
-                        if (list_type_ == MyList.ListViewType.Horizontal)
-                        {
-                            item.transform.position = CalculatePos(name_list_item.IndexOf(item));
-                        }
-                        else if (list_type_ == MyList.ListViewType.Vericle)
-                        {
-                            item.transform.position = CalculatePos(name_list_item.IndexOf(item));
-                        }
-                    }
-                }
-                reposition_now_ = false;
-                reposition_ = false;
-            }
-
-        }
-        public float ItemsLenght
-        {
-            get
-            {
-                int index_ = name_list_item.Count - 1;
-                float length = index_ * (name_list_item[index_].GetComponent<MyListItem>().height_ + space_.y);
-                return length;
-            }
-        }
-        public float ItemFactor
-        {
-            get
-            {
-                int index_ = 0;
-                float length = (name_list_item[index_].GetComponent<MyListItem>().height_ + space_.y);
-                return length;
-            }
-        }
-        private Vector3 CalculatePos(int item_index_)
-        {
-            Vector3 pos = Vector3.zero;
-            float y = grid_pos.position.y - item_index_ * (name_list_item[item_index_].GetComponent<MyListItem>().height_ + space_.y);
-            float x = grid_pos.position.x + item_index_ * (name_list_item[item_index_].GetComponent<MyListItem>().width_ + space_.x);
-
-            if (list_type_ == MyList.ListViewType.Vericle)
-            {
-                pos = new Vector3(grid_pos.transform.position.x, y, name_list_item[item_index_].transform.position.z);
-            }
-            else if (list_type_ == MyList.ListViewType.Horizontal)
-            {
-                pos = new Vector3(x, grid_pos.position.y, name_list_item[item_index_].transform.position.z);
-            }
-            return pos;
-        }
-
-        public void ForcusOnItem(MyListItem item_)
-        {
-            foreach (var item in name_list_item)
-            {
-                if (item != null)
-                {
-                    if (item != item_)
-                    {
-                        item.ForcusItem(false);
-                    }
-                    else
-                    {
-                        item.ForcusItem(true);
-                    }
-                }
-            }
-        }
-    }
     public class MyList : MonoBehaviour
     {
         public enum ListViewType
@@ -155,7 +50,7 @@ namespace Scene.OptionMenu
             ResetCurrentIndex();
             ResetRoot();
             DisplayingItems_ = new List<MyListItem>();
-            List<MyListItem> display_items_temp = grid_.name_list_item.Where(a => a.Displaying == true == true).ToList();
+            List<MyListItem> display_items_temp = grid_.name_list_item.Where(a => a.Displaying == true).ToList();
             DisplayingItems_.AddRange(display_items_temp.ToArray());
             if (NameList.Count > max_line_view_)
             {
@@ -522,85 +417,5 @@ namespace Scene.OptionMenu
             }
         }
         #endregion
-    }
-
-    public class MyListItem : MonoBehaviour
-    {
-        public float width_;
-        public float height_;
-        public tk2dTextMesh item_text_;
-        public string cursor_focus_sprite_name_ = "common_select";
-        public string cursor_unfocus_sprite_name_ = "common_window_03";
-        public tk2dStaticSpriteBatcher forcus_sprite_batch_;
-
-        public NameTagListMenu.NameTagListClass.Student student_;
-
-        [SerializeField]
-        private bool forcus_;
-
-        [SerializeField]
-        private bool displaying;
-
-        #region Variable Access
-        public string ItemText
-        {
-            get { return item_text_.text; }
-            set
-            {
-                item_text_.text = value;
-                item_text_.Commit();
-            }
-        }
-        private bool IsForcusing
-        {
-            get { return forcus_; }
-            set
-            {
-                forcus_ = value;
-            }
-        }
-        public void ForcusItem(bool is_forcusing_)
-        {
-            if (forcus_sprite_batch_ != null)
-            {
-                IsForcusing = is_forcusing_;
-                if (is_forcusing_)
-                {
-                    forcus_sprite_batch_.GetComponent<MeshRenderer>().enabled = true;
-                }
-                else
-                {
-                    forcus_sprite_batch_.GetComponent<MeshRenderer>().enabled = false;
-                }
-            }
-        }
-        public void HideFocus()
-        {
-            forcus_sprite_batch_.GetComponent<MeshRenderer>().enabled = false;
-        }
-        public bool Displaying
-        {
-            get { return displaying; }
-            set { displaying = value; }
-        }
-        public NameTagListMenu.NameTagListClass.Student Student
-        {
-            get { return student_; }
-            set { student_ = value; }
-        }
-        #endregion
-    }
-    public class MyScrollBar : MonoBehaviour
-    {
-        #region Variable
-        public Transform nob_bar_;
-        #endregion
-        void Start()
-        {
-        }
-
-        void Update()
-        {
-        }
     }
 }
