@@ -24,6 +24,7 @@ public class LuaApiTests
 	public void J24_LuaGameApi()
 	{
 		Play.Boot();
+		Play.Open("Void");	// ○ is held below: a map that another test left loaded would start the script of what the player faces
 		Common common = Common.Instance();
 		common.ResetGameData();
 		common.system_data.name_tag_flags[5] = false;
